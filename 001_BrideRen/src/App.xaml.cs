@@ -1,0 +1,394 @@
+using System.Collections.Generic;
+using BrideRen.Views;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Prism;
+using Prism.DryIoc;
+using BrideRen.Controls;
+using BrideRen.Services;
+using Plugin.Connectivity;
+
+namespace BrideRen
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class App : PrismApplication
+    {
+        public App(IPlatformInitializer initializer) : base(initializer) { }
+
+        #region Constants
+
+        /// <summary>
+        /// {0} is filled with string.Format, usually from exception details.
+        /// </summary>
+        public const string ConnectivityExceptionMessage = "Error cheking Connectivity status, {0}";
+        public const string UnexpectedErrorMessage = "We are having problems with your request, please try again in a few minutes";
+
+        #endregion
+
+        #region Constructor
+
+
+        #endregion
+
+        #region Overrides
+
+        protected override void OnInitialized()
+        {
+            // Builds the resource dictionary in code. It must run before the first navigation so
+            // pages that look up these keys find them.
+            InitializeComponent();
+
+            // Wrapping the login view in a NavigationPage lets the implicit NavigationPage style
+            // (bar colours) apply from the first screen.
+            NavigationService.NavigateAsync("NavigationPage/LoginView");
+
+            // This subscribes once at startup. The handler is never removed, so it stays active
+            // for the app's lifetime.
+            CrossConnectivity.Current.ConnectivityChanged += Current_ConnectivityChanged;
+        }
+
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.Register<IMediaService, MediaService>();
+
+            // These registration keys must match the segment strings passed to NavigateAsync, such
+            // as "LoginView".
+            containerRegistry.RegisterForNavigation<LoginView>("LoginView");
+            containerRegistry.RegisterForNavigation<TransfersView>("TransfersView");
+            containerRegistry.RegisterForNavigation<DownloadsView>("DownloadsView");
+            containerRegistry.RegisterForNavigation<UploadsView>("UploadsView");
+            containerRegistry.RegisterForNavigation<QuadatorResourcesView>("QuadatorResourcesView");
+            containerRegistry.RegisterForNavigation<QuadatorUploadFileView>("QuadatorUploadFileView");
+            containerRegistry.RegisterForNavigation<BrideRen.Views.MapPageView>("MapPageView");
+            containerRegistry.RegisterForNavigation<BrideRen.Views.StorePageView>("StorePageView");
+            containerRegistry.RegisterForNavigation<PopupLoadingView>("PopupLoadingView");
+            containerRegistry.RegisterPopupNavigation();
+            containerRegistry.RegisterForNavigation<PopupAlertView>("PopupAlertView");
+            containerRegistry.RegisterPopupNavigation();
+        }
+
+        #endregion
+
+        #region "Connectivity"
+
+        void Current_ConnectivityChanged(object sender, Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs e)
+        {
+            // Validation is skipped while the device is connected and enforced again when the
+            // connection drops.
+            LoginViewService.SkipValidation = e.IsConnected;
+        }
+
+        #endregion
+
+        #region Resources
+
+        private void InitializeComponent()
+        {
+            var resources = new ResourceDictionary();
+            Resources = resources;
+
+            var mainColor = Color.FromHex("#FF1700");
+            var accentColor = Color.White;
+            var accentColor3 = Color.FromHex("#DEDEDE");
+            var bgColor = Color.White;
+            var titleTextColor = Color.FromHex("#FF1700");
+            var mainTextColor = Color.Black;
+            var entryPlaceholderColor = Color.Black;
+            var entryTextColor = Color.Black;
+            var entryBackgroundColor = Color.FromHex("#DEDEDE");
+            var errorColor = Color.FromHex("#FF1700");
+
+            resources.Add("MainColor", mainColor);
+            resources.Add("AccentColor", accentColor);
+            resources.Add("AccentColor3", accentColor3);
+            resources.Add("MainLightColor", Color.FromHex("#FF1700"));
+            resources.Add("AccentLightColor", Color.FromHex("#FF1700"));
+            resources.Add("BGColor", bgColor);
+            resources.Add("TitleTextColor", titleTextColor);
+            resources.Add("MainTextColor", mainTextColor);
+            resources.Add("GrayTextColor", Color.FromHex("#808285"));
+            resources.Add("GrayTextColor2", Color.FromHex("#4E4E4E"));
+            resources.Add("AccentTextColor", Color.FromHex("#FF1700"));
+            resources.Add("EntryPlaceholderColor", entryPlaceholderColor);
+            resources.Add("EntryTextColor", entryTextColor);
+            resources.Add("EntryBackgroundColor", entryBackgroundColor);
+            resources.Add("ActivityIndicatorColor", Color.FromHex("#FF1700"));
+            resources.Add("FilterColor1", Color.FromHex("#808285"));
+            resources.Add("FilterColor2", Color.FromHex("#FF1700"));
+            resources.Add("ErrorColor", errorColor);
+            resources.Add("ValidateErrorColor", Color.FromHex("#FF1700"));
+            resources.Add("LockedBtnBackgroundColor", Color.FromHex("#9C9C9C"));
+            resources.Add("LockedBtnTextColor", Color.FromHex("#808285"));
+            resources.Add("UnLockedBtnBackgroundColor", Color.FromHex("#FF1700"));
+            resources.Add("UnLockedBtnTextColor", Color.White);
+            resources.Add("CacheImageBackgroundColor", Color.Gray);
+            resources.Add("OpeningHoursBackgroundColor", Color.FromHex("#FF1700"));
+            resources.Add("StoreDetailBackgroundColor", Color.FloralWhite);
+
+            resources.Add(new Style(typeof(NavigationPage))
+            {
+                Setters =
+                {
+                    CreateSetter(NavigationPage.HasNavigationBarProperty, true),
+                    CreateSetter(NavigationPage.BarTextColorProperty, mainColor),
+                    CreateSetter(NavigationPage.BarBackgroundColorProperty, bgColor)
+                }
+            });
+
+            var errorFontSize = ForPlatforms(14d, 14d);
+            var microFontSize = ForPlatforms(12d, 13d);
+            var smallFontSize = ForPlatforms(14d, 15d);
+            var mediumFontSize = ForPlatforms(15d, 16d);
+            var largeFontSize = ForPlatforms(20d, 20d);
+            var hugeFontSize = ForPlatforms(28d, 30d);
+            var defaultFontFamily = ForPlatforms("QuadatorSansMedium", "QuadatorSansMedium");
+            var defaultFontFamilyBold = ForPlatforms("QuadatorSansBold", "QuadatorSansBold");
+            var defaultFontFamilyExtraBold = ForPlatforms("QuadatorSansExtraBold", "QuadatorSansExtraBold");
+
+            resources.Add("ErrorFontSize", errorFontSize);
+            resources.Add("MicroFontSize", microFontSize);
+            resources.Add("SmallFontSize", smallFontSize);
+            resources.Add("MediumFontSize", mediumFontSize);
+            resources.Add("LargeFontSize", largeFontSize);
+            resources.Add("HugeFontSize", hugeFontSize);
+            resources.Add("DefaultFontFamily", defaultFontFamily);
+            resources.Add("DefaultFontFamilyBold", defaultFontFamilyBold);
+            resources.Add("DefaultFontFamilyExtraBold", defaultFontFamilyExtraBold);
+
+            resources.Add("PoweredByStyle", new Style(typeof(Label))
+            {
+                Setters =
+                {
+                    CreateSetter(Label.TextColorProperty, titleTextColor),
+                    CreateSetter(Label.FontSizeProperty, (double)smallFontSize),
+                    CreateSetter(Label.FontFamilyProperty, (string)defaultFontFamily),
+                    CreateSetter(View.VerticalOptionsProperty, LayoutOptions.Center),
+                    CreateSetter(View.HorizontalOptionsProperty, LayoutOptions.Center),
+                    CreateSetter(Label.PaddingProperty, new Thickness(0, 0, 0, 10))
+                }
+            });
+
+            resources.Add(new Style(typeof(Entry))
+            {
+                Setters =
+                {
+                    CreateSetter(VisualElement.BackgroundColorProperty, entryBackgroundColor),
+                    CreateSetter(Entry.PlaceholderColorProperty, entryPlaceholderColor),
+                    CreateSetter(Entry.TextColorProperty, entryTextColor),
+                    CreateSetter(Entry.FontFamilyProperty, (string)defaultFontFamily),
+                    CreateSetter(VisualElement.HeightRequestProperty, 40d),
+                    CreateSetter(Entry.FontSizeProperty, 14d)
+                }
+            });
+
+            resources.Add("BaseEntry", new Style(typeof(Entry))
+            {
+                Setters =
+                {
+                    CreateSetter(VisualElement.BackgroundColorProperty, entryBackgroundColor),
+                    CreateSetter(Entry.PlaceholderColorProperty, entryPlaceholderColor),
+                    CreateSetter(Entry.TextColorProperty, entryTextColor),
+                    CreateSetter(Entry.FontFamilyProperty, (string)defaultFontFamily),
+                    CreateSetter(VisualElement.HeightRequestProperty, 40d),
+                    CreateSetter(Entry.FontSizeProperty, 14d),
+                    CreateSetter(View.MarginProperty, new Thickness(0, 0, 0, 0))
+                }
+            });
+
+            resources.Add("FooterLabelStyle", new Style(typeof(Label))
+            {
+                Setters =
+                {
+                    CreateSetter(Label.PaddingProperty, new Thickness(0, 0, 0, 10)),
+                    CreateSetter(View.HorizontalOptionsProperty, LayoutOptions.Center),
+                    CreateSetter(View.VerticalOptionsProperty, LayoutOptions.EndAndExpand),
+                    CreateSetter(Label.TextColorProperty, titleTextColor),
+                    CreateSetter(Label.FontFamilyProperty, (string)defaultFontFamily),
+                    CreateSetter(Label.FontSizeProperty, 14d)
+                }
+            });
+
+            resources.Add(new Style(typeof(Label))
+            {
+                Setters =
+                {
+                    CreateSetter(Label.FontSizeProperty, (double)mediumFontSize)
+                }
+            });
+
+            resources.Add("LabelTitleStyle", new Style(typeof(Label))
+            {
+                Setters =
+                {
+                    CreateSetter(Label.TextColorProperty, titleTextColor),
+                    CreateSetter(Label.FontSizeProperty, (double)largeFontSize),
+                    CreateSetter(Label.FontFamilyProperty, (string)defaultFontFamilyBold),
+                    CreateSetter(View.VerticalOptionsProperty, LayoutOptions.CenterAndExpand),
+                    CreateSetter(View.HorizontalOptionsProperty, LayoutOptions.Center)
+                }
+            });
+
+            resources.Add("EmptyTextStyle", new Style(typeof(Label))
+            {
+                Setters =
+                {
+                    CreateSetter(Label.TextColorProperty, titleTextColor),
+                    CreateSetter(Label.FontAttributesProperty, FontAttributes.Bold),
+                    CreateSetter(View.HorizontalOptionsProperty, LayoutOptions.Center),
+                    CreateSetter(Label.HorizontalTextAlignmentProperty, TextAlignment.Center),
+                    CreateSetter(View.MarginProperty, new Thickness(20, 0)),
+                    CreateSetter(View.VerticalOptionsProperty, LayoutOptions.CenterAndExpand)
+                }
+            });
+
+            resources.Add("BaseValidateStyle", new Style(typeof(Label))
+            {
+                Setters =
+                {
+                    CreateSetter(Label.FontSizeProperty, (double)errorFontSize),
+                    CreateSetter(Label.FontAttributesProperty, FontAttributes.Italic),
+                    CreateSetter(Label.TextColorProperty, errorColor),
+                    CreateSetter(View.MarginProperty, new Thickness(0, 0, 0, 0))
+                }
+            });
+
+            var mainButtonStyle = new Style(typeof(Button))
+            {
+                Setters =
+                {
+                    CreateSetter(VisualElement.BackgroundColorProperty, mainColor),
+                    CreateSetter(VisualElement.HeightRequestProperty, 40d),
+                    CreateSetter(Button.TextColorProperty, accentColor),
+                    CreateSetter(Button.FontSizeProperty, 14d),
+                    CreateSetter(Button.FontFamilyProperty, (string)defaultFontFamily),
+                    CreateSetter(View.HorizontalOptionsProperty, LayoutOptions.FillAndExpand),
+                    CreateSetter(View.VerticalOptionsProperty, LayoutOptions.Start),
+                    CreateSetter(Button.CornerRadiusProperty, 10)
+                }
+            };
+            resources.Add("MainButtonStyle", mainButtonStyle);
+
+            resources.Add("SecondButtonStyle", new Style(typeof(Button))
+            {
+                BasedOn = mainButtonStyle,
+                Setters =
+                {
+                    CreateSetter(VisualElement.BackgroundColorProperty, accentColor3),
+                    CreateSetter(Button.TextColorProperty, mainTextColor)
+                }
+            });
+
+            resources.Add("ThirdButtonStyle", new Style(typeof(Button))
+            {
+                BasedOn = mainButtonStyle,
+                Setters =
+                {
+                    CreateSetter(VisualElement.BackgroundColorProperty, Color.Transparent),
+                    CreateSetter(Button.TextColorProperty, mainTextColor)
+                }
+            });
+
+            resources.Add("ImageBackStyle", new Style(typeof(Image))
+            {
+                Setters =
+                {
+                    CreateSetter(VisualElement.HeightRequestProperty, 25d),
+                    CreateSetter(VisualElement.WidthRequestProperty, 25d),
+                    CreateSetter(View.HorizontalOptionsProperty, LayoutOptions.Start),
+                    CreateSetter(View.VerticalOptionsProperty, LayoutOptions.Start)
+                }
+            });
+
+            resources.Add("ImageTitleStyle", new Style(typeof(Image))
+            {
+                Setters =
+                {
+                    CreateSetter(VisualElement.HeightRequestProperty, 42d),
+                    CreateSetter(VisualElement.WidthRequestProperty, 42d),
+                    CreateSetter(View.MarginProperty, new Thickness(5, 0, 0, 0)),
+                    CreateSetter(View.HorizontalOptionsProperty, LayoutOptions.Start),
+                    CreateSetter(View.VerticalOptionsProperty, LayoutOptions.CenterAndExpand)
+                }
+            });
+
+            resources.Add("ImageFooterStyle", new Style(typeof(Image))
+            {
+                Setters =
+                {
+                    CreateSetter(VisualElement.HeightRequestProperty, 30d),
+                    CreateSetter(VisualElement.WidthRequestProperty, 200d),
+                    CreateSetter(View.HorizontalOptionsProperty, LayoutOptions.CenterAndExpand),
+                    CreateSetter(View.VerticalOptionsProperty, LayoutOptions.CenterAndExpand)
+                }
+            });
+
+            resources.Add("ScrollViewStyle", new Style(typeof(ScrollView))
+            {
+                Setters =
+                {
+                    CreateSetter(VisualElement.BackgroundColorProperty, Color.Transparent),
+                    CreateSetter(ScrollView.OrientationProperty, ScrollOrientation.Vertical),
+                    CreateSetter(View.VerticalOptionsProperty, LayoutOptions.FillAndExpand)
+                }
+            });
+
+            resources.Add("GridStyle", new Style(typeof(Grid))
+            {
+                Setters =
+                {
+                    CreateSetter(Grid.RowSpacingProperty, 0d),
+                    CreateSetter(Grid.ColumnSpacingProperty, 0d),
+                    CreateSetter(View.HorizontalOptionsProperty, LayoutOptions.FillAndExpand),
+                    CreateSetter(View.VerticalOptionsProperty, LayoutOptions.FillAndExpand)
+                }
+            });
+
+            var frameBorderColor = ForPlatforms(Color.FromHex("#DFDEDE"), Color.FromHex("#E1E1E1"));
+            resources.Add("FrameBorderColor", frameBorderColor);
+
+            resources.Add("FrameBorder", new Style(typeof(Frame))
+            {
+                Setters =
+                {
+                    CreateSetter(VisualElement.BackgroundColorProperty, (Color)frameBorderColor),
+                    CreateSetter(Frame.CornerRadiusProperty, 5f),
+                    CreateSetter(View.MarginProperty, new Thickness(3)),
+                    CreateSetter(Frame.HasShadowProperty, false),
+                    CreateSetter(Layout.PaddingProperty, new Thickness(1))
+                }
+            });
+
+            resources.Add("ImageFrameStyle", new Style(typeof(Frame))
+            {
+                Setters =
+                {
+                    CreateSetter(Frame.CornerRadiusProperty, 20f),
+                    CreateSetter(Frame.HasShadowProperty, false),
+                    CreateSetter(Layout.IsClippedToBoundsProperty, true),
+                    CreateSetter(Layout.PaddingProperty, new Thickness(0))
+                }
+            });
+
+            Resources = resources;
+        }
+
+        static Setter CreateSetter(BindableProperty property, object value)
+        {
+            return new Setter { Property = property, Value = value };
+        }
+
+        /// <summary>
+        /// Only iOS and Android get a listed value. Callers cast the result to double, string or
+        /// Color when it goes into a Setter.
+        /// </summary>
+        static OnPlatform<T> ForPlatforms<T>(T iOSValue, T androidValue)
+        {
+            var onPlatform = new OnPlatform<T>();
+            onPlatform.Platforms.Add(new On { Platform = new List<string> { "iOS" }, Value = iOSValue });
+            onPlatform.Platforms.Add(new On { Platform = new List<string> { "Android" }, Value = androidValue });
+            return onPlatform;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,53 @@
+using Android.App;
+using Android.Content.Res;
+using Android.Media;
+using AppDomain.Interfaces;
+using System;
+using BrideRen.Droid.Helpers;
+using Xamarin.Forms;
+
+[assembly: Dependency(typeof(AndroidMethods))]
+namespace BrideRen.Droid.Helpers
+{
+    public class AndroidMethods : IAppMethods
+    {
+        public void CloseApp()
+        {
+            // Needs Forms.Context to be an Activity; if it is not, the cast throws.
+            Activity currentActivity = (Activity)Xamarin.Forms.Forms.Context;
+            // Finishes this activity and every activity below it in the task. The process itself
+            // may go on running.
+            currentActivity.FinishAffinity();
+        }
+
+        public void KillApp()
+        {
+            // Ends the process at once, with no lifecycle callbacks.
+            Android.OS.Process.KillProcess(Android.OS.Process.MyPid());
+        }
+
+        public void PlayAudioFile(string fileName)
+        {
+            try
+            {
+                MediaPlayer player = new MediaPlayer();
+                // fileName is a path relative to the assets folder. OpenFd needs the asset to be
+                // stored uncompressed.
+                AssetFileDescriptor fd = Android.App.Application.Context.Assets.OpenFd(fileName);
+
+                player.Prepared += (s, e) =>
+                {
+                    player.Start();
+                };
+                player.SetDataSource(fd.FileDescriptor, fd.StartOffset, fd.Length);
+                // A synchronous Prepare raises Prepared before it returns, which starts playback;
+                // the player and descriptor are never released.
+                player.Prepare();
+            }
+            catch (Exception ex)
+            {
+                System.Console.WriteLine(ex);
+            }
+        }
+    }
+}

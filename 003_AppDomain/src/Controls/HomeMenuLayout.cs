@@ -1,0 +1,9 @@
+using System;
+
+namespace AppDomain.Controls
+{
+    /// <summary>
+    /// Raised when the home menu repeater adds an item.
+    /// </summary>
+    public delegate void HomeMenuRepeaterItemAddedEventHandler(object sender, HomeMenuRepeaterItemAddedEventArgs args);
+}
