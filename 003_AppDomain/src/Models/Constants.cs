@@ -30,6 +30,7 @@ namespace AppDomain.Models
         /// Login only needs at least three characters of any kind.
         /// </summary>
         public const string PasswordRegex = ".{3,}";
+        public const string LoremIpsumText = "Lorem ipsum dolor sit amet, consectetur adipiscing elit, sed do eiusmod tempor incididunt ut labore et dolore magna aliqua.";
         /// <summary>
         /// Registration needs eight or more characters with at least one digit and one capital,
         /// e.g. "Abcdefg1" passes.
