@@ -1,12 +1,23 @@
+using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Resources;
+using System.Threading.Tasks;
 using BrideRen.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Prism;
 using Prism.DryIoc;
-using BrideRen.Controls;
+using Prism.Ioc;
+using Prism.Navigation;
+using BrideRen.Resources;
 using BrideRen.Services;
 using Plugin.Connectivity;
+using AppDomain.Helpers;
+using AppDomain.Interfaces;
+using AppDomain.Models;
+using AppDomain.Services;
 
 namespace BrideRen
 {
@@ -30,6 +41,16 @@ namespace BrideRen
 
         #endregion
 
+        #region App state
+
+        public new static App Current => (App)Application.Current;
+
+        public static DBService DbService { get; private set; }
+
+        public static bool IsUserLoggedIn { get; private set; }
+
+        #endregion
+
         #region Overrides
 
         protected override void OnInitialized()
@@ -38,9 +59,17 @@ namespace BrideRen
             // pages that look up these keys find them.
             InitializeComponent();
 
-            // Wrapping the login view in a NavigationPage lets the implicit NavigationPage style
-            // (bar colours) apply from the first screen.
-            NavigationService.NavigateAsync("NavigationPage/LoginView");
+            SetConstants();
+            DbService = new DBService(DependencyService.Get<IFileHelper>().GetLocalFilePath(Constants.SQLiteDBName));
+            DbService.CreateAllTables();
+            LoadTables();
+
+            // A member who logged in before starts at home; anyone else at the intro screen.
+            IsUserLoggedIn = GetIsUserLoggedIn();
+            if (IsUserLoggedIn)
+                GoHome();
+            else
+                GoIntro();
 
             // This subscribes once at startup. The handler is never removed, so it stays active
             // for the app's lifetime.
@@ -49,21 +78,16 @@ namespace BrideRen
 
         protected override void RegisterTypes(IContainerRegistry containerRegistry)
         {
-            containerRegistry.Register<IMediaService, MediaService>();
+            containerRegistry.Register<IBaseService, BaseService>();
 
             // These registration keys must match the segment strings passed to NavigateAsync, such
-            // as "LoginView".
-            containerRegistry.RegisterForNavigation<LoginView>("LoginView");
-            containerRegistry.RegisterForNavigation<TransfersView>("TransfersView");
-            containerRegistry.RegisterForNavigation<DownloadsView>("DownloadsView");
-            containerRegistry.RegisterForNavigation<UploadsView>("UploadsView");
-            containerRegistry.RegisterForNavigation<QuadatorResourcesView>("QuadatorResourcesView");
-            containerRegistry.RegisterForNavigation<QuadatorUploadFileView>("QuadatorUploadFileView");
-            containerRegistry.RegisterForNavigation<BrideRen.Views.MapPageView>("MapPageView");
-            containerRegistry.RegisterForNavigation<BrideRen.Views.StorePageView>("StorePageView");
-            containerRegistry.RegisterForNavigation<PopupLoadingView>("PopupLoadingView");
-            containerRegistry.RegisterPopupNavigation();
-            containerRegistry.RegisterForNavigation<PopupAlertView>("PopupAlertView");
+            // as "Login".
+            containerRegistry.RegisterForNavigation<Main>("Index");
+            containerRegistry.RegisterForNavigation<NavigationPage>("Navigation");
+            containerRegistry.RegisterForNavigation<BrideRen.Views.Intro>("Intro");
+            containerRegistry.RegisterForNavigation<Login>("Login");
+            containerRegistry.RegisterForNavigation<ForgotPwd>("ForgotPwd");
+            containerRegistry.RegisterForNavigation<Home>("Home");
             containerRegistry.RegisterPopupNavigation();
         }
 
@@ -73,10 +97,89 @@ namespace BrideRen
 
         void Current_ConnectivityChanged(object sender, Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs e)
         {
-            // Validation is skipped while the device is connected and enforced again when the
-            // connection drops.
-            LoginViewService.SkipValidation = e.IsConnected;
+            // When the connection drops, the offline screen opens over the page shown; its retry
+            // goes back to that page once the connection is there again.
+            if (!e.IsConnected)
+                Device.BeginInvokeOnMainThread(() => NavigationService.NavigateAsync("Offline", new NavigationParameters { { "Mode", "Offline" } }, true));
         }
+
+        #endregion
+
+        #region Navigation
+
+        public void Login()
+        {
+            Pref.SetPreference("isLoggedIn", true);
+            IsUserLoggedIn = true;
+            GoHome();
+        }
+
+        public void Logout(bool animated)
+        {
+            Pref.ClearAppInfo();
+            Pref.SetPreference("isLoggedIn", false);
+            IsUserLoggedIn = false;
+            GoIntro();
+        }
+
+        public void GoHome(bool animated = true) => NavigationService.NavigateAsync("/Index/Navigation/Home", null, null, animated);
+
+        public void GoIntro() => NavigationService.NavigateAsync("/Intro");
+
+        public bool GetIsUserLoggedIn() => DbService.GetIsUserLoggedIn();
+
+        public void UpdateMenuItem(string targetPage, int lastTargetPageId) => DbService.UpdateMenuItem(targetPage, lastTargetPageId);
+
+        public Task DisplayAppVersionAndLanguage()
+            => MainPage.DisplayAlert(Constants.ProjectName, $"{Util.GetAppVersion()}\n{CultureInfo.CurrentUICulture.DisplayName}", CommonResources.ConfirmOk);
+
+        #endregion
+
+        #region Start-up
+
+        /// <summary>
+        /// The settings the rest of the code reads and nothing else sets; the API error texts come
+        /// from ApiErrorsResources, keyed by their WS code.
+        /// </summary>
+        static void SetConstants()
+        {
+            Constants.ProjectName = "BrideRen";
+            Constants.OfflineMessage = AppDomain.Resources.OfflineResources.OfflineMessage;
+            Constants.NoServerMessage = AppDomain.Resources.OfflineResources.NoServerMessage;
+            Constants.UnhandledErrorMessage = AppDomain.Resources.OfflineResources.UnhandledErrorMessage;
+            Constants.GeneralErrorMessage = CommonResources.GeneralErrorMessage;
+            Constants.NavBarText = CommonResources.NavBarText;
+            Constants.ApiErrors = ApiErrorsResources.ResourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, true)
+                .Cast<DictionaryEntry>().ToDictionary(e => (string)e.Key, e => (string)e.Value);
+        }
+
+        /// <summary>
+        /// Fills the local tables from the bundled data files; each loader skips a table that
+        /// already holds its data.
+        /// </summary>
+        static void LoadTables()
+        {
+            var xmlService = new XmlService(DbService);
+            xmlService.LoadClient();
+            xmlService.LoadPages();
+            xmlService.LoadIntro();
+            xmlService.LoadMenu();
+            xmlService.LoadHomeMenu();
+            xmlService.LoadPointsFilterItems();
+            xmlService.LoadProfileItems();
+            // Profile fills its pickers from the same tables as sign-up.
+            LoadSignUpTables(xmlService);
+        }
+
+        static void LoadSignUpTables(XmlService xmlService)
+        {
+            xmlService.LoadCountries();
+            xmlService.LoadCounties();
+            xmlService.LoadTitles();
+            xmlService.LoadRegistrationItems();
+        }
+
+        public Task LoadSignUpTablesAsync() => Task.Run(() => LoadSignUpTables(new XmlService(DbService)));
 
         #endregion
 

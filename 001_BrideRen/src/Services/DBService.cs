@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AppDomain.Enums;
 using AppDomain.Helpers;
 using AppDomain.Models;
 using SQLite;

@@ -159,7 +159,7 @@ namespace BrideRen.ViewModels
                                 // shows no heading over empty text.
                                 SelectedCompetition.TAndCHeader = !string.IsNullOrEmpty(SelectedCompetition.CompetitionTermsConditions) ? Label1Text : "";
 
-                                if (SelectedCompetition.Status == CompetitionStatusEnum.Running)
+                                if (SelectedCompetition.Status == CompetitionStatusEnum.Active)
                                 {
                                     // Button1Text holds a points tag that is replaced with the
                                     // cost formatted by "n0", e.g. 12500 becomes "12,500" under an
@@ -172,7 +172,7 @@ namespace BrideRen.ViewModels
                                     // 500 allows entry.
                                     CanPlay = TheMember.PointsBalance >= SelectedCompetition.PointsCost;
                                 }
-                                else if (SelectedCompetition.Status == CompetitionStatusEnum.ComingSoon)
+                                else if (SelectedCompetition.Status == CompetitionStatusEnum.Future)
                                 {
                                     ButtonPlayText = Button2Text;
                                     CanPlay = false;

@@ -121,7 +121,7 @@ namespace BrideRen.ViewModels
                     {
                         // Redeemed competitions are dropped; if every one was redeemed the list is
                         // empty and IsEmpty becomes true.
-                        var competitionsFiltered = competitions.Where(o => o.Status != CompetitionStatusEnum.Redeemed).ToList();
+                        var competitionsFiltered = competitions.Where(o => o.Status != CompetitionStatusEnum.Closed).ToList();
 
                         CompetitionsFiltered = new ObservableCollection<Competition>(competitionsFiltered);
 

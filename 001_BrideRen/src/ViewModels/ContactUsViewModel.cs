@@ -171,7 +171,7 @@ namespace BrideRen.ViewModels
                     {
                         if (Util.HasInternetConnection(true))
                         {
-                            Util.ShowToast(OfflineResources.NoServerMessage);
+                            Util.ShowToast(AppDomain.Resources.OfflineResources.NoServerMessage);
                         }
                         return;
                     }

@@ -158,7 +158,7 @@ namespace BrideRen.ViewModels
                         switch (resetPwdResult)
                         {
                             case "NoServer":
-                                Util.ShowToast(OfflineResources.NoServerMessage, true);
+                                Util.ShowToast(AppDomain.Resources.OfflineResources.NoServerMessage, true);
                                 break;
 
                             case "OK":

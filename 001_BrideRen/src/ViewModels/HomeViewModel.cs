@@ -155,7 +155,7 @@ namespace BrideRen.ViewModels
                     // as "MyPoints". The text is always looked up in the default culture, not the
                     // device culture.
                     string itemName = item.MenuItemText1.Replace(" ", "");
-                    string dynamicResources = MenuResources.ResourceManager.GetString(itemName, new System.Globalization.CultureInfo(AppConstants.DefaultCultureInfo));
+                    string dynamicResources = MenuResources.ResourceManager.GetString(itemName, new System.Globalization.CultureInfo(Constants.DefaultCultureInfo));
                     // An item with no matching resource shows blank text rather than its raw
                     // database name.
                     if(string.IsNullOrEmpty(dynamicResources))

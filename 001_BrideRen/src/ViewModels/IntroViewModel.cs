@@ -53,7 +53,7 @@ namespace BrideRen.ViewModels
 
                 // The page configuration must be loaded before BindPageItems, because that method
                 // reads ThePage.PageItems.
-                LoadPage(PageEnum.IntroLogin);
+                LoadPage(PageEnum.IntroPage);
                 BindPageItems();
                 LoadIntro();
             }

@@ -168,7 +168,7 @@ namespace BrideRen.ViewModels
                         // differently from a rejected login.
                         if (serverMsg == null)
                         {
-                            Util.ShowToast(OfflineResources.NoServerMessage, true);
+                            Util.ShowToast(global::AppDomain.Resources.OfflineResources.NoServerMessage, true);
                         }
                         else switch (serverMsg.IsMemberUIdCreated)
                         {

@@ -108,7 +108,7 @@ namespace BrideRen.ViewModels
                     SetTitle();
                     BindPageItems();
 
-                    var cardNumber = await Pref.GetSecureStorage(Pref.Keys.LoyaltyCardNumber);
+                    var cardNumber = await Pref.GetSecureStorage(Pref.Keys.CardNumber);
                     // With no stored number the page shows its empty state and the placeholder
                     // stays in place.
                     if (string.IsNullOrEmpty(cardNumber))
@@ -158,7 +158,7 @@ namespace BrideRen.ViewModels
             finally
             {
                 // The copy action is logged even when copying fails.
-                Log.LogEventPageAction(EPageAction.CopyCardNumber);
+                Log.LogEventPageAction(EPageAction.Loyalty_Card);
             }
         }
 

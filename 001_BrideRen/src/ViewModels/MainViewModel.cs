@@ -14,6 +14,8 @@ namespace BrideRen.ViewModels
     using Resources;
     using Xamarin.Forms;
     using Xamarin.Forms.Internals;
+    using MenuItem = AppDomain.Models.MenuItem;
+    using Log = AppDomain.Helpers.Log;
 
     /// <summary>
     /// Keeps every member so data binding can still reach them after the linker strips unused code.
@@ -126,7 +128,7 @@ namespace BrideRen.ViewModels
                     // Menu text with its spaces removed is used as the resource key; if no
                     // resource is found, the stored text is kept.
                     var itemName = item.MenuItemText1.Replace(" ", "");
-                    var itemKey = MenuResources.ResourceManager.GetString(itemName, new System.Globalization.CultureInfo(AppConstants.DefaultCultureInfo));
+                    var itemKey = MenuResources.ResourceManager.GetString(itemName, new System.Globalization.CultureInfo(Constants.DefaultCultureInfo));
                     item.MenuItemText1 = itemKey ?? item.MenuItemText1;
                 }
 
@@ -288,7 +290,7 @@ namespace BrideRen.ViewModels
             }
             finally
             {
-                Log.LogEventPageAction(EPageAction.Logout);
+                Log.LogEventPageAction(EPageAction.Sign_out);
             }
         }
 

@@ -295,7 +295,7 @@ namespace BrideRen.ViewModels
                 // the button form turns " \\n " into a line break. Example: "A \\n B" gives "A B"
                 // as text and "A", newline, "B" in upper case on the button.
                 Picker2Text = OffersReserveResources.Picker2.Replace("\\n ", "");
-                Picker2Button = OffersReserveResources.Picker2.Replace(" \\n ", Environment.NewLine).ToUpper();
+                Picker2Button = OffersReserveResources.Picker2.Replace(" \\n ", System.Environment.NewLine).ToUpper();
                 StatusFilterItems = new ObservableCollection<string>
                 {
                     OffersReserveResources.StatusFilterAll,
@@ -334,7 +334,7 @@ namespace BrideRen.ViewModels
                 IsBusy = true;
 
                 Picker1Text = OffersReserveResources.Picker1.Replace("\\n ", "");
-                Picker1Button = OffersReserveResources.Picker1.Replace(" \\n ", Environment.NewLine).ToUpper();
+                Picker1Button = OffersReserveResources.Picker1.Replace(" \\n ", System.Environment.NewLine).ToUpper();
 
                 var StoreList = await BaseService.GetStoresAsync();
                 if (StoreList != null && StoreList.Count > 0)

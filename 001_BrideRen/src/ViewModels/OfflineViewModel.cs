@@ -178,10 +178,10 @@ namespace BrideRen.ViewModels
                 switch (OfflineMode)
                 {
                     case "Offline":
-                        OfflineTitle = Resources.OfflineResources.OfflineTitle;
-                        OfflineMessage = Resources.OfflineResources.OfflineMessage;
+                        OfflineTitle = AppDomain.Resources.OfflineResources.OfflineTitle;
+                        OfflineMessage = AppDomain.Resources.OfflineResources.OfflineMessage;
                         OfflineImage = "Offline_NoConnection.png";
-                        OfflineOk = Resources.OfflineResources.ButtonRefresh;
+                        OfflineOk = AppDomain.Resources.OfflineResources.ButtonRefresh;
                         IsRefreshVisible = true;
                         // Only the connection and server modes set this flag. Login and
                         // unhandled-error modes leave it unchanged.
@@ -189,10 +189,10 @@ namespace BrideRen.ViewModels
                         break;
 
                     case "NoServer":
-                        OfflineTitle = Resources.OfflineResources.NoServerTitle;
-                        OfflineMessage = Resources.OfflineResources.NoServerMessage;
+                        OfflineTitle = AppDomain.Resources.OfflineResources.NoServerTitle;
+                        OfflineMessage = AppDomain.Resources.OfflineResources.NoServerMessage;
                         OfflineImage = "Offline_NoServer.png";
-                        OfflineOk = Resources.OfflineResources.ButtonRefresh;
+                        OfflineOk = AppDomain.Resources.OfflineResources.ButtonRefresh;
                         TheClient = parameters.GetValue<Client>("TheClient");
                         // Only these two modes read MemberId. The retry path needs it together
                         // with TheClient to fetch the member again.
@@ -202,20 +202,20 @@ namespace BrideRen.ViewModels
                         break;
 
                     case "NoMemberLogin":
-                        OfflineTitle = Resources.OfflineResources.NoMemberLoginTitle;
-                        OfflineMessage = Resources.OfflineResources.NoMemberLoginMessage;
+                        OfflineTitle = AppDomain.Resources.OfflineResources.NoMemberLoginTitle;
+                        OfflineMessage = AppDomain.Resources.OfflineResources.NoMemberLoginMessage;
                         OfflineImage = "Offline_NoServer.png";
-                        OfflineOk = Resources.OfflineResources.ButtonRefresh;
+                        OfflineOk = AppDomain.Resources.OfflineResources.ButtonRefresh;
                         IsRefreshVisible = true;
                         TheClient = parameters.GetValue<Client>("TheClient");
                         MemberId = parameters.GetValue<string>("MemberId");
                         break;
 
                     case "UnhandledError":
-                        OfflineTitle = Resources.OfflineResources.UnhandledErrorTitle;
-                        OfflineMessage = Resources.OfflineResources.UnhandledErrorMessage;
+                        OfflineTitle = AppDomain.Resources.OfflineResources.UnhandledErrorTitle;
+                        OfflineMessage = AppDomain.Resources.OfflineResources.UnhandledErrorMessage;
                         OfflineImage = "Offline_NoServer.png";
-                        OfflineOk = Resources.OfflineResources.ButtonRefresh;
+                        OfflineOk = AppDomain.Resources.OfflineResources.ButtonRefresh;
                         // An unexpected error offers no retry, only the way home.
                         IsRefreshVisible = false;
                         IsGoHomeVisible = true;

@@ -889,7 +889,7 @@ namespace BrideRen.ViewModels
                     if (response == null)
                     {
                         MessagingCenter.Send(this, "GoBackPicker");
-                        Util.ShowToast(Resources.OfflineResources.NoServerMessage, true, 3000, false);
+                        Util.ShowToast(AppDomain.Resources.OfflineResources.NoServerMessage, true, 3000, false);
                         return;
                     }
                     if (!response.Success)
@@ -1088,7 +1088,7 @@ namespace BrideRen.ViewModels
                     {
                         if (Util.HasInternetConnection())
                         {
-                            Util.ShowToast(Resources.OfflineResources.NoServerMessage, true, 3000, false);
+                            Util.ShowToast(AppDomain.Resources.OfflineResources.NoServerMessage, true, 3000, false);
                         }
                         return;
                     }

@@ -1,6 +1,4 @@
 using AppDomain.Helpers;
-using AppDomain.Handlers;
-using AppDomain.Logger;
 using AppDomain.Models;
 using Prism.Commands;
 using Prism.Navigation;
@@ -9,6 +7,7 @@ using System;
 using System.Threading.Tasks;
 using BrideRen.Resources;
 using BrideRen.Views;
+using Reward = AppDomain.Models.Reward;
 using AppDomain.Interfaces;
 using AppDomain.Services;
 using Acr.UserDialogs;

@@ -1,5 +1,4 @@
 using AppDomain.Helpers;
-using AppDomain.Logger;
 using AppDomain.Models;
 using Prism.Commands;
 using Prism.Navigation;
@@ -14,6 +13,7 @@ using AppDomain.Interfaces;
 using AppDomain.Services;
 using Acr.UserDialogs;
 using BrideRen.Views;
+using Reward = AppDomain.Models.Reward;
 
 namespace BrideRen.ViewModels
 {
@@ -294,8 +294,8 @@ namespace BrideRen.ViewModels
                 Picker2Text = RewardsResources.Picker2;
                 // The resource holds a literal backslash-n surrounded by spaces as a line-break
                 // marker; it is swapped for a real newline before upper-casing.
-                Picker1Button = RewardsResources.Picker1Text.Replace(" \\n ", Environment.NewLine).ToUpper();
-                Picker2Button = RewardsResources.Picker2Text.Replace(" \\n ", Environment.NewLine).ToUpper();
+                Picker1Button = RewardsResources.Picker1Text.Replace(" \\n ", System.Environment.NewLine).ToUpper();
+                Picker2Button = RewardsResources.Picker2Text.Replace(" \\n ", System.Environment.NewLine).ToUpper();
 
                 IsFilterVisible = TheClient.ShowRewardsFilter;
             }

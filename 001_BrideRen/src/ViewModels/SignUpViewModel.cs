@@ -807,12 +807,12 @@ namespace BrideRen.ViewModels
                 FilteredStores = new ObservableCollection<Store>();
                 Titles = new ObservableCollection<Title>();
 
-                LoadPage(PageEnum.SignUp);
+                LoadPage(PageEnum.SignUpPage);
 
                 // MaxDateOfBirth and the initial SelectedDateOfBirth share one value. Assigning
                 // SelectedDateOfBirth also fills DateOfBirth and DOB, so both start with that date
                 // rather than empty.
-                MaxDateOfBirth = SelectedDateOfBirth = AppConstants.MaxDateOfBirth;
+                MaxDateOfBirth = SelectedDateOfBirth = Constants.MaxDateOfBirth;
             }
             catch (Exception ex)
             {
@@ -863,7 +863,7 @@ namespace BrideRen.ViewModels
                     {
                         IsEmpty = true;
                         NoServer = true;
-                        Util.ShowToast(OfflineResources.NoServerMessage);
+                        Util.ShowToast(AppDomain.Resources.OfflineResources.NoServerMessage);
                     }
                     // This runs before the offline return, so EmptyText reflects NoServer in both
                     // paths.
@@ -1080,7 +1080,7 @@ namespace BrideRen.ViewModels
                     if (validateResponse == null)
                     {
                         MessagingCenter.Send(this, "GoBackPicker");
-                        Util.ShowToast(OfflineResources.NoServerMessage);
+                        Util.ShowToast(AppDomain.Resources.OfflineResources.NoServerMessage);
                         return;
                     }
                     if (!validateResponse.Success)
@@ -1152,7 +1152,7 @@ namespace BrideRen.ViewModels
                     {
                         if (Util.HasInternetConnection(true, "RegisterCommandExecuted"))
                         {
-                            Util.ShowToast(OfflineResources.NoServerMessage);
+                            Util.ShowToast(AppDomain.Resources.OfflineResources.NoServerMessage);
                             return;
                         }
                     }
@@ -1169,7 +1169,7 @@ namespace BrideRen.ViewModels
                             Member validateResponse = await BaseService.ValidateMemberAsync(login, 0);
                             if (validateResponse == null)
                             {
-                                Util.ShowToast(OfflineResources.NoServerMessage);
+                                Util.ShowToast(AppDomain.Resources.OfflineResources.NoServerMessage);
                                 return;
                             }
                             // IsMemberUIdCreated decides whether the new account can be used now.
@@ -1186,12 +1186,12 @@ namespace BrideRen.ViewModels
                             {
                                 IsBusy = false;
                                 await PageDialogService.DisplayAlertAsync(LoginResources.LoginErrorTitle, LoginResources.LoginErrorMessage, CommonResources.ConfirmOk);
-                                await NavigationService.NavigateAsync($"{PageEnum.Intro.ToString()}");
+                                await NavigationService.NavigateAsync("Intro");
                                 return;
                             }
                         }
 
-                        await NavigationService.NavigateAsync($"{PageEnum.Intro.ToString()}");
+                        await NavigationService.NavigateAsync("Intro");
                     }
                     else
                     {

@@ -2,6 +2,7 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using ScrollView = Xamarin.Forms.ScrollView;
 using Xamarin.Forms.Xaml;
 using AppDomain.Helpers;
 using AppDomain.Models;

@@ -10,7 +10,6 @@ using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 using Acr.UserDialogs;
-using AppDomain.ServiceClient.Models;
 using BrideRen.Resources;
 using BrideRen.ViewModels;
 using Page = Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;

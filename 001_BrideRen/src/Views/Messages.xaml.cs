@@ -2,6 +2,7 @@ using AppDomain.Helpers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using ListView = Xamarin.Forms.ListView;
 using Xamarin.Forms.Xaml;
 
 namespace BrideRen.Views

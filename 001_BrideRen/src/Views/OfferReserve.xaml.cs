@@ -1,6 +1,7 @@
 using AppDomain.Models;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using ScrollView = Xamarin.Forms.ScrollView;
 using System;
 using AppDomain.Helpers;
 using Xamarin.Forms;

@@ -8,6 +8,7 @@ namespace BrideRen.Views
     using Xamarin.Forms;
     using Xamarin.Forms.PlatformConfiguration;
     using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using ScrollView = Xamarin.Forms.ScrollView;
 
     using Page = Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page;
 

@@ -1,7 +1,9 @@
 using AppDomain.Helpers;
 using System;
 using Xamarin.Forms;
+using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using ListView = Xamarin.Forms.ListView;
 using Xamarin.Forms.Xaml;
 
 namespace BrideRen.Views

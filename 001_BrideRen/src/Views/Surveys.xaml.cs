@@ -3,11 +3,12 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using ListView = Xamarin.Forms.ListView;
+using NavigationPage = Xamarin.Forms.NavigationPage;
 using Xamarin.Forms.Xaml;
 
 namespace BrideRen.Views
 {
-    [XamlFilePathAttribute("Views\\Surveys.xaml")]
     public partial class Surveys : ContentPage
     {
         public Surveys()
@@ -24,7 +25,7 @@ namespace BrideRen.Views
             }
             catch (Exception ex)
             {
-                ex.HandleError("Error cargando la pantalla surveys");
+                Log.HandleError(ex);
             }
         }
 

@@ -223,7 +223,9 @@ namespace AppDomain.Helpers
             StoreId,
             MapsKey,
             MemberUId,
-            CardNumber
+            CardNumber,
+            HomeStoreId,
+            ApiToken
         }
     }
 }

@@ -149,5 +149,52 @@ namespace AppDomain.Models
         public static string[] ValidErrorMsgs = {"Corresponding Username to specified Username could not be found"};
         public const bool ShowTranslatedApiErrorsFromResources = true;
         public const bool ShowGenericApiErrorsFromResources = true;
+
+        public const int OfferType50 = 50;
+        public const int OfferType76 = 76;
+
+        /// <summary>
+        /// Where the store map starts when the device location is not known.
+        /// </summary>
+        public static class DefaultMapLocation
+        {
+            public const double Lat = 53.4129;
+            public const double Lng = -8.2439;
+            public const double DistanceInKm = 200;
+        }
+
+        /// <summary>
+        /// Sign-up fields by the RegistrationEnum number that their RegItem.ItemID holds.
+        /// </summary>
+        public enum MemberRegistrationFields
+        {
+            Title = RegistrationEnum.Title,
+            FirstName = RegistrationEnum.FirstName,
+            Surname = RegistrationEnum.Surname,
+            Email = RegistrationEnum.Email,
+            Password = RegistrationEnum.Password,
+            PasswordConfirm = RegistrationEnum.ConfirmPassword,
+            Quadator = RegistrationEnum.CardNumber,
+            Addr1 = RegistrationEnum.Addr1,
+            Addr2 = RegistrationEnum.Addr2,
+            Addr3 = RegistrationEnum.Town,
+            Addr4 = RegistrationEnum.PostCode,
+            County = RegistrationEnum.County,
+            MobileNumber = RegistrationEnum.MobileNo,
+            DateOfBirth = RegistrationEnum.DOB,
+            Gender = RegistrationEnum.Gender,
+            HomeStore = RegistrationEnum.HomeStore,
+            MobileCountry = RegistrationEnum.MobileCountry
+        }
+
+        /// <summary>
+        /// The IdentityTypeId sent to validate a member identity: email, card number or mobile.
+        /// </summary>
+        public enum AskUserIdentityFields
+        {
+            AskHoldUser = ValidIdentityEnum.IsEmailValid,
+            AskUserPersonalInfo = ValidIdentityEnum.IsPartnerCardValid,
+            AskUserMobileInfo = ValidIdentityEnum.IsMobileValid
+        }
     }
 }

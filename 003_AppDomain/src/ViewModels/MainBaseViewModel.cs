@@ -107,7 +107,7 @@ namespace AppDomain.ViewModels
 			}
 		}
 
-		public async Task CheckInternetAndGetMemberAsync(bool saveNameAndCardNumber, [CallerMemberName] string memberName = "")
+		public async Task CheckInternetAndGetMemberAsync(bool saveNameAndCardNumber = false, [CallerMemberName] string callback = "")
 		{
 			try
 			{

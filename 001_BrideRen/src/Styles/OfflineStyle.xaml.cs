@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace BrideRen.Styles
 {
-    [XamlFilePath("Styles\\OfflineStyle.xaml")]
     public partial class OfflineStyle : ResourceDictionary
     {
         /// <summary>
