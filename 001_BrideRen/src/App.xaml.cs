@@ -88,6 +88,22 @@ namespace BrideRen
             containerRegistry.RegisterForNavigation<Login>("Login");
             containerRegistry.RegisterForNavigation<ForgotPwd>("ForgotPwd");
             containerRegistry.RegisterForNavigation<Home>("Home");
+            containerRegistry.RegisterForNavigation<LoyaltyCard>("LoyaltyCard");
+            containerRegistry.RegisterForNavigation<Transactions>("Transactions");
+            containerRegistry.RegisterForNavigation<Messages>("Messages");
+            containerRegistry.RegisterForNavigation<BrideRen.Views.Message>("Message");
+            containerRegistry.RegisterForNavigation<Rewards>("Rewards");
+            containerRegistry.RegisterForNavigation<BrideRen.Views.Reward>("Reward");
+            containerRegistry.RegisterForNavigation<Competitions>("Competitions");
+            containerRegistry.RegisterForNavigation<BrideRen.Views.Competition>("Competition");
+            containerRegistry.RegisterForNavigation<Surveys>("Surveys");
+            containerRegistry.RegisterForNavigation<BrideRen.Views.Survey>("Survey");
+            containerRegistry.RegisterForNavigation<Offers>("Offers");
+            containerRegistry.RegisterForNavigation<BrideRen.Views.Offer>("Offer");
+            containerRegistry.RegisterForNavigation<OfferReserve>("OfferReserve");
+            containerRegistry.RegisterForNavigation<ContactUs>("ContactUs");
+            containerRegistry.RegisterForNavigation<WebViewPage>("WebViewPage");
+            containerRegistry.RegisterForNavigation<Offline>("Offline");
             containerRegistry.RegisterPopupNavigation();
         }
 
