@@ -445,7 +445,7 @@ namespace BrideRen.ViewModels
 
                 if (FilterCategoriesByPoints)
                 {
-                    SelectFilterCategoryItems(pointsFilter);
+                    SelectFilterCategoryItems(pointsFilter, pointsAbove);
                 }
             }
             catch (Exception e)
@@ -454,13 +454,14 @@ namespace BrideRen.ViewModels
             }
         }
 
-        void SelectFilterCategoryItems(int pointsFilter)
+        void SelectFilterCategoryItems(int pointsFilter, bool pointsAbove = false)
         {
             try
             {
-                // Categories are always limited by an upper bound, even when the points filter is
-                // a lower bound. "All" is inserted first so it stays at the top after Distinct.
-                var categoriesList = RewardsItems.Where(x => x.Points <= pointsFilter || pointsFilter == 0).Select(x => x.Category).Distinct().ToList();
+                // Categories are limited the same way as the rewards: by a lower bound for "N+"
+                // ranges, else by an upper bound. "All" is inserted first so it stays at the top
+                // after Distinct.
+                var categoriesList = RewardsItems.Where(x => (pointsAbove ? x.Points >= pointsFilter : x.Points <= pointsFilter) || pointsFilter == 0).Select(x => x.Category).Distinct().ToList();
                 categoriesList.Insert(0, CommonResources.PickerAllText);
 
                 CategoryFilterItems = new ObservableCollection<string>(categoriesList);

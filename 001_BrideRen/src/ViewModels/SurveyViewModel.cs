@@ -130,7 +130,7 @@ namespace BrideRen.ViewModels
                 IsBusy = true;
                 SetTitle(null);
                 SubmitSurveyText = Resources.SurveysResources.SubmitSurvey;
-                EmptyText = NoServer ? Resources.MessagesResources.NoServerText : Resources.MessagesResources.EmptyText;
+                EmptyText = NoServer ? Resources.SurveysResources.NoServerText : Resources.SurveysResources.EmptyText;
             }
             catch (Exception ex)
             {

@@ -148,6 +148,7 @@ namespace AppDomain.Helpers
                 Preferences.Remove("Surname");
                 Preferences.Remove("PointsBalance");
                 Preferences.Remove("SpendBalance");
+                Preferences.Remove("HomeStore");
             }
             catch (Exception ex)
             {
