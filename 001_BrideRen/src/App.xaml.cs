@@ -88,6 +88,7 @@ namespace BrideRen
             containerRegistry.RegisterForNavigation<Login>("Login");
             containerRegistry.RegisterForNavigation<ForgotPwd>("ForgotPwd");
             containerRegistry.RegisterForNavigation<Home>("Home");
+            containerRegistry.RegisterForNavigation<FindStore>("FindStore");
             containerRegistry.RegisterForNavigation<LoyaltyCard>("LoyaltyCard");
             containerRegistry.RegisterForNavigation<Transactions>("Transactions");
             containerRegistry.RegisterForNavigation<Messages>("Messages");

@@ -515,7 +515,7 @@ namespace BrideRen.ViewModels
                     AllPartnerStores = new ObservableCollection<Store>(orderedStores);
 
                     App.DbService.SaveStores(orderedStores);
-                    var appSettings = App.DbService.GetAppSettings();
+                    var appSettings = App.DbService.GetAppSettings() ?? new AppSettings();
                     appSettings.LastStoresListUpdate = DateTime.Now;
                     App.DbService.SaveAppSettings(appSettings);
                 }
