@@ -86,6 +86,7 @@ namespace BrideRen
             containerRegistry.RegisterForNavigation<NavigationPage>("Navigation");
             containerRegistry.RegisterForNavigation<BrideRen.Views.Intro>("Intro");
             containerRegistry.RegisterForNavigation<Login>("Login");
+            containerRegistry.RegisterForNavigation<SignUp>("SignUp");
             containerRegistry.RegisterForNavigation<ForgotPwd>("ForgotPwd");
             containerRegistry.RegisterForNavigation<Home>("Home");
             containerRegistry.RegisterForNavigation<LoyaltyCard>("LoyaltyCard");
