@@ -1,5 +1,4 @@
 using AppDomain.Controls;
-using AppDomain.Validation;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
