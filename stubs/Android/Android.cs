@@ -46,7 +46,7 @@ namespace Android.OS
     public static class Process
     {
         /// <summary>Set once the app killed its own process; the host process goes on.</summary>
-        public static bool Killed { get; private set; }
+        public static bool Killed { get; internal set; }
 
         public static int MyPid() => Environment.ProcessId;
 
@@ -220,6 +220,7 @@ namespace Android.App
             Directory.CreateDirectory(dataDirectory);
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", dataDirectory);
             UiThread.Start();
+            Process.Killed = false;
             return _current = new Application(dataDirectory, assetsDirectory);
         }
 
