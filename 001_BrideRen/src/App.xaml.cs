@@ -101,6 +101,8 @@ namespace BrideRen
             containerRegistry.RegisterForNavigation<Offers>("Offers");
             containerRegistry.RegisterForNavigation<BrideRen.Views.Offer>("Offer");
             containerRegistry.RegisterForNavigation<OfferReserve>("OfferReserve");
+            containerRegistry.RegisterForNavigation<OffersReserve>("OffersReserve");
+            containerRegistry.RegisterForNavigation<OfferReservePopup>("OfferReservePopup");
             containerRegistry.RegisterForNavigation<ContactUs>("ContactUs");
             containerRegistry.RegisterForNavigation<WebViewPage>("WebViewPage");
             containerRegistry.RegisterForNavigation<Offline>("Offline");
