@@ -104,6 +104,7 @@ namespace BrideRen
             containerRegistry.RegisterForNavigation<ContactUs>("ContactUs");
             containerRegistry.RegisterForNavigation<WebViewPage>("WebViewPage");
             containerRegistry.RegisterForNavigation<Offline>("Offline");
+            containerRegistry.RegisterForNavigation<Profile>("Profile");
             containerRegistry.RegisterPopupNavigation();
         }
 

@@ -88,16 +88,15 @@ namespace AppDomain.Models
         /// </summary>
         public MemberInfo(MemberInfoApi member)
         {
-            // If the text is null or does not parse, dob is DateTime.MinValue, so DateOfBirth ends
-            // up holding that value and never null.
-            DateTime.TryParse(member.DateOfBirth, out var dob);
+            // If the text is null or does not parse, DateOfBirth stays null.
+            var hasDob = DateTime.TryParse(member.DateOfBirth, out var dob);
             FirstName = member.FirstName;
             LastName = member.LastName;
             HouseName = member.HouseName;
             EmailOptIn = member.EmailOptIn;
             Gender = member.Gender;
             Title = member.Title;
-            DateOfBirth = dob;
+            DateOfBirth = hasDob ? dob : (DateTime?)null;
             Addr1 = member.AddressLine1;
             Addr2 = member.AddressLine2;
             // Town and post code land in the generic Addr3 and Addr4 slots, the same slots the
@@ -122,14 +121,14 @@ namespace AppDomain.Models
         /// </summary>
         public MemberInfo(MemberInfoApiV9998 member)
         {
-            // As above, an unparsable date becomes DateTime.MinValue rather than null.
-            DateTime.TryParse(member.DateOfBirth, out var dob);
+            // As above, an unparsable date leaves DateOfBirth null.
+            var hasDob = DateTime.TryParse(member.DateOfBirth, out var dob);
             FirstName = member.FirstName;
             LastName = member.LastName;
             EmailOptIn = member.EmailOptIn;
             Gender = member.Gender;
             Title = member.Title;
-            DateOfBirth = dob;
+            DateOfBirth = hasDob ? dob : (DateTime?)null;
             Addr1 = member.AddressLine1;
             Addr2 = member.AddressLine2;
             Addr3 = member.City;
