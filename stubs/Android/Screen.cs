@@ -150,6 +150,10 @@ namespace Xamarin.Forms.Platform.Android
 
         static void OnPageChanged(object sender, PropertyChangedEventArgs e)
         {
+            // A new main page starts a new navigation model: the modal pages over the old one are gone.
+            if (sender is Application && e.PropertyName == "MainPage")
+                while (Application.MainPage?.Navigation.ModalStack.Count > 0)
+                    Application.MainPage.Navigation.PopModalAsync(false);
             if (e.PropertyName == "MainPage" || e.PropertyName == "CurrentPage" || e.PropertyName == "Detail"
                 || e.PropertyName == "Master" || e.PropertyName == "Flyout" || e.PropertyName == "IsPresented")
                 Render();
