@@ -255,6 +255,26 @@ namespace Xamarin.Forms.Platform.Android
             else if (_focused == element) _focused = null;
             SetFocused(element, args.Focus);
             args.Result = true;
+            if (args.Focus && (element is Picker || element is DatePicker)) OpenChooser(element);
+        }
+
+        /// <summary>A focused picker opens its dialog, as on the device: its choices (a date picker: a date to type), then Cancel.</summary>
+        static void OpenChooser(VisualElement element)
+        {
+            var page = element.Parent;
+            while (page != null && !(page is Page)) page = page.Parent;
+            if (element is Picker picker)
+                Raise(new Dialog((Page)page, picker.Title, null, picker.Items.Concat(new[] { "Cancel" }).ToArray(), (button, _) =>
+                {
+                    if (button != "Cancel") picker.SelectedIndex = picker.Items.IndexOf(button);
+                    picker.Unfocus();
+                }));
+            else if (element is DatePicker datePicker)
+                Raise(new Dialog((Page)page, null, datePicker.Date.ToString(datePicker.Format), new[] { "Cancel", "OK" }, (button, text) =>
+                {
+                    if (button == "OK" && text != null) datePicker.Date = DateTime.Parse(text);
+                    datePicker.Unfocus();
+                }));
         }
 
         static void SetFocused(VisualElement element, bool focused)

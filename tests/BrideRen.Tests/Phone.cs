@@ -19,6 +19,15 @@ namespace BrideRen.Tests
 
         protected LoyaltyApi.Member Held => Phone.Server.State.FindByEmail(Email);
 
+        /// <summary>Logs the seeded member in from the intro screen, as a user does; the app then shows Home.</summary>
+        protected void LogIn()
+        {
+            Phone.Tap("Log in");
+            Phone.Type("Email", Email);
+            Phone.Type("Password", Password);
+            Phone.Tap("Log in");
+        }
+
         public void Dispose()
         {
             Phone.DisposeAsync().AsTask().GetAwaiter().GetResult();

@@ -24,14 +24,12 @@ namespace BrideRen.Tests
         [Fact]
         public void AMemberLogsInAndReachesHomeWithTheirPoints()
         {
-            Phone.Tap("Log in");
-            Phone.Type("Email", Email);
-            Phone.Type("Password", Password);
-            Phone.Tap("Log in");
+            LogIn();
 
             var home = Assert.IsType<HomeViewModel>(Assert.IsType<Home>(Phone.Page).BindingContext);
             Assert.Equal(Held.Points, home.TheMember.PointsBalance);
             Assert.Equal(Held.FirstName, Xamarin.Essentials.Preferences.Get("Forename", ""));
+
         }
     }
 }
