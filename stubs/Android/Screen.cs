@@ -62,6 +62,7 @@ namespace Xamarin.Forms.Platform.Android
         static readonly ConditionalWeakTable<Element, object> Shown = new ConditionalWeakTable<Element, object>();
         static readonly ConditionalWeakTable<Element, IVisualElementRenderer> Renderers = new ConditionalWeakTable<Element, IVisualElementRenderer>();
         internal static readonly List<Dialog> Open = new List<Dialog>();
+        static readonly List<Page> OnScreen = new List<Page>();
         static VisualElement _focused;
         static bool _rendering, _again;
 
@@ -199,6 +200,29 @@ namespace Xamarin.Forms.Platform.Android
             {
                 _rendering = false;
             }
+            UpdateAppearing();
+        }
+
+        /// <summary>
+        /// The pages on screen get Appearing, those that left it Disappearing, as page renderers do when they are
+        /// attached to and detached from the window: the top page and, through its containers, their current page.
+        /// </summary>
+        static void UpdateAppearing()
+        {
+            var now = new List<Page>();
+            for (var page = TopPage; page != null && !now.Contains(page);)
+            {
+                now.Add(page);
+                page = page is MasterDetailPage masterDetail ? masterDetail.Detail
+                    : page is FlyoutPage flyout ? flyout.Detail
+                    : (page as IPageContainer<Page>)?.CurrentPage;
+            }
+            var gone = OnScreen.Except(now).Reverse().ToList();
+            var shown = now.Except(OnScreen).ToList();
+            OnScreen.Clear();
+            OnScreen.AddRange(now);
+            foreach (var page in gone) page.SendDisappearing();
+            foreach (var page in shown) page.SendAppearing();
         }
 
         static void Walk(Element element)
