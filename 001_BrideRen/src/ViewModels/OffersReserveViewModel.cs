@@ -443,14 +443,17 @@ namespace BrideRen.ViewModels
             try
             {
                 StoreFilterText = store.StoreDisplayName;
+                var shownStoreId = SelectedStoreId == 0 ? HomeStoreId : SelectedStoreId;
                 SelectedStoreId = store.StoreId;
-                // Choosing the home station does not reload, because its offers are the ones
-                // loaded on first navigation.
-                if (HomeStoreId != store.StoreId)
+                // Choosing the station already shown does not reload; on first navigation that
+                // is the home station, whose offers were just loaded.
+                if (shownStoreId != store.StoreId)
                 {
                     using (UserDialogs.Instance.Loading(CommonResources.LoadingText))
                     {
                         await LoadOffersByStoreAsync(store.StoreId);
+                        // Keeps the status shown applied to the new station's list.
+                        OnFilterByStatusCommandExecuted(StatusFilterText);
                     }
                 }
             }
