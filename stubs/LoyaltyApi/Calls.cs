@@ -277,7 +277,7 @@ namespace LoyaltyApi
                     Charge(m, plays * competition.PointsEarn - cost, "Competition: " + competition.CompetitionName);
                     m.CompetitionEntries.AddRange(Enumerable.Repeat(id, plays));
                     return Reply.Done(!skill ? "You have been entered into the draw."
-                        : entry.AnswerId == competition.CorrectAnswerId ? "Correct! You have been entered into the draw."
+                        : entry.AnswerId == competition.CorrectAnswerId ? "Congratulations! You have been entered into the draw."
                         : "Sorry, that answer is not correct.");
                 });
             });

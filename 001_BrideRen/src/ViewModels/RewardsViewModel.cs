@@ -292,6 +292,8 @@ namespace BrideRen.ViewModels
 
                 Picker1Text = RewardsResources.Picker1;
                 Picker2Text = RewardsResources.Picker2;
+                RaisePropertyChanged(nameof(Picker1Text));
+                RaisePropertyChanged(nameof(Picker2Text));
                 // The resource holds a literal backslash-n surrounded by spaces as a line-break
                 // marker; it is swapped for a real newline before upper-casing.
                 Picker1Button = RewardsResources.Picker1Text.Replace(" \\n ", System.Environment.NewLine).ToUpper();
