@@ -128,6 +128,8 @@ namespace Xamarin.Forms.Platform.Android
                     Application.ModalPopped -= OnModalPopped;
                 }
                 Application = application;
+                lock (Open) Open.Clear();
+                OnScreen.Clear();
                 application.PropertyChanged += OnPageChanged;
                 application.DescendantAdded += OnDescendantAdded;
                 application.ModalPushed += OnModalPushed;

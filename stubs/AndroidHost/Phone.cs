@@ -235,7 +235,7 @@ namespace AndroidHost
                         items.Add(new Item { Element = toolbarItem, Kind = "toolbar", Text = toolbarItem.Text, Tap = ((IMenuItemController)toolbarItem).Activate });
                     break;
                 case Label label:
-                    var shown = (Screen.RendererOf(label)?.View as Android.Widget.TextView)?.Text
+                    var shown = (Screen.RendererOf(label) as LabelRenderer)?.Control?.Text
                         ?? label.Text ?? string.Concat(label.FormattedText?.Spans.Select(s => s.Text) ?? new string[0]);
                     if (!string.IsNullOrWhiteSpace(shown))
                         items.Add(new Item { Element = label, Kind = "tap", Text = shown.Trim(), Tap = tap });

@@ -179,7 +179,7 @@ namespace BrideRen.ViewModels
                                 }
 
                                 // Set only when a competition was loaded; statuses other than
-                                // Running and ComingSoon leave the button text and CanPlay
+                                // Active and Future leave the button text and CanPlay
                                 // unchanged.
                                 IsEmpty = false;
                             }

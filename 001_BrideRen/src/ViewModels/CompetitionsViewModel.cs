@@ -119,7 +119,7 @@ namespace BrideRen.ViewModels
 
                     if (competitions != null && competitions.Count > 0)
                     {
-                        // Redeemed competitions are dropped; if every one was redeemed the list is
+                        // Closed competitions are dropped; if every one was closed the list is
                         // empty and IsEmpty becomes true.
                         var competitionsFiltered = competitions.Where(o => o.Status != CompetitionStatusEnum.Closed).ToList();
 
