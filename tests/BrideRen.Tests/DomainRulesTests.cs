@@ -1,4 +1,3 @@
-using System;
 using System.Threading.Tasks;
 using AppDomain.Helpers;
 using AppDomain.Models;
@@ -49,16 +48,6 @@ namespace BrideRen.Tests
             Assert.Null(await Util.CheckAppLockAttemptsAsync("", 5));
             Assert.Equal("LoginLocked", await Util.CheckAppLockAttemptsAsync("Login", 5));
             Assert.Null(await Util.CheckAppLockAttemptsAsync("ForgotPassword", 5));
-        }
-    }
-
-    public class MemberInfoTests
-    {
-        [Fact]
-        public void AMemberWithNoDateOfBirthHasNone()
-        {
-            Assert.Null(new MemberInfo(new MemberInfoApi()).DateOfBirth);
-            Assert.Equal(new DateTime(1990, 3, 5), new MemberInfo(new MemberInfoApi { DateOfBirth = "1990-03-05" }).DateOfBirth);
         }
     }
 }

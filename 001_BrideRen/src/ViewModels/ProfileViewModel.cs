@@ -623,7 +623,7 @@ namespace BrideRen.ViewModels
         }
         /// <summary>
         /// Empty or missing values from the server are skipped, leaving the field at its current
-        /// value rather than overwriting it with null.
+        /// value rather than overwriting it with null; a missing date of birth clears the date.
         /// </summary>
         private void SetMemberInfo()
         {
@@ -635,6 +635,10 @@ namespace BrideRen.ViewModels
                 if (Memberinfo.DateOfBirth.HasValue)
                 {
                     SelectedDateOfBirth = Memberinfo.DateOfBirth.Value;
+                }
+                else
+                {
+                    CleanDateOfBirthPickerCommandExecuted();
                 }
 
                 if (Memberinfo.Title.HasValue)
@@ -1090,6 +1094,7 @@ namespace BrideRen.ViewModels
                         {
                             Util.ShowToast(AppDomain.Resources.OfflineResources.NoServerMessage, true, 3000, false);
                         }
+                        IsBusy = false;
                         return;
                     }
                     if (response.Success)
