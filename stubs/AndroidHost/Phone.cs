@@ -67,6 +67,8 @@ namespace AndroidHost
             AppDomain.Models.AppConfig.BasicKey1 = server.BasicKey.Substring(0, server.BasicKey.Length / 2);
             AppDomain.Models.AppConfig.BasicKey2 = server.BasicKey.Substring(server.BasicKey.Length / 2);
             AppDomain.Models.AppConfig.StoreId = Convert.ToBase64String(Encoding.UTF8.GetBytes(server.StoreId.ToString()));
+            // A token a server issued before (to this process, in an earlier test) means nothing to this one.
+            AppDomain.Models.Constants.AccessToken = "";
         }
 
         /// <summary>Starts the app from its launcher icon (again, after it was closed).</summary>
@@ -237,8 +239,9 @@ namespace AndroidHost
                 case Label label:
                     var shown = (Screen.RendererOf(label)?.View as Android.Widget.TextView)?.Text
                         ?? label.Text ?? string.Concat(label.FormattedText?.Spans.Select(s => s.Text) ?? new string[0]);
-                    if (!string.IsNullOrWhiteSpace(shown))
-                        items.Add(new Item { Element = label, Kind = "tap", Text = shown.Trim(), Tap = tap });
+                    // An empty label in a tappable box (a picker field with nothing chosen yet) is still there to tap.
+                    if (!string.IsNullOrWhiteSpace(shown) || tap != null)
+                        items.Add(new Item { Element = label, Kind = "tap", Text = shown?.Trim() ?? "", Tap = tap });
                     return;
                 case InputView input:
                     var placeholder = (input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder;
