@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -242,7 +243,7 @@ namespace BrideRen.Styles
                 var form = new Grid { Padding = new Thickness(10d) };
                 form.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(0.30, GridUnitType.Star) });
                 form.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(0.70, GridUnitType.Star) });
-                for (int i = 0; i < 9; i++)
+                for (int i = 0; i < 10; i++)
                 {
                     form.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
                 }
@@ -280,13 +281,27 @@ namespace BrideRen.Styles
                 form.Children.Add(hn.CreateEntryFrame(6, confirmPasswordEntry, "Parent.BindingContext.ConfirmPassword", cardNumberEntry));
                 confirmPasswordEntry.IsPassword = true;
 
-                form.Children.Add(hn.CreateLabel(7, 0, "DataLabelLeftStyle", SignUpResources.CardNumber));
-                form.Children.Add(hn.CreateEntryFrame(7, cardNumberEntry, "Parent.BindingContext.CardNumber", null));
+                // Publishes whether the confirmation matches the password to
+                // Constants.RegisterConfirmPasswordValid, which the page checks before leaving this
+                // step, and shows the mismatch under the confirmation.
+                var comparePasswordLabel = hn.CreateLabel(7, 1, "BaseValidateStyle", SignUpResources.ValidateComparePassword);
+                EventHandler<TextChangedEventArgs> comparePasswords = (sender, e) =>
+                {
+                    AppDomain.Models.Constants.RegisterConfirmPasswordValid = string.IsNullOrEmpty(confirmPasswordEntry.Text) || confirmPasswordEntry.Text == passwordEntry.Text;
+                    comparePasswordLabel.IsVisible = !AppDomain.Models.Constants.RegisterConfirmPasswordValid;
+                };
+                passwordEntry.TextChanged += comparePasswords;
+                confirmPasswordEntry.TextChanged += comparePasswords;
+                comparePasswords(null, null);
+                form.Children.Add(comparePasswordLabel);
+
+                form.Children.Add(hn.CreateLabel(8, 0, "DataLabelLeftStyle", SignUpResources.CardNumber));
+                form.Children.Add(hn.CreateEntryFrame(8, cardNumberEntry, "Parent.BindingContext.CardNumber", null));
                 cardNumberEntry.Keyboard = Keyboard.Numeric;
                 cardNumberEntry.SetValue(BaseEntry.ReturnTypeProperty, EntryReturnType.Done);
 
                 // Set by ValidateIdentity when the server refuses the card number.
-                var invalidCardNoLabel = hn.CreateLabel(8, 1, "BaseValidateStyle", null);
+                var invalidCardNoLabel = hn.CreateLabel(9, 1, "BaseValidateStyle", null);
                 invalidCardNoLabel.SetBinding(VisualElement.IsVisibleProperty, new TemplateBinding("Parent.BindingContext.InvalidCardNo"));
                 invalidCardNoLabel.SetBinding(Label.TextProperty, new TemplateBinding("Parent.BindingContext.InvalidCardNoText"));
                 form.Children.Add(invalidCardNoLabel);

@@ -1205,6 +1205,11 @@ namespace BrideRen.ViewModels
             {
                 HandleError(ex, true);
             }
+            finally
+            {
+                // A failed registration shows the form again, so the user can retry.
+                IsBusy = false;
+            }
         }
 
         /// <summary>

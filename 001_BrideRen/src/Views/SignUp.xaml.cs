@@ -75,19 +75,26 @@ namespace BrideRen.Views
                 {
                     ShowPicker("goback");
                 });
-
-                // The date-of-birth values are cleared so the DateOfBirth required check fails
-                // until the user actually picks a date.
-                SignUpViewModel vm = (SignUpViewModel)BindingContext;
-                if (vm != null)
-                {
-                    vm.DateOfBirth = "";
-                    vm.DOB = "";
-                }
             }
             catch (Exception ex)
             {
                 Log.HandleError(ex);
+            }
+        }
+
+        // The view model is attached after the constructor has run (as Prism's autowiring does),
+        // so the date of birth is cleared here rather than in the constructor.
+        protected override void OnBindingContextChanged()
+        {
+            base.OnBindingContextChanged();
+
+            // The date-of-birth values are cleared so the DateOfBirth required check fails
+            // until the user actually picks a date.
+            SignUpViewModel vm = (SignUpViewModel)BindingContext;
+            if (vm != null)
+            {
+                vm.DateOfBirth = "";
+                vm.DOB = "";
             }
         }
         protected override bool OnBackButtonPressed()

@@ -1,0 +1,93 @@
+using System.Linq;
+using System.Threading.Tasks;
+using BrideRen.Views;
+using Xunit;
+
+namespace BrideRen.Tests
+{
+    public class SignUpTests : OnPhone
+    {
+        const string NewEmail = "cara.nolan@example.com";
+
+        /// <summary>Opens the form from the intro, fills its first page and taps Next.</summary>
+        void FillYourDetails(string email, string password, string confirmation)
+        {
+            Phone.Tap("Sign up");
+            Fill("First name", "Cara");
+            Fill("Surname", "Nolan");
+            Fill("Email", email);
+            Fill("Password", password);
+            Fill("Confirm password", confirmation);
+            Phone.Tap("Next");
+        }
+
+        /// <summary>The form's entries have no placeholder: each is the field after its label.</summary>
+        void Fill(string label, string text)
+        {
+            var items = Phone.Items.ToList();
+            Phone.Type(items.Skip(items.FindIndex(i => i.Text == label)).First(i => i.Kind == "field"), text);
+        }
+
+        string Step => Phone.Items.First(i => i.Text.StartsWith("Step ")).Text;
+
+        [Fact]
+        public void ANewMemberSignsUpAgreesToTheTermsAndReachesHome()
+        {
+            FillYourDetails(NewEmail, "Secret123A", "Secret123A");
+            Phone.Tap("Next");
+            Phone.Tap("Terms and Conditions");
+            Phone.Tap("Icon_Unchecked");
+            Phone.Tap("Register");
+            Phone.Answer("OK");
+
+            Assert.IsType<Home>(Phone.Page);
+            Assert.Contains("https://www.example.com/terms", Phone.Opened);
+            var member = Phone.Server.State.FindByEmail(NewEmail);
+            Assert.Equal(("Cara", "Nolan", "Secret123A"), (member.FirstName, member.LastName, member.Password));
+            Assert.Null(member.DateOfBirth);
+        }
+
+        [Fact]
+        public void AnEmailAlreadyRegisteredIsRefusedWithTheApisMessage()
+        {
+            FillYourDetails(Email, "Secret123A", "Secret123A");
+
+            Assert.Equal("Step 1 of 3", Step);
+            Assert.Contains(Phone.Items, i => i.Text == "This email address is already registered");
+        }
+
+        [Fact]
+        public void APasswordThatBreaksTheRegisterRuleOrIsNotConfirmedKeepsTheFormOnItsFirstPage()
+        {
+            FillYourDetails(NewEmail, "secret123", "secret123");
+            Assert.Equal("Step 1 of 3", Step);
+
+            Fill("Password", "Secret123A");
+            Phone.Tap("Next");
+            Assert.Equal("Step 1 of 3", Step);
+            Assert.Contains(Phone.Items, i => i.Text == "Passwords do not match");
+        }
+
+        [Fact]
+        public async Task ARegistrationTheServerDoesNotAnswerLeavesTheFormToTryAgain()
+        {
+            FillYourDetails(NewEmail, "Secret123A", "Secret123A");
+            Phone.Tap("Next");
+            Phone.Tap("Icon_Unchecked");
+            await Phone.Server.DisposeAsync();
+            Phone.Tap("Register");
+
+            Assert.Contains(Phone.Items, i => i.Text == "Register");
+        }
+
+        [Fact]
+        public void BackAsksToConfirmAndReturnsToTheIntro()
+        {
+            Phone.Tap("Sign up");
+            Phone.Tap("Icon_Arrow_White");
+            Phone.Answer("Yes");
+
+            Assert.IsType<Intro>(Phone.Page);
+        }
+    }
+}
