@@ -59,15 +59,15 @@ namespace BrideRen.Tests
             Phone.Tap("Rewards");
             var rewards = Assert.IsType<RewardsViewModel>(Phone.Page.BindingContext);
 
-            Phone.Tap("FILTER BY" + Environment.NewLine + "CATEGORY");
+            Phone.Tap("FILTER BY CATEGORY");
             Phone.Answer("Food & Drink");
             Assert.Equal(new[] { "Free Coffee", "Weekend Hamper" }, rewards.RewardsFiltered.Select(r => r.Name));
 
-            Phone.Tap("FILTER BY" + Environment.NewLine + "POINTS");
+            Phone.Tap("FILTER BY POINTS");
             Phone.Answer("1000+");
             Assert.Equal(new[] { "Weekend Hamper" }, rewards.RewardsFiltered.Select(r => r.Name));
 
-            Phone.Tap("FILTER BY" + Environment.NewLine + "CATEGORY");
+            Phone.Tap("FILTER BY CATEGORY");
             Assert.Equal(new[] { "All", "Food & Drink", "Cancel" }, Phone.Dialog.Buttons);
             Phone.Answer("Cancel");
         }
