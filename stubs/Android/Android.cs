@@ -220,6 +220,7 @@ namespace Android.App
             Directory.CreateDirectory(dataDirectory);
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", dataDirectory);
             UiThread.Start();
+            Xamarin.Forms.Platform.Android.Screen.Reset();
             Process.Killed = false;
             return _current = new Application(dataDirectory, assetsDirectory);
         }

@@ -115,6 +115,14 @@ namespace Xamarin.Forms.Platform.Android
         public static IVisualElementRenderer RendererOf(Element element)
             => Renderers.TryGetValue(element, out var renderer) ? renderer : null;
 
+        /// <summary>A new app process: nothing of the last one is on screen.</summary>
+        internal static void Reset()
+        {
+            lock (Open) Open.Clear();
+            OnScreen.Clear();
+            UiThread.ForgetAsyncWork();
+        }
+
         internal static void Load(FormsAppCompatActivity activity, Application application)
         {
             Activity = activity;
@@ -128,8 +136,6 @@ namespace Xamarin.Forms.Platform.Android
                     Application.ModalPopped -= OnModalPopped;
                 }
                 Application = application;
-                lock (Open) Open.Clear();
-                OnScreen.Clear();
                 application.PropertyChanged += OnPageChanged;
                 application.DescendantAdded += OnDescendantAdded;
                 application.ModalPushed += OnModalPushed;

@@ -14,7 +14,7 @@ namespace Android.App
         static readonly Queue<Action> Work = new Queue<Action>();
         static Thread _thread;
         static bool _running;
-        static int _asyncWork;
+        static int _asyncWork, _generation;
 
         /// <summary>What the app threw on the UI thread and nobody caught (on a phone: the app crashes).</summary>
         public static readonly List<Exception> Crashes = new List<Exception>();
@@ -92,6 +92,21 @@ namespace Android.App
             return true;
         }
 
+        /// <summary>
+        /// A new app process: the async work of the last one (say, waiting on a dialog that is gone) is no longer
+        /// waited for, and its context stops counting.
+        /// </summary>
+        internal static void ForgetAsyncWork()
+        {
+            lock (Gate)
+            {
+                _generation++;
+                _asyncWork = 0;
+                Monitor.PulseAll(Gate);
+            }
+            Post(() => SynchronizationContext.SetSynchronizationContext(new UiContext()));
+        }
+
         static void Loop()
         {
             SynchronizationContext.SetSynchronizationContext(new UiContext());
@@ -123,20 +138,22 @@ namespace Android.App
 
         sealed class UiContext : SynchronizationContext
         {
+            readonly int _generation = UiThread._generation;
+
             public override void Post(SendOrPostCallback d, object state) => UiThread.Post(() => d(state));
             public override void Send(SendOrPostCallback d, object state) => Invoke(() => d(state));
             public override SynchronizationContext CreateCopy() => this;
 
             public override void OperationStarted()
             {
-                lock (Gate) _asyncWork++;
+                lock (Gate) if (_generation == UiThread._generation) _asyncWork++;
             }
 
             public override void OperationCompleted()
             {
                 lock (Gate)
                 {
-                    _asyncWork--;
+                    if (_generation == UiThread._generation) _asyncWork--;
                     Monitor.PulseAll(Gate);
                 }
             }
