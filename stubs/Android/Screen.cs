@@ -235,6 +235,8 @@ namespace Xamarin.Forms.Platform.Android
             element.IsPlatformEnabled = true;
             element.FocusChangeRequested += OnFocusChangeRequested;
             if (element is Page page) page.PropertyChanged += OnPageChanged;
+            // As the drawer of a phone's menu page does: the back key closes the open menu first.
+            if (element is MasterDetailPage menu) menu.BackButtonPressed += (s, e) => { if (menu.IsPresented) { menu.IsPresented = false; e.Handled = true; } };
             if (element is ListView list)
                 ((INotifyCollectionChanged)((ITemplatedItemsView<Cell>)list).TemplatedItems).CollectionChanged += (s, e) => Render(list);
 

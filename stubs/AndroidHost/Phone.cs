@@ -67,6 +67,8 @@ namespace AndroidHost
             AppDomain.Models.AppConfig.BasicKey1 = server.BasicKey.Substring(0, server.BasicKey.Length / 2);
             AppDomain.Models.AppConfig.BasicKey2 = server.BasicKey.Substring(server.BasicKey.Length / 2);
             AppDomain.Models.AppConfig.StoreId = Convert.ToBase64String(Encoding.UTF8.GetBytes(server.StoreId.ToString()));
+            // A token from another server (an earlier run in this process) is no good on this one.
+            AppDomain.Models.Constants.AccessToken = "";
         }
 
         /// <summary>Starts the app from its launcher icon (again, after it was closed).</summary>

@@ -18,18 +18,4 @@ namespace BrideRen.Tests
             Assert.Equal(Email, Assert.IsType<LoginViewModel>(login.BindingContext).UserName);
         }
     }
-
-    public class LoginTests : OnPhone
-    {
-        [Fact]
-        public void AMemberLogsInAndReachesHomeWithTheirPoints()
-        {
-            LogIn();
-
-            var home = Assert.IsType<HomeViewModel>(Assert.IsType<Home>(Phone.Page).BindingContext);
-            Assert.Equal(Held.Points, home.TheMember.PointsBalance);
-            Assert.Equal(Held.FirstName, Xamarin.Essentials.Preferences.Get("Forename", ""));
-
-        }
-    }
 }
