@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
 using Acr.UserDialogs;
@@ -50,7 +51,6 @@ namespace AndroidHost
         public static async Task<Phone> StartAsync(string dataDirectory = null)
         {
             var server = await LoyaltyServer.StartAsync();
-            PointAppAt(server);
             Connectivity.SetNetworkAccess(NetworkAccess.Internet);
             var phone = new Phone(server, dataDirectory);
             phone.Launch();
@@ -71,15 +71,37 @@ namespace AndroidHost
             AppDomain.Models.Constants.AccessToken = "";
         }
 
-        /// <summary>Starts the app from its launcher icon (again, after it was closed).</summary>
+        /// <summary>Starts the app from its launcher icon (again, after it was closed), in a new process.</summary>
         public void Launch()
         {
             var before = Screen.Activity;
+            StartProcess();
+            PointAppAt(Server);
             Application.Start(DataDirectory);
             Application.Context.StartActivity(new Intent(Application.Context, typeof(SplashActivity)));
             if (!UiThread.WaitUntil(() => Screen.Activity != before && Screen.Page != null, Timeout))
                 throw new InvalidOperationException("The app did not start.");
             WaitIdle();
+        }
+
+        static Dictionary<FieldInfo, object> _newProcess;
+
+        /// <summary>
+        /// The app's static state as a new process has it: taken at the first start, put back at each later one
+        /// (this host runs every start of the app in its own process).
+        /// </summary>
+        static void StartProcess()
+        {
+            var fields = new[] { typeof(BrideRen.App), typeof(AppDomain.Models.Constants), typeof(SplashActivity) }
+                .SelectMany(type => type.Assembly.GetTypes())
+                .Where(type => !type.ContainsGenericParameters)
+                .SelectMany(type => type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(field => !field.IsLiteral && !field.IsInitOnly);
+            if (_newProcess == null)
+                _newProcess = fields.ToDictionary(field => field, field => field.GetValue(null));
+            else
+                foreach (var field in _newProcess)
+                    field.Key.SetValue(null, field.Value);
         }
 
         public void WaitIdle()

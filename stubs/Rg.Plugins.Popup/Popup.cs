@@ -31,24 +31,17 @@ namespace Rg.Plugins.Popup.Services
 
         class ModalPopupNavigation : IPopupNavigation
         {
-            readonly List<PopupPage> _stack = new List<PopupPage>();
-
-            public IReadOnlyList<PopupPage> PopupStack => _stack;
-
             static INavigation Navigation => Application.Current.MainPage.Navigation;
 
-            public async Task PushAsync(PopupPage page, bool animate = true)
-            {
-                _stack.Add(page);
-                await Navigation.PushModalAsync(page, false);
-            }
+            public IReadOnlyList<PopupPage> PopupStack => Navigation.ModalStack.OfType<PopupPage>().ToList();
+
+            public Task PushAsync(PopupPage page, bool animate = true) => Navigation.PushModalAsync(page, false);
 
             public async Task PopAsync(bool animate = true)
             {
-                var page = _stack.LastOrDefault() ?? throw new InvalidOperationException("No popup is shown.");
-                _stack.Remove(page);
-                if (Navigation.ModalStack.LastOrDefault() == page)
-                    await Navigation.PopModalAsync(false);
+                if (!(Navigation.ModalStack.LastOrDefault() is PopupPage))
+                    throw new InvalidOperationException("No popup is shown.");
+                await Navigation.PopModalAsync(false);
             }
         }
     }
