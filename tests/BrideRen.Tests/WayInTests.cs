@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using AppDomain.Helpers;
 using BrideRen.ViewModels;
 using BrideRen.Views;
@@ -106,12 +105,6 @@ namespace BrideRen.Tests
         [Fact]
         public void TheMenuShowsTheUnreadBadgeOpensItsPagesAndItsLinks()
         {
-            // A new device starts a new process; this host keeps the menu's static message count from earlier tests.
-            foreach (var name in new[] { "IsMessagesLoaded", "IsMessagesBadgeHidden", "MessagesTotal" })
-            {
-                var property = typeof(MainViewModel).GetProperty(name, BindingFlags.NonPublic | BindingFlags.Static);
-                property.SetValue(null, property.PropertyType == typeof(int) ? (object)0 : false);
-            }
             LogIn();
             var unread = Held.Messages.Count.ToString();
 
