@@ -26,165 +26,24 @@ namespace BrideRen.Styles
         }
 
         /// <summary>
-        /// There is no SignUpStyle.xaml: the page style, the three wizard pages, the navigation
-        /// styles and the form styles their builders look up are added here in code.
+        /// There is no SignUpStyle.xaml: the page style and the three wizard pages are added here in
+        /// code; the navigation and form styles their builders look up are the same ones
+        /// ProfileStyle holds.
         /// </summary>
         private void InitializeComponent()
         {
+            MergedDictionaries.Add(new ProfileStyle());
+
             Add("SignUpPageStyle", new Style(typeof(ContentPage)));
 
             Add("Page1Template", new ControlTemplate(new Page1Template().LoadDataTemplate));
             Add("Page2Template", new ControlTemplate(new hn { resources = this }.LoadDataTemplate));
             Add("Page3Template", new ControlTemplate(new Page3Template(this).LoadDataTemplate));
 
-            var imageCheckbox = new Style(typeof(Image));
-            imageCheckbox.Setters.Add(new Setter { Property = VisualElement.HeightRequestProperty, Value = 25d });
-            imageCheckbox.Setters.Add(new Setter { Property = VisualElement.WidthRequestProperty, Value = 25d });
-            imageCheckbox.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.Start });
-            Add("ImageCheckbox", imageCheckbox);
-
-            var imageNavPrevStyle = new Style(typeof(Image));
-            imageNavPrevStyle.Setters.Add(new Setter { Property = VisualElement.HeightRequestProperty, Value = 24d });
-            imageNavPrevStyle.Setters.Add(new Setter { Property = VisualElement.WidthRequestProperty, Value = 24d });
-            imageNavPrevStyle.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(5, 0, 0, 0) });
-            imageNavPrevStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.CenterAndExpand });
-            Add("ImageNavPrevStyle", imageNavPrevStyle);
-
-            var imageNavNextStyle = new Style(typeof(Image));
-            imageNavNextStyle.Setters.Add(new Setter { Property = VisualElement.HeightRequestProperty, Value = 24d });
-            imageNavNextStyle.Setters.Add(new Setter { Property = VisualElement.WidthRequestProperty, Value = 24d });
-            imageNavNextStyle.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(0, 0, 5, 0) });
-            imageNavNextStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.CenterAndExpand });
-            Add("ImageNavNextStyle", imageNavNextStyle);
-
-            var fontSizeNav = new OnPlatform<double>();
-            fontSizeNav.Platforms.Add(new On { Platform = new List<string> { "iOS" }, Value = 14d });
-            fontSizeNav.Platforms.Add(new On { Platform = new List<string> { "Android" }, Value = 16d });
-            Add("FontSizeNav", fontSizeNav);
-
-            var labelNavStyle = new Style(typeof(Label));
-            labelNavStyle.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = FindResource("MainColor") });
-            labelNavStyle.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = FindResource("FontSizeNav") });
-            labelNavStyle.Setters.Add(new Setter { Property = Label.FontFamilyProperty, Value = FindResource("DefaultFontFamilyBold") });
-            labelNavStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.CenterAndExpand });
-            Add("LabelNavStyle", labelNavStyle);
-
-            var labelNavSaveStyle = new Style(typeof(Label));
-            labelNavSaveStyle.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = FindResource("MainColor") });
-            labelNavSaveStyle.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = FindResource("FontSizeNav") });
-            labelNavSaveStyle.Setters.Add(new Setter { Property = Label.FontFamilyProperty, Value = FindResource("DefaultFontFamilyBold") });
-            labelNavSaveStyle.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(0, 0, 10, 0) });
-            labelNavSaveStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.CenterAndExpand });
-            Add("LabelNavSaveStyle", labelNavSaveStyle);
-
-            var labelNavTitleStyle = new Style(typeof(Label));
-            labelNavTitleStyle.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = FindResource("AccentColor") });
-            labelNavTitleStyle.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = 16d });
-            labelNavTitleStyle.Setters.Add(new Setter { Property = Label.FontFamilyProperty, Value = FindResource("DefaultFontFamilyBold") });
-            labelNavTitleStyle.Setters.Add(new Setter { Property = Label.HorizontalTextAlignmentProperty, Value = TextAlignment.Center });
-            Add("LabelNavTitleStyle", labelNavTitleStyle);
-
-            var pickerLabelStyle = new Style(typeof(Label));
-            pickerLabelStyle.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = Color.Black });
-            pickerLabelStyle.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = Device.GetNamedSize(NamedSize.Small, typeof(Label)) });
-            pickerLabelStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.FillAndExpand });
-            pickerLabelStyle.Setters.Add(new Setter { Property = Label.VerticalTextAlignmentProperty, Value = TextAlignment.Center });
-            pickerLabelStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.FillAndExpand });
-            Add("PickerLabelStyle", pickerLabelStyle);
-
-            var dataLabelLeftStyle = new Style(typeof(Label));
-            dataLabelLeftStyle.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = FindResource("GrayTextColor") });
-            dataLabelLeftStyle.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = Device.GetNamedSize(NamedSize.Small, typeof(Label)) });
-            dataLabelLeftStyle.Setters.Add(new Setter { Property = Label.FontFamilyProperty, Value = FindResource("DefaultFontFamily") });
-            dataLabelLeftStyle.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.Transparent });
-            dataLabelLeftStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.CenterAndExpand });
-            dataLabelLeftStyle.Setters.Add(new Setter { Property = Label.LineBreakModeProperty, Value = LineBreakMode.WordWrap });
-            dataLabelLeftStyle.Setters.Add(new Setter { Property = Label.HorizontalTextAlignmentProperty, Value = TextAlignment.Start });
-            Add("DataLabelLeftStyle", dataLabelLeftStyle);
-
             // The county label of page 2 looks like the other field labels.
-            Add("DataCountyLabelLeftStyle", new Style(typeof(Label)) { BasedOn = dataLabelLeftStyle });
-
-            var fontSizeHeader = new OnPlatform<double>();
-            fontSizeHeader.Platforms.Add(new On { Platform = new List<string> { "iOS" }, Value = 12d });
-            fontSizeHeader.Platforms.Add(new On { Platform = new List<string> { "Android" }, Value = 16d });
-            Add("FontSizeHeader", fontSizeHeader);
-
-            var headerLabelStyle = new Style(typeof(Label));
-            headerLabelStyle.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = FindResource("MainColor") });
-            headerLabelStyle.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = FindResource("FontSizeHeader") });
-            headerLabelStyle.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.Transparent });
-            headerLabelStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.CenterAndExpand });
-            headerLabelStyle.Setters.Add(new Setter { Property = Label.FontFamilyProperty, Value = FindResource("DefaultFontFamilyBold") });
-            headerLabelStyle.Setters.Add(new Setter { Property = Label.HorizontalTextAlignmentProperty, Value = TextAlignment.Center });
-            headerLabelStyle.Setters.Add(new Setter { Property = View.MarginProperty, Value = new Thickness(5, 5, 5, 5) });
-            Add("HeaderLabelStyle", headerLabelStyle);
-
-            var checkLabelStyle = new Style(typeof(Label));
-            checkLabelStyle.Setters.Add(new Setter { Property = Label.TextColorProperty, Value = Color.Black });
-            checkLabelStyle.Setters.Add(new Setter { Property = Label.FontSizeProperty, Value = Device.GetNamedSize(NamedSize.Small, typeof(Label)) });
-            Add("CheckLabelStyle", checkLabelStyle);
-
-            var dataEntryStyle = new Style(typeof(Entry));
-            dataEntryStyle.Setters.Add(new Setter { Property = Entry.TextColorProperty, Value = Color.Black });
-            dataEntryStyle.Setters.Add(new Setter { Property = Entry.FontSizeProperty, Value = Device.GetNamedSize(NamedSize.Small, typeof(Entry)) });
-            dataEntryStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.FillAndExpand });
-            dataEntryStyle.Setters.Add(new Setter { Property = VisualElement.HeightRequestProperty, Value = 40d });
-            Add("DataEntryStyle", dataEntryStyle);
-
-            var stackPrevNavStyle = new Style(typeof(StackLayout));
-            stackPrevNavStyle.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.Transparent });
-            stackPrevNavStyle.Setters.Add(new Setter { Property = StackLayout.OrientationProperty, Value = StackOrientation.Horizontal });
-            stackPrevNavStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.StartAndExpand });
-            stackPrevNavStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.FillAndExpand });
-            Add("StackPrevNavStyle", stackPrevNavStyle);
-
-            var stackNextNavStyle = new Style(typeof(StackLayout));
-            stackNextNavStyle.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.Transparent });
-            stackNextNavStyle.Setters.Add(new Setter { Property = StackLayout.OrientationProperty, Value = StackOrientation.Horizontal });
-            stackNextNavStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.EndAndExpand });
-            stackNextNavStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.FillAndExpand });
-            Add("StackNextNavStyle", stackNextNavStyle);
-
-            var dataEntryStackStyle = new Style(typeof(StackLayout));
-            dataEntryStackStyle.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(1, 1, 1, 1) });
-            dataEntryStackStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.CenterAndExpand });
-            Add("DataEntryStackStyle", dataEntryStackStyle);
-
-            var pickerStackStyle = new Style(typeof(StackLayout));
-            pickerStackStyle.Setters.Add(new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.FillAndExpand });
-            pickerStackStyle.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(5, 5, 5, 5) });
-            pickerStackStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.FillAndExpand });
-            pickerStackStyle.Setters.Add(new Setter { Property = VisualElement.HeightRequestProperty, Value = 30d });
-            Add("PickerStackStyle", pickerStackStyle);
-
-            var scrollViewStyle = new Style(typeof(ScrollView));
-            scrollViewStyle.Setters.Add(new Setter { Property = VisualElement.BackgroundColorProperty, Value = Color.Transparent });
-            scrollViewStyle.Setters.Add(new Setter { Property = ScrollView.OrientationProperty, Value = ScrollOrientation.Vertical });
-            scrollViewStyle.Setters.Add(new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.FillAndExpand });
-            scrollViewStyle.Setters.Add(new Setter { Property = Layout.PaddingProperty, Value = new Thickness(20, 5, 20, 5) });
-            Add("ScrollViewStyle", scrollViewStyle);
+            Add("DataCountyLabelLeftStyle", new Style(typeof(Label)) { BasedOn = (Style)FindResource("DataLabelLeftStyle") });
 
             Add("TAndCButtonStyle", new Style(typeof(Button)));
-
-            Add("ValidateMobileLabel", CreateValidationConverter(SignUpResources.ValidateMobile));
-            Add("PickerRequiredLabel", new VisibleIfNotEmptyStringConverter());
-        }
-
-        /// <summary>
-        /// False (invalid) yields a visible label showing the message. True (valid) yields a hidden
-        /// label.
-        /// </summary>
-        private BooleanToObjectConverter<Style> CreateValidationConverter(string message)
-        {
-            var invalidStyle = new Style(typeof(Label)) { BasedOn = (Style)FindResource("BaseValidateStyle") };
-            invalidStyle.Setters.Add(new Setter { Property = Label.TextProperty, Value = message });
-            invalidStyle.Setters.Add(new Setter { Property = VisualElement.IsVisibleProperty, Value = true });
-
-            var validStyle = new Style(typeof(Label)) { BasedOn = (Style)FindResource("BaseValidateStyle") };
-            validStyle.Setters.Add(new Setter { Property = VisualElement.IsVisibleProperty, Value = false });
-
-            return new BooleanToObjectConverter<Style> { FalseObject = invalidStyle, TrueObject = validStyle };
         }
 
         /// <summary>
