@@ -128,6 +128,9 @@ namespace Xamarin.Forms.Platform.Android
                     Application.ModalPopped -= OnModalPopped;
                 }
                 Application = application;
+                // The dialogs left open by the app before went with its window.
+                lock (Open) Open.Clear();
+                UiThread.NewContext();
                 application.PropertyChanged += OnPageChanged;
                 application.DescendantAdded += OnDescendantAdded;
                 application.ModalPushed += OnModalPushed;

@@ -14,7 +14,7 @@ namespace Android.App
         static readonly Queue<Action> Work = new Queue<Action>();
         static Thread _thread;
         static bool _running;
-        static int _asyncWork;
+        static UiContext _context = new UiContext();
 
         /// <summary>What the app threw on the UI thread and nobody caught (on a phone: the app crashes).</summary>
         public static readonly List<Exception> Crashes = new List<Exception>();
@@ -71,7 +71,7 @@ namespace Android.App
             {
                 while (true)
                 {
-                    if (Work.Count == 0 && !_running && (_asyncWork == 0 || WaitsOnUser()))
+                    if (Work.Count == 0 && !_running && (_context.AsyncWork == 0 || WaitsOnUser()))
                         return true;
                     var left = end - DateTime.UtcNow;
                     if (left <= TimeSpan.Zero) return false;
@@ -92,9 +92,18 @@ namespace Android.App
             return true;
         }
 
+        /// <summary>
+        /// The app started now gets a context of its own: async work the app before it left waiting (on a
+        /// dialog that went with its window) no longer keeps the thread from idle.
+        /// </summary>
+        internal static void NewContext()
+        {
+            lock (Gate) _context = new UiContext();
+            SynchronizationContext.SetSynchronizationContext(_context);
+        }
+
         static void Loop()
         {
-            SynchronizationContext.SetSynchronizationContext(new UiContext());
             while (true)
             {
                 Action next;
@@ -108,6 +117,7 @@ namespace Android.App
                     }
                     next = Work.Dequeue();
                     _running = true;
+                    SynchronizationContext.SetSynchronizationContext(_context);
                 }
                 try
                 {
@@ -123,20 +133,22 @@ namespace Android.App
 
         sealed class UiContext : SynchronizationContext
         {
+            internal int AsyncWork;
+
             public override void Post(SendOrPostCallback d, object state) => UiThread.Post(() => d(state));
             public override void Send(SendOrPostCallback d, object state) => Invoke(() => d(state));
             public override SynchronizationContext CreateCopy() => this;
 
             public override void OperationStarted()
             {
-                lock (Gate) _asyncWork++;
+                lock (Gate) AsyncWork++;
             }
 
             public override void OperationCompleted()
             {
                 lock (Gate)
                 {
-                    _asyncWork--;
+                    AsyncWork--;
                     Monitor.PulseAll(Gate);
                 }
             }

@@ -27,7 +27,10 @@ namespace Rg.Plugins.Popup.Services
 {
     public static class PopupNavigation
     {
-        public static IPopupNavigation Instance { get; } = new ModalPopupNavigation();
+        public static IPopupNavigation Instance { get; private set; } = new ModalPopupNavigation();
+
+        /// <summary>A new activity shows none of the popups of the one before.</summary>
+        internal static void Reset() => Instance = new ModalPopupNavigation();
 
         class ModalPopupNavigation : IPopupNavigation
         {
@@ -58,7 +61,7 @@ namespace Rg.Plugins.Popup
 {
     public static class Popup
     {
-        public static void Init(object context) { }
+        public static void Init(object context) => Services.PopupNavigation.Reset();
 
         /// <summary>Android's back key: closes the popup shown, else does what the activity does.</summary>
         public static bool SendBackPressed(Action backPressedHandler = null)
