@@ -307,6 +307,7 @@ namespace AndroidHost
                         items.Add(new Item { Element = pin, Kind = "pin", Text = pin.Label, Tap = pin.SendMarkerClick });
                     return;
                 case ListView list:
+                    Walk(list.HeaderElement, items, tap);
                     var index = 0;
                     foreach (Cell cell in ((ITemplatedItemsView<Cell>)list).TemplatedItems)
                     {
@@ -315,6 +316,7 @@ namespace AndroidHost
                         if (cell is ViewCell viewCell) Walk(viewCell.View, items, tapRow);
                         else if (cell is TextCell textCell) items.Add(new Item { Element = cell, Kind = "tap", Text = $"{textCell.Text} {textCell.Detail}".Trim(), Tap = tapRow });
                     }
+                    Walk(list.FooterElement, items, tap);
                     return;
                 case ItemsView itemsView when itemsView.ItemsSource != null:
                     var position = 0;

@@ -20,8 +20,9 @@ namespace BrideRen.Tests
             Phone.Tap(page);
         }
 
-        /// <summary>Each transaction row shows store, date, time and points, under the page title.</summary>
-        string[] StoresAndPoints() => Shown.Skip(2).Where((text, i) => i % 4 == 0 || i % 4 == 3).ToArray();
+        /// <summary>Each transaction row shows store, date, time and points.</summary>
+        string[] StoresAndPoints() => Phone.Items.Where(i => i.Element.BindingContext is AppDomain.Models.Transaction)
+            .Select(i => i.Text).Where((text, i) => i % 4 == 0 || i % 4 == 3).ToArray();
 
         /// <summary>The user pulls the list down, as its renderer reports the swipe.</summary>
         void PullToRefresh()
