@@ -119,8 +119,9 @@ namespace BrideRen
         void Current_ConnectivityChanged(object sender, Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs e)
         {
             // When the connection drops, the offline screen opens over the page shown; its retry
-            // goes back to that page once the connection is there again.
-            if (!e.IsConnected)
+            // goes back to that page once the connection is there again. An App started before
+            // this one in the same process still hears the event, and leaves it to the current.
+            if (!e.IsConnected && Current == this)
                 Device.BeginInvokeOnMainThread(() => NavigationService.NavigateAsync("Offline", new NavigationParameters { { "Mode", "Offline" } }, true));
         }
 

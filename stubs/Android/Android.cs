@@ -45,14 +45,16 @@ namespace Android.OS
 
     public static class Process
     {
-        /// <summary>Set once the app killed its own process; the host process goes on.</summary>
+        /// <summary>Set once the app killed its own process; its activities end, the host process goes on.</summary>
         public static bool Killed { get; internal set; }
 
         public static int MyPid() => Environment.ProcessId;
 
         public static void KillProcess(int pid)
         {
-            if (pid == MyPid()) Killed = true;
+            if (pid != MyPid()) return;
+            Killed = true;
+            foreach (var activity in Android.App.Application.Activities) activity.Finish();
         }
     }
 }
@@ -220,6 +222,7 @@ namespace Android.App
             Directory.CreateDirectory(dataDirectory);
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", dataDirectory);
             UiThread.Start();
+            UiThread.ForgetWork();
             Process.Killed = false;
             return _current = new Application(dataDirectory, assetsDirectory);
         }

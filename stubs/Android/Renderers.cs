@@ -150,6 +150,20 @@ namespace Xamarin.Forms.Platform.Android
         protected override TextView CreateNativeControl() => new TextView(Context);
     }
 
+    /// <summary>The client the web view renderer gives its native view: a finished page raises the element's Navigated.</summary>
+    public class FormsWebViewClient : global::Android.Webkit.WebViewClient
+    {
+        readonly WebViewRenderer _renderer;
+
+        public FormsWebViewClient(WebViewRenderer renderer) { _renderer = renderer; }
+
+        public override void OnPageFinished(AWebView view, string url)
+        {
+            if (_renderer.Element is IWebViewController element)
+                element.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, new UrlWebViewSource { Url = url }, url, WebNavigationResult.Success));
+        }
+    }
+
     /// <summary>Loads the element's source in the native web view, again when the source changes.</summary>
     public class WebViewRenderer : ViewRenderer<WebView, AWebView>
     {
@@ -163,7 +177,9 @@ namespace Xamarin.Forms.Platform.Android
         protected override void OnElementChanged(ElementChangedEventArgs<WebView> e)
         {
             base.OnElementChanged(e);
-            if (e.NewElement != null) Load();
+            if (e.NewElement == null) return;
+            if (Control.WebViewClient == null) Control.SetWebViewClient(new FormsWebViewClient(this));
+            Load();
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)

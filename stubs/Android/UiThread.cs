@@ -14,7 +14,7 @@ namespace Android.App
         static readonly Queue<Action> Work = new Queue<Action>();
         static Thread _thread;
         static bool _running;
-        static int _asyncWork;
+        static UiContext _context = new UiContext();
 
         /// <summary>What the app threw on the UI thread and nobody caught (on a phone: the app crashes).</summary>
         public static readonly List<Exception> Crashes = new List<Exception>();
@@ -71,7 +71,7 @@ namespace Android.App
             {
                 while (true)
                 {
-                    if (Work.Count == 0 && !_running && (_asyncWork == 0 || WaitsOnUser()))
+                    if (Work.Count == 0 && !_running && (_context.AsyncWork == 0 || WaitsOnUser()))
                         return true;
                     var left = end - DateTime.UtcNow;
                     if (left <= TimeSpan.Zero) return false;
@@ -92,12 +92,18 @@ namespace Android.App
             return true;
         }
 
+        /// <summary>A new app process: the async work the last one left waiting (on a dialog never answered) is not waited for.</summary>
+        internal static void ForgetWork()
+        {
+            lock (Gate) _context = new UiContext();
+        }
+
         static void Loop()
         {
-            SynchronizationContext.SetSynchronizationContext(new UiContext());
             while (true)
             {
                 Action next;
+                UiContext context;
                 lock (Gate)
                 {
                     while (Work.Count == 0)
@@ -108,9 +114,11 @@ namespace Android.App
                     }
                     next = Work.Dequeue();
                     _running = true;
+                    context = _context;
                 }
                 try
                 {
+                    SynchronizationContext.SetSynchronizationContext(context);
                     next();
                 }
                 catch (Exception e)
@@ -127,16 +135,18 @@ namespace Android.App
             public override void Send(SendOrPostCallback d, object state) => Invoke(() => d(state));
             public override SynchronizationContext CreateCopy() => this;
 
+            public int AsyncWork { get; private set; }
+
             public override void OperationStarted()
             {
-                lock (Gate) _asyncWork++;
+                lock (Gate) AsyncWork++;
             }
 
             public override void OperationCompleted()
             {
                 lock (Gate)
                 {
-                    _asyncWork--;
+                    AsyncWork--;
                     Monitor.PulseAll(Gate);
                 }
             }

@@ -29,11 +29,13 @@ namespace Rg.Plugins.Popup.Services
     {
         public static IPopupNavigation Instance { get; } = new ModalPopupNavigation();
 
-        class ModalPopupNavigation : IPopupNavigation
+        internal class ModalPopupNavigation : IPopupNavigation
         {
             readonly List<PopupPage> _stack = new List<PopupPage>();
 
             public IReadOnlyList<PopupPage> PopupStack => _stack;
+
+            internal void Clear() => _stack.Clear();
 
             static INavigation Navigation => Application.Current.MainPage.Navigation;
 
@@ -58,7 +60,8 @@ namespace Rg.Plugins.Popup
 {
     public static class Popup
     {
-        public static void Init(object context) { }
+        /// <summary>A new activity shows none of the popups of the one before.</summary>
+        public static void Init(object context) => ((Services.PopupNavigation.ModalPopupNavigation)Services.PopupNavigation.Instance).Clear();
 
         /// <summary>Android's back key: closes the popup shown, else does what the activity does.</summary>
         public static bool SendBackPressed(Action backPressedHandler = null)

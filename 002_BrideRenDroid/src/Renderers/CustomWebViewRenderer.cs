@@ -26,7 +26,7 @@ namespace BrideRen.Droid.Renderers
                 Control.Settings.JavaScriptEnabled = true;
                 // The client sizes the Forms view to the page height once the page has finished
                 // loading.
-                Control.SetWebViewClient(new WebviewAutoHeight(e.NewElement));
+                Control.SetWebViewClient(new WebviewAutoHeight(this, e.NewElement));
             }
         }
     }
@@ -48,11 +48,15 @@ namespace BrideRen.Droid.Renderers
 
     }
 
-    class WebviewAutoHeight : WebViewClient
+    /// <summary>
+    /// Derives from the Forms client, whose OnPageFinished (called last below) raises the element's
+    /// Navigated.
+    /// </summary>
+    class WebviewAutoHeight : FormsWebViewClient
     {
         Xamarin.Forms.WebView webView;
 
-        public WebviewAutoHeight(Xamarin.Forms.WebView webView)
+        public WebviewAutoHeight(WebViewRenderer renderer, Xamarin.Forms.WebView webView) : base(renderer)
         {
             this.webView = webView;
         }

@@ -1,0 +1,102 @@
+using BrideRen.Views;
+using Xunit;
+
+namespace BrideRen.Tests
+{
+    public class ContactWebOfflineTests : OnPhone
+    {
+        void OpenContactUs()
+        {
+            LogIn();
+            Phone.Tap("open the menu");
+            Phone.Tap("Contact Us");
+        }
+
+        void Shows(string text) => Assert.Contains(Phone.Items, i => i.Text == text);
+
+        [Fact]
+        public void AContactMessageIsSentToTheClientsAddressThenHomeShows()
+        {
+            OpenContactUs();
+            Phone.Type(": ", "Where is my order please?");
+            Phone.Tap("Send");
+            Phone.Answer("OK");
+
+            Assert.IsType<Home>(Phone.Page);
+            var sent = Assert.Single(Phone.Server.State.Emails);
+            Assert.Equal((Email, "hello@example.com", "Where is my order please?", 4), (sent.From, sent.To, sent.Body, sent.TransTypeId));
+        }
+
+        /// <summary>The view model refuses a blank message; the page's behaviour keeps Send off below 10 characters.</summary>
+        [Fact]
+        public void AnEmptyOrShortMessageIsNotSent()
+        {
+            OpenContactUs();
+            Phone.Tap("Send");
+            Phone.Type(": ", "Too short");
+            Phone.Tap("Send");
+
+            Assert.IsType<ContactUs>(Phone.Page);
+            Assert.Null(Phone.Dialog);
+            Assert.Empty(Phone.Server.State.Emails);
+        }
+
+        [Fact]
+        public void TheContactItemsOpenTheDialerTheMailAndTheWebsite()
+        {
+            OpenContactUs();
+            Phone.Tap("+353 1 555 0100");
+            Phone.Tap("hello@example.com");
+            Phone.Tap("https://www.example.com");
+
+            Assert.Equal(new[] { "tel:+353 1 555 0100", "mailto:hello@example.com", "https://www.example.com/" }, Phone.Opened);
+        }
+
+        [Fact]
+        public void TheTermsTileShowsItsWebPageAndBackGoesHome()
+        {
+            LogIn();
+            Phone.Tap("Terms and Conditions");
+            Shows("web page https://www.example.com/terms");
+
+            Phone.Back();
+            Assert.IsType<Home>(Phone.Page);
+        }
+
+        /// <summary>The app is closed and started again first: the App from before still hears the connection drop.</summary>
+        [Fact]
+        public void LosingTheConnectionOpensOfflineAndRetryReturnsOnceItIsBack()
+        {
+            LogIn();
+            Phone.Back();
+            Phone.Launch();
+            Phone.Tap("open the menu");
+            Phone.Tap("Contact Us");
+            Phone.Network(false);
+            Shows("You're offline!");
+
+            Phone.Tap("Retry");
+            Assert.IsType<Offline>(Phone.Page);
+
+            Phone.Network(true);
+            Phone.Tap("Retry");
+            Assert.IsType<ContactUs>(Phone.Page);
+        }
+
+        [Fact]
+        public void OfflineLogInLogsOutAndCloseEndsTheApp()
+        {
+            LogIn();
+            Phone.Network(false);
+            Phone.Tap("Log in");
+            Assert.IsType<Intro>(Phone.Page);
+            Assert.False(App.IsUserLoggedIn);
+
+            Phone.Network(true);
+            Phone.Network(false);
+            Phone.Tap("Close");
+            Assert.True(Android.OS.Process.Killed);
+            Assert.Empty(Android.App.Application.Activities);
+        }
+    }
+}
