@@ -219,7 +219,7 @@ namespace Android.App
             assetsDirectory ??= Path.Combine(AppContext.BaseDirectory, "Assets");
             Directory.CreateDirectory(dataDirectory);
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", dataDirectory);
-            UiThread.Start();
+            UiThread.NewProcess();
             Process.Killed = false;
             return _current = new Application(dataDirectory, assetsDirectory);
         }

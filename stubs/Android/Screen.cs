@@ -129,6 +129,8 @@ namespace Xamarin.Forms.Platform.Android
                 }
                 Application = application;
                 lock (Open) Open.Clear();
+                // The last app's pages left the window with its activity.
+                foreach (var page in OnScreen.AsEnumerable().Reverse().ToList()) page.SendDisappearing();
                 OnScreen.Clear();
                 application.PropertyChanged += OnPageChanged;
                 application.DescendantAdded += OnDescendantAdded;

@@ -14,7 +14,7 @@ namespace Android.App
         static readonly Queue<Action> Work = new Queue<Action>();
         static Thread _thread;
         static bool _running;
-        static int _asyncWork;
+        static UiContext _context = new UiContext();
 
         /// <summary>What the app threw on the UI thread and nobody caught (on a phone: the app crashes).</summary>
         public static readonly List<Exception> Crashes = new List<Exception>();
@@ -32,6 +32,21 @@ namespace Android.App
                 _thread = new Thread(Loop) { IsBackground = true, Name = "main" };
                 _thread.Start();
             }
+        }
+
+        /// <summary>
+        /// A new process of the app: the async work the last one left waiting (on a dialog nobody answered) died
+        /// with it; it never resumes, and idle counts only this one's.
+        /// </summary>
+        public static void NewProcess()
+        {
+            var context = new UiContext();
+            lock (Gate)
+            {
+                _context.Ended = true;
+                _context = context;
+            }
+            Post(() => SynchronizationContext.SetSynchronizationContext(context));
         }
 
         /// <summary>Queues work for the UI thread.</summary>
@@ -71,7 +86,7 @@ namespace Android.App
             {
                 while (true)
                 {
-                    if (Work.Count == 0 && !_running && (_asyncWork == 0 || WaitsOnUser()))
+                    if (Work.Count == 0 && !_running && (_context.AsyncWork == 0 || WaitsOnUser()))
                         return true;
                     var left = end - DateTime.UtcNow;
                     if (left <= TimeSpan.Zero) return false;
@@ -94,7 +109,7 @@ namespace Android.App
 
         static void Loop()
         {
-            SynchronizationContext.SetSynchronizationContext(new UiContext());
+            SynchronizationContext.SetSynchronizationContext(_context);
             while (true)
             {
                 Action next;
@@ -123,20 +138,23 @@ namespace Android.App
 
         sealed class UiContext : SynchronizationContext
         {
-            public override void Post(SendOrPostCallback d, object state) => UiThread.Post(() => d(state));
+            internal int AsyncWork;
+            internal bool Ended;
+
+            public override void Post(SendOrPostCallback d, object state) => UiThread.Post(() => { if (!Ended) d(state); });
             public override void Send(SendOrPostCallback d, object state) => Invoke(() => d(state));
             public override SynchronizationContext CreateCopy() => this;
 
             public override void OperationStarted()
             {
-                lock (Gate) _asyncWork++;
+                lock (Gate) AsyncWork++;
             }
 
             public override void OperationCompleted()
             {
                 lock (Gate)
                 {
-                    _asyncWork--;
+                    AsyncWork--;
                     Monitor.PulseAll(Gate);
                 }
             }

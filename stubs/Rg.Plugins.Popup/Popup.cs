@@ -33,7 +33,8 @@ namespace Rg.Plugins.Popup.Services
         {
             readonly List<PopupPage> _stack = new List<PopupPage>();
 
-            public IReadOnlyList<PopupPage> PopupStack => _stack;
+            // The popups shown over this app's pages: a new app (the app started again) shows none of the last one's.
+            public IReadOnlyList<PopupPage> PopupStack => _stack.Where(p => Navigation.ModalStack.Contains(p)).ToList();
 
             static INavigation Navigation => Application.Current.MainPage.Navigation;
 
@@ -45,7 +46,7 @@ namespace Rg.Plugins.Popup.Services
 
             public async Task PopAsync(bool animate = true)
             {
-                var page = _stack.LastOrDefault() ?? throw new InvalidOperationException("No popup is shown.");
+                var page = PopupStack.LastOrDefault() ?? throw new InvalidOperationException("No popup is shown.");
                 _stack.Remove(page);
                 if (Navigation.ModalStack.LastOrDefault() == page)
                     await Navigation.PopModalAsync(false);
