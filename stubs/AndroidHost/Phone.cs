@@ -223,6 +223,10 @@ namespace AndroidHost
         void Walk(Element element, List<Item> items, Action tap)
         {
             if (element == null || element is VisualElement visual && !visual.IsVisible) return;
+            // A view in grid cells of no width or height (0 or 0*) takes no room on screen.
+            if (element is View inCell && inCell.Parent is Grid grid
+                && (NoRoom(grid.ColumnDefinitions.Select(c => c.Width), Grid.GetColumn(inCell), Grid.GetColumnSpan(inCell))
+                    || NoRoom(grid.RowDefinitions.Select(r => r.Height), Grid.GetRow(inCell), Grid.GetRowSpan(inCell)))) return;
 
             if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is TapGestureRecognizer recognizer)
                 tap = () => recognizer.SendTapped(view);
@@ -308,6 +312,12 @@ namespace AndroidHost
 
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 Walk(child, items, tap);
+        }
+
+        static bool NoRoom(IEnumerable<GridLength> lengths, int at, int span)
+        {
+            var spanned = lengths.Skip(at).Take(span).ToList();
+            return spanned.Count > 0 && spanned.All(l => l.Value == 0 && !l.IsAuto);
         }
 
         static string Source(ImageSource source) => (source as FileImageSource)?.File ?? (source as UriImageSource)?.Uri?.ToString() ?? "";

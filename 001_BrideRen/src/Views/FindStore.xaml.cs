@@ -296,6 +296,7 @@ namespace BrideRen.Views
                     Position.Clicked += (s, e) =>
                     {
                         ShowStoreDetails(store);
+                        SelectedStore = store;
                     };
                     StoreMap.Pins.Add(Position);
                 }
@@ -366,21 +367,20 @@ namespace BrideRen.Views
                 PostCodeLabel.Text = store.PostCode;
                 ContactNumberLabel.IsVisible = !string.IsNullOrEmpty(store?.ContactNumber);
                 ContactNumberLabel.Text = store.ContactNumber;
-                // Comments and the back button share one row. With comments the split is 70/30,
-                // and without them the back button takes the whole width.
-                if (!string.IsNullOrEmpty(store?.StoreComments))
+                // Opening hours and the back button share one row. With opening hours the split is
+                // 70/30, and without them the back button takes the whole width.
+                if (!string.IsNullOrEmpty(store?.OpeningHours))
                 {
                     OpeningHoursDefinition.Width = new GridLength(70, GridUnitType.Star);
                     BackButtonDefinition.Width = new GridLength(30, GridUnitType.Star);
-                    StoreCommentsLabel.IsVisible = true;
-                    StoreCommentsLabel.Text = store.StoreComments;
                 }
                 else
                 {
                     OpeningHoursDefinition.Width = new GridLength(0, GridUnitType.Star);
                     BackButtonDefinition.Width = new GridLength(100, GridUnitType.Star);
-                    StoreCommentsLabel.IsVisible = false;
                 }
+                StoreCommentsLabel.IsVisible = !string.IsNullOrEmpty(store?.StoreComments);
+                StoreCommentsLabel.Text = store.StoreComments;
                 OpeningHoursLabel.Text = store.OpeningHours;
             }
             catch (Exception exception)
@@ -410,6 +410,7 @@ namespace BrideRen.Views
 
         private void StoreDetail_OnBackButtonTapped(object sender, EventArgs e)
         {
+            SelectedStore = null;
             GoBackToStoreList();
         }
 
