@@ -108,7 +108,7 @@ namespace Prism.Navigation
             }
             catch (Exception ex)
             {
-                Console.Error.WriteLine(ex);
+                System.Diagnostics.Debug.WriteLine(ex);
                 return new NavigationResult { Exception = ex };
             }
         }
@@ -151,7 +151,7 @@ namespace Prism.Navigation
             }
             catch (Exception ex)
             {
-                Console.Error.WriteLine(ex);
+                System.Diagnostics.Debug.WriteLine(ex);
                 return new NavigationResult { Exception = ex };
             }
         }
