@@ -41,33 +41,9 @@ namespace BrideRen.Styles
             Add("Page3Template", new ControlTemplate(new Page3Template(this).LoadDataTemplate));
 
             // The county label of page 2 looks like the other field labels.
-            Add("DataCountyLabelLeftStyle", new Style(typeof(Label)) { BasedOn = (Style)FindResource("DataLabelLeftStyle") });
+            Add("DataCountyLabelLeftStyle", new Style(typeof(Label)) { BasedOn = (Style)this["DataLabelLeftStyle"] });
 
             Add("TAndCButtonStyle", new Style(typeof(Button)));
-        }
-
-        /// <summary>
-        /// Looks up this dictionary first, then the application resources, so keys added earlier in
-        /// InitializeComponent resolve locally. A missing key throws, so a style must be added
-        /// after every resource it reads.
-        /// </summary>
-        private object FindResource(string key)
-        {
-            object value;
-            if (!TryGetValue(key, out value)
-                && (Application.Current == null || !Application.Current.Resources.TryGetValue(key, out value)))
-            {
-                throw new KeyNotFoundException("StaticResource not found for key " + key);
-            }
-
-            // OnPlatform values are converted to a double for the current platform here, so
-            // setters get a plain number rather than the OnPlatform object.
-            if (value is OnPlatform<double> platformValue)
-            {
-                return (double)platformValue;
-            }
-
-            return value;
         }
 
         /// <summary>
