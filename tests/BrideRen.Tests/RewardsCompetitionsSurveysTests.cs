@@ -87,14 +87,25 @@ namespace BrideRen.Tests
 
             Phone.Back();
             Phone.Tap("Win a year's fuel");
+            Assert.Contains(Phone.Items, i => i.Text == CommonResources.TAndC);
             Phone.Tap("Play for 100 points");
             Phone.Answer("Next");
             Phone.Answer("Dublin");
             Assert.Contains(CompetitionsResources.PlaySuccessKeyWord, Phone.Dialog.Message);
+            Assert.Contains(Android.Media.MediaPlayer.Started, p => p.DataSource.EndsWith("Competition_Success.mp3"));
             Phone.Answer("OK");
 
-            Assert.Equal(new[] { 502, 501 }, Held.CompetitionEntries);
-            Assert.Equal(950, Held.Points);
+            Phone.Tap("Play for 100 points");
+            Phone.Answer("Next");
+            Phone.Answer("Cork");
+            Assert.DoesNotContain(CompetitionsResources.PlaySuccessKeyWord, Phone.Dialog.Message);
+            Phone.Answer("OK");
+            Phone.Back();
+
+            Assert.IsType<Competitions>(Phone.Page);
+            Assert.Equal("850 points", Phone.Page.Title);
+            Assert.Equal(new[] { 502, 501, 501 }, Held.CompetitionEntries);
+            Assert.Equal(850, Held.Points);
         }
 
         [Fact]

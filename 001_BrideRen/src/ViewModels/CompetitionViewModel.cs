@@ -158,6 +158,8 @@ namespace BrideRen.ViewModels
                                 // The terms header is blank when there are no terms, so the view
                                 // shows no heading over empty text.
                                 SelectedCompetition.TAndCHeader = !string.IsNullOrEmpty(SelectedCompetition.CompetitionTermsConditions) ? Label1Text : "";
+                                // Competition raises no change of its own, so the bound header is read again through this.
+                                RaisePropertyChanged(nameof(SelectedCompetition));
 
                                 if (SelectedCompetition.Status == CompetitionStatusEnum.Active)
                                 {
@@ -306,11 +308,10 @@ namespace BrideRen.ViewModels
                             {
                                 await PageDialogService.DisplayAlertAsync(CompetitionsResources.PlaySuccessTitle,
                                     CompetitionsResources.PlaySuccessMessage, CommonResources.ConfirmOk);
-
-                                // Set only on the generic success path, not after a skills-type
-                                // message.
-                                Constants.ItWasOfflineOrRedeemed = true;
                             }
+
+                            // Either entry spent points, so the list reloads the balance on return.
+                            Constants.ItWasOfflineOrRedeemed = true;
                         }
                         else
                         {
