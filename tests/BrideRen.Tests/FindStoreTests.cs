@@ -81,6 +81,8 @@ namespace BrideRen.Tests
             try
             {
                 OpenFindStore();
+                Phone.Tap("GoogleMaps.png"); // the first row's, Harbour Road
+                Phone.Tap("021 496 0103"); // Riverside's number
                 Phone.Tap("14 Main Street");
                 Phone.Tap("GoogleMaps.png");
                 Phone.Tap("Waze.png");
@@ -89,6 +91,8 @@ namespace BrideRen.Tests
 
             Assert.Equal(new[]
             {
+                "https://www.google.com/maps/dir//2 Harbour Road,Howth - Dublin - Ireland/@53.3891,-6.0653,15z",
+                "tel:021 496 0103",
                 "https://www.google.com/maps/dir//14 Main Street,Rathmines - Dublin - Ireland/@53.3239,-6.2654,15z",
                 "https://waze.com/ul?q=14 Main Street,Rathmines - Dublin - Ireland&ll=53.3239, -6.2654&navigate=yes",
             }, Phone.Opened);

@@ -506,15 +506,32 @@ private void ContactNumber_ButtonTapped(object sender, EventArgs e)
         {
             try
             {
-                if (!string.IsNullOrEmpty(SelectedStore?.ContactNumber))
+                // A list row's number dials that row's store; the detail's dials the selected one.
+                var store = (sender as BindableObject)?.BindingContext as Store ?? SelectedStore;
+                if (!string.IsNullOrEmpty(store?.ContactNumber))
                 {
-                    Util.OpenPhoneDialer(SelectedStore.ContactNumber);
+                    Util.OpenPhoneDialer(store.ContactNumber);
                 }
             }
             catch (Exception exception)
             {
                 Log.HandleError(exception);
 
+            }
+        }
+
+        private void RowNavigation_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                // A list row's buttons navigate to that row's store, which the command reads.
+                var button = (ImageButton)sender;
+                Constants.SelectedStore = (Store)button.BindingContext;
+                ((FindStoreViewModel)BindingContext).OpenExternalNavigationCommand.Execute((string)button.CommandParameter);
+            }
+            catch (Exception exception)
+            {
+                Log.HandleError(exception);
             }
         }
 
