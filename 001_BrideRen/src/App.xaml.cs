@@ -118,10 +118,11 @@ namespace BrideRen
 
         void Current_ConnectivityChanged(object sender, Plugin.Connectivity.Abstractions.ConnectivityChangedEventArgs e)
         {
-            // When the connection drops, the offline screen opens over the page shown; its retry
-            // goes back to that page once the connection is there again. An App started before
-            // this one in the same process still hears the event, and leaves it to the current.
-            if (!e.IsConnected && Current == this)
+            // When the connection drops, the offline screen opens over the page shown, unless it
+            // is the one shown already; its retry goes back to that page once the connection is
+            // there again. An App started before this one in the same process still hears the
+            // event, and leaves it to the current.
+            if (!e.IsConnected && Current == this && !(MainPage?.Navigation.ModalStack.LastOrDefault() is Offline))
                 Device.BeginInvokeOnMainThread(() => NavigationService.NavigateAsync("Offline", new NavigationParameters { { "Mode", "Offline" } }, true));
         }
 
@@ -141,6 +142,7 @@ namespace BrideRen
             Pref.ClearAppInfo();
             Pref.SetPreference("isLoggedIn", false);
             IsUserLoggedIn = false;
+            ViewModels.MainViewModel.ClearMessagesBadge();
             GoIntro();
         }
 

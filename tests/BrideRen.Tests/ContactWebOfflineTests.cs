@@ -42,14 +42,15 @@ namespace BrideRen.Tests
         }
 
         [Fact]
-        public void TheContactItemsOpenTheDialerTheMailAndTheWebsite()
+        public void TheContactItemsOpenTheDialerTheChatTheMailAndTheWebsite()
         {
             OpenContactUs();
             Phone.Tap("+353 1 555 0100");
+            Phone.Tap("https://chat.example.com");
             Phone.Tap("hello@example.com");
             Phone.Tap("https://www.example.com");
 
-            Assert.Equal(new[] { "tel:+353 1 555 0100", "mailto:hello@example.com", "https://www.example.com/" }, Phone.Opened);
+            Assert.Equal(new[] { "tel:+353 1 555 0100", "https://chat.example.com/", "mailto:hello@example.com", "https://www.example.com/" }, Phone.Opened);
         }
 
         [Fact]
@@ -78,6 +79,8 @@ namespace BrideRen.Tests
             Phone.Tap("Retry");
             Assert.IsType<Offline>(Phone.Page);
 
+            Phone.Network(true);
+            Phone.Network(false); // a second drop opens no second offline screen
             Phone.Network(true);
             Phone.Tap("Retry");
             Assert.IsType<ContactUs>(Phone.Page);

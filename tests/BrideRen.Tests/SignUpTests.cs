@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
+using BrideRen.ViewModels;
 using BrideRen.Views;
 using Xunit;
 
@@ -31,8 +32,14 @@ namespace BrideRen.Tests
         string Step => Phone.Items.First(i => i.Text.StartsWith("Step ")).Text;
 
         [Fact]
-        public void ANewMemberSignsUpAgreesToTheTermsAndReachesHome()
+        public void ANewMemberSignsUpAgreesToTheTermsAndReachesHomeWithTheirOwnMessagesBadge()
         {
+            LogIn();
+            Phone.Tap("open the menu");
+            Assert.Contains(Phone.Items, i => i.Text == "3");
+            Phone.Tap("Log out");
+            Phone.Answer("Yes");
+
             FillYourDetails(NewEmail, "Secret123A", "Secret123A");
             Phone.Tap("Next");
             Phone.Tap("Terms and Conditions");
@@ -45,6 +52,9 @@ namespace BrideRen.Tests
             var member = Phone.Server.State.FindByEmail(NewEmail);
             Assert.Equal(("Cara", "Nolan", "Secret123A"), (member.FirstName, member.LastName, member.Password));
             Assert.Null(member.DateOfBirth);
+            Phone.Tap("open the menu");
+            Assert.Contains(Phone.Items, i => i.Text == "1"); // the welcome message
+            Assert.DoesNotContain(Phone.Items, i => i.Text == "3");
         }
 
         [Fact]
@@ -57,9 +67,16 @@ namespace BrideRen.Tests
         }
 
         [Fact]
-        public void APasswordThatBreaksTheRegisterRuleOrIsNotConfirmedKeepsTheFormOnItsFirstPage()
+        public void AMalformedEmailOrAPasswordThatBreaksTheRegisterRuleOrIsNotConfirmedKeepsTheFormOnItsFirstPage()
         {
-            FillYourDetails(NewEmail, "secret123", "secret123");
+            FillYourDetails("cara.nolan@example", "Secret123A", "Secret123A");
+            Assert.Equal("Step 1 of 3", Step);
+            Assert.False(((SignUpViewModel)Phone.Page.BindingContext).InvalidEmail); // refused before the server is asked
+
+            Fill("Email", NewEmail);
+            Fill("Password", "secret123");
+            Fill("Confirm password", "secret123");
+            Phone.Tap("Next");
             Assert.Equal("Step 1 of 3", Step);
 
             Fill("Password", "Secret123A");

@@ -98,6 +98,9 @@ namespace BrideRen.Styles
                 form.Children.Add(hn.CreateLabel(3, 0, "DataLabelLeftStyle", SignUpResources.Email));
                 form.Children.Add(hn.CreateEntryFrame(3, emailEntry, "Parent.BindingContext.Email", passwordEntry));
                 emailEntry.Keyboard = Keyboard.Email;
+                // Publishes the e-mail's form to Constants.RegisterEmailValid, which the page
+                // checks before asking the server about it.
+                emailEntry.Behaviors.Add(new EmailValidationBehavior { EntryType = "email_reg" });
 
                 // Set by ValidateIdentity when the server refuses the e-mail (e.g. already taken).
                 var invalidEmailLabel = hn.CreateLabel(4, 1, "BaseValidateStyle", null);

@@ -63,6 +63,14 @@ namespace BrideRen.ViewModels
         private static bool IsMessagesBadgeHidden { get; set; }
         private static int MessagesTotal { get; set; }
 
+        /// <summary>Forgets the member's message count at log out, so the next member's badge counts theirs.</summary>
+        public static void ClearMessagesBadge()
+        {
+            IsMessagesLoaded = false;
+            IsMessagesBadgeHidden = false;
+            MessagesTotal = 0;
+        }
+
         public DelegateCommand<MenuItem> NavigateCommand { get; }
 
         public DelegateCommand LogoutCommand { get; }

@@ -1,5 +1,6 @@
 using System;
 using AppDomain.Helpers;
+using AppDomain.Models;
 using Prism.Behaviors;
 using Xamarin.Forms;
 using System.Text.RegularExpressions;
@@ -23,6 +24,8 @@ namespace AppDomain.Behaviours
             get { return (bool)GetValue(IsValidProperty); }
         }
 
+        public string EntryType { get; set; }
+
         protected override void OnAttachedTo(Entry bindable)
         {
             base.OnAttachedTo(bindable);
@@ -41,6 +44,13 @@ namespace AppDomain.Behaviours
 
                 //Make text red if it is not valid.
                 ((Entry)sender).TextColor = IsValid ? (Color)Application.Current.Resources["EntryTextColor"] : (Color)Application.Current.Resources["ValidateErrorColor"];
+
+                // Only entries with an EntryType set publish their result to the shared Constants
+                // flag.
+                if (!string.IsNullOrEmpty(EntryType))
+                {
+                    Constants.RegisterEmailValid = IsValid;
+                }
             }
             catch (Exception ex)
             {
