@@ -1,8 +1,6 @@
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
-using AppDomain.Interfaces;
-using AppDomain.Services;
 using Prism;
 using Prism.Ioc;
 using Xamarin.Forms.Platform.Android;
@@ -44,9 +42,9 @@ namespace BrideRen.Droid
 
     public class AndroidInitializer : IPlatformInitializer
     {
+        /// <summary>The app registers its own types; Android adds none.</summary>
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
-            containerRegistry.Register<IBaseService, BaseService>();
         }
     }
 }

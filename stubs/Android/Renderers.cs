@@ -3,6 +3,7 @@
 // keeps its native stand-in view in step with the element's text and web source.
 using System;
 using System.ComponentModel;
+using System.Linq;
 using Android.Content;
 using Android.Graphics.Drawables;
 using Xamarin.Forms.Internals;
@@ -106,16 +107,19 @@ namespace Xamarin.Forms.Platform.Android
 
         protected TextRenderer(Context context, BindableProperty text) : base(context) { _text = text; }
 
+        /// <summary>The text the native view shows.</summary>
+        protected virtual string NativeText => (string)Element.GetValue(_text);
+
         protected override void OnElementChanged(ElementChangedEventArgs<TView> e)
         {
             base.OnElementChanged(e);
-            if (e.NewElement != null) Control.Text = (string)e.NewElement.GetValue(_text);
+            if (e.NewElement != null) Control.Text = NativeText;
         }
 
         protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             base.OnElementPropertyChanged(sender, e);
-            if (e.PropertyName == _text.PropertyName) Control.Text = (string)Element.GetValue(_text);
+            if (e.PropertyName == _text.PropertyName) Control.Text = NativeText;
         }
     }
 
@@ -148,6 +152,15 @@ namespace Xamarin.Forms.Platform.Android
         public LabelRenderer(Context context) : base(context, Label.TextProperty) { }
 
         protected override TextView CreateNativeControl() => new TextView(Context);
+
+        /// <summary>A label with formatted text shows its spans' text, as Android's TextView shows it.</summary>
+        protected override string NativeText => Element.FormattedText == null ? Element.Text : string.Concat(Element.FormattedText.Spans.Select(s => s.Text));
+
+        protected override void OnElementPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            base.OnElementPropertyChanged(sender, e);
+            if (e.PropertyName == Label.FormattedTextProperty.PropertyName) Control.Text = NativeText;
+        }
     }
 
     /// <summary>The client the web view renderer gives its native view: a finished page raises the element's Navigated.</summary>

@@ -3,7 +3,9 @@
 // (browser, launcher, dialer, maps, settings), kept in Platform.Opened.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 
 namespace Xamarin.Essentials
 {
@@ -94,7 +96,9 @@ namespace Xamarin.Essentials
 
     public static class AppInfo
     {
-        public static string VersionString => "1.0.0";
+        /// <summary>The installed app's versionName, from its manifest beside the app.</summary>
+        public static string VersionString => (string)XDocument.Load(Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml"))
+            .Root.Attribute(XName.Get("versionName", "http://schemas.android.com/apk/res/android"));
         public static void ShowSettingsUI() => Platform.Open("settings:app");
     }
 

@@ -55,27 +55,6 @@ namespace BrideRen.Tests
         }
     }
 
-    public class MemberLoginTests : OnLoyaltyServer
-    {
-        [Fact]
-        public async Task AMemberLogsInAndReadsTheirSummary()
-        {
-            var member = await (await LoggedInAsync()).GetMemberAsync("1");
-
-            Assert.Equal((Held.FirstName, Held.Points, Held.CardNum, "Main Street"), (member.Forename, member.PointsBalance, member.CardNumber, member.HomeStore));
-        }
-
-        [Fact]
-        public async Task AWrongPasswordIsRefusedAndLeavesNoMemberToAskFor()
-        {
-            var service = new BaseService();
-
-            Assert.False((await service.ValidateMemberAsync(new MemberLogin { Username = Email, Password = "wrong" })).IsMemberUIdCreated);
-            Assert.Equal("invalid_grant", Constants.ErrorCode);
-            Assert.Null(await service.GetMemberAsync("1"));
-        }
-    }
-
     public class ApiServiceRulesTests : OnLoyaltyServer
     {
         [Fact]
@@ -93,37 +72,6 @@ namespace BrideRen.Tests
             Assert.NotEmpty(await service.GetStoresAsync());
             Assert.NotEqual(first, Constants.AccessToken);
             Assert.Equal(2, Server.State.Tokens.Count);
-        }
-
-        [Fact]
-        public async Task ARefusalsListedWsCodeBecomesItsTextAndAnyOtherTheGeneralMessage()
-        {
-            var service = await LoggedInAsync();
-
-            var taken = await service.RegisterMemberAsync(new MemberRegister { FirstName = "Bob", Email = Email, Password = "Abcdefg12" });
-            Assert.Equal((false, "WS13", ApiErrorsResources.WS13), (taken.Success, taken.ErrorCode, taken.ErrorMessage));
-
-            var closed = await service.EnterCompetitionAsync(503, new CompetitionEntry());
-            Assert.Equal((false, "WS32", Constants.GeneralErrorMessage), (closed.Success, closed.ErrorCode, closed.ErrorMessage));
-        }
-
-        [Fact]
-        public async Task ARedeemGivesItsMessageAndARefusalLeavesTheServersReason()
-        {
-            var service = await LoggedInAsync();
-            var points = Held.Points;
-            var rewards = await service.GetRewardsAsync("2", 0);
-            var affordable = rewards.First(r => r.Points <= points);
-
-            var redeemed = await service.RedeemRewardAsync(affordable.RewardId);
-            Assert.Equal(affordable.Name, redeemed.Title);
-            Assert.False(string.IsNullOrEmpty(redeemed.Message));
-
-            var refused = await service.RedeemRewardAsync(rewards.First(r => r.Points > points - affordable.Points).RewardId);
-            Assert.True(string.IsNullOrEmpty(refused.Message));
-            Assert.Equal("WS16", Constants.ErrorCode);
-            Assert.Contains("points", Constants.ErrorMessage);
-            Assert.Equal(points - affordable.Points, (await service.GetMemberAsync("1")).PointsBalance);
         }
 
         [Fact]

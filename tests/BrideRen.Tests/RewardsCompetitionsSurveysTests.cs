@@ -136,6 +136,7 @@ namespace BrideRen.Tests
             LogIn();
             Phone.Tap("open the menu");
             Phone.Tap("Surveys");
+            Assert.Contains(Phone.Items, i => i.Text == "Points Awarded: 25");
             Phone.Tap("Coffee tastes");
             AnswerEach("Black", "Colombian");
             Phone.Tap("Submit");

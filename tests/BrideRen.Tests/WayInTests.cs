@@ -143,7 +143,7 @@ namespace BrideRen.Tests
             for (var i = 0; i < 3; i++)
                 Phone.Tap("image Logo_Header.png");
 
-            Assert.Equal($"{VersionTracking.CurrentVersion}\n{CultureInfo.CurrentUICulture.DisplayName}", Phone.Dialog.Message);
+            Assert.Equal($"1.0\n{CultureInfo.CurrentUICulture.DisplayName}", Phone.Dialog.Message); // the manifest's versionName
             Phone.Answer("OK");
         }
     }
