@@ -125,6 +125,9 @@ namespace Android.Content.Res
         public Java.IO.FileDescriptor FileDescriptor { get; }
         public long StartOffset { get; }
         public long Length { get; }
+
+        /// <summary>The stand-in's descriptor is a path and holds no handle to close.</summary>
+        public void Close() { }
     }
 }
 

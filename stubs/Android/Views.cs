@@ -292,6 +292,7 @@ namespace Android.Media
         public static List<MediaPlayer> Started { get; } = new List<MediaPlayer>();
 
         public event EventHandler Prepared;
+        public event EventHandler Completion;
 
         public string DataSource { get; private set; }
         public long Offset { get; private set; }
@@ -316,7 +317,13 @@ namespace Android.Media
             if (!_prepared) throw new InvalidOperationException("The player is not prepared.");
             IsPlaying = true;
             lock (Started) Started.Add(this);
+            // With no speaker the sound ends as soon as it starts.
+            IsPlaying = false;
+            Completion?.Invoke(this, EventArgs.Empty);
         }
+
+        /// <summary>Frees the player; the stand-in holds nothing native.</summary>
+        public void Release() { }
     }
 }
 

@@ -39,9 +39,12 @@ namespace BrideRen.Droid.Helpers
                 {
                     player.Start();
                 };
+                player.Completion += (s, e) => player.Release();
                 player.SetDataSource(fd.FileDescriptor, fd.StartOffset, fd.Length);
+                // The player holds its own copy of the descriptor once the source is set.
+                fd.Close();
                 // A synchronous Prepare raises Prepared before it returns, which starts playback;
-                // the player and descriptor are never released.
+                // the player is released when the sound has played.
                 player.Prepare();
             }
             catch (Exception ex)

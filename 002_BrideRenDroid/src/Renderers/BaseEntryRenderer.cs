@@ -34,16 +34,18 @@ namespace BrideRen.Droid.Renderers
             {
                 SetReturnType(base_entry);
 
-                // The handler is added each time the element changes and the native control is
-                // kept, so a reused control can gain more than one handler.
-                Control.EditorAction += (sender, args) =>
-                {
-                    // On Next the entry keeps focus so the next field can take it; every other
-                    // return type closes the field before Completed is raised.
-                    if (base_entry == null || base_entry.ReturnType != ReturnType.Next)
-                        base_entry?.Unfocus();
-                    base_entry?.InvokeCompleted();
-                };
+                // The native control is kept when the element changes, so the handler is added once,
+                // on first attach, and acts on the element the renderer holds when the key is pressed.
+                if (e.OldElement == null)
+                    Control.EditorAction += (sender, args) =>
+                    {
+                        var entry = Element as BaseEntry;
+                        // On Next the entry keeps focus so the next field can take it; every other
+                        // return type closes the field before Completed is raised.
+                        if (entry == null || entry.ReturnType != ReturnType.Next)
+                            entry?.Unfocus();
+                        entry?.InvokeCompleted();
+                    };
             }
         }
 

@@ -16,7 +16,6 @@ namespace BrideRen.Droid.Renderers
         protected override void OnElementChanged(ElementChangedEventArgs<Entry> e)
         {
             base.OnElementChanged(e);
-            base.OnElementChanged(e);
             if (e.OldElement == null)
             {
                 // Runs on first attach only, clearing the stock underline and background.
