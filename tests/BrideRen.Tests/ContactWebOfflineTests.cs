@@ -27,10 +27,14 @@ namespace BrideRen.Tests
             Assert.Equal((Email, "hello@example.com", "Where is my order please?", 4), (sent.From, sent.To, sent.Body, sent.TransTypeId));
         }
 
-        /// <summary>The view model refuses a blank message; the page's behaviour keeps Send off below 10 characters.</summary>
+        /// <summary>
+        /// The view model refuses a blank message; the page's behaviour keeps Send off below 10 characters.
+        /// A message the server never answers (its token run out, it is down) can be sent again.
+        /// </summary>
         [Fact]
-        public void AnEmptyOrShortMessageIsNotSent()
+        public void AnEmptyOrShortMessageIsNotSentNorOneTheServerDoesNotAnswer()
         {
+            Phone.Server.State.Settings.TokenSeconds = 1;
             OpenContactUs();
             Phone.Tap("Send");
             Phone.Type(": ", "Too short");
@@ -39,6 +43,12 @@ namespace BrideRen.Tests
             Assert.IsType<ContactUs>(Phone.Page);
             Assert.Null(Phone.Dialog);
             Assert.Empty(Phone.Server.State.Emails);
+
+            Phone.Type(": ", "Where is my order please?");
+            Phone.Server.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            System.Threading.Thread.Sleep(1000);
+            Phone.Tap("Send");
+            Shows("Send");
         }
 
         [Fact]
@@ -76,8 +86,11 @@ namespace BrideRen.Tests
             Phone.Network(false);
             Shows("You're offline!");
 
+            var offUiThread = false;
+            ((System.ComponentModel.INotifyPropertyChanged)Phone.Page.BindingContext).PropertyChanged += (s, e) => offUiThread |= !Android.App.UiThread.IsCurrent;
             Phone.Tap("Retry");
             Assert.IsType<Offline>(Phone.Page);
+            Assert.False(offUiThread);
 
             Phone.Network(true);
             Phone.Network(false); // a second drop opens no second offline screen

@@ -189,10 +189,10 @@ namespace BrideRen.Services
                 // null MemberId, nothing changes and the method returns null.
                 if (user?.MemberId != null)
                 {
-                    // This updates with a fresh User, so the row it matches keeps its key but has
-                    // every other column reset to its default. The member id is read from the
-                    // earlier copy, which is why GetUser runs before this line.
-                    _dbConn.Update(new User());
+                    // This updates with a fresh User under the stored row's key, so that row keeps
+                    // its key but has every other column reset to its default. The member id is
+                    // read from the earlier copy, which is why GetUser runs before this line.
+                    _dbConn.Update(new User { ID = user.ID });
                     return user.MemberId;
                 }
 

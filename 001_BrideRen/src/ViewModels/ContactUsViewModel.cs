@@ -166,13 +166,17 @@ namespace BrideRen.ViewModels
 
                     // A null response is taken as no server reply. The toast shows only when the
                     // device is online, since offline was already reported by the connection
-                    // check. IsBusy, IsButtonTapped and the button caption stay set on this path.
+                    // check. IsBusy, IsButtonTapped and the button caption are reset so the
+                    // message can be sent again.
                     if (response == null)
                     {
                         if (Util.HasInternetConnection(true))
                         {
                             Util.ShowToast(AppDomain.Resources.OfflineResources.NoServerMessage);
                         }
+                        IsButtonTapped = false;
+                        Button1Text = btn1Text;
+                        IsBusy = false;
                         return;
                     }
 

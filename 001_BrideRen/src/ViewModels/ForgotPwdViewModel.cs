@@ -181,9 +181,10 @@ namespace BrideRen.ViewModels
             }
             catch (Exception ex)
             {
-                // IsBusy is cleared here as well, because an exception skips the reset inside the
-                // using block.
+                // IsBusy and the caption are reset here as well, because an exception skips the
+                // resets inside the using block.
                 HandleError(ex);
+                Button1Text = ForgotPwdResources.Button1;
                 IsBusy = false;
             }
         }

@@ -193,8 +193,8 @@ namespace BrideRen.ViewModels
                             }
                         }
 
-                        // The caption and busy flag are restored only on the normal path; the
-                        // catch clears IsBusy but leaves the button showing the wait text.
+                        // The caption and busy flag are restored here on the normal path, and
+                        // by the catch when the request throws.
                         Button1Text = btn1Text;
                         IsBusy = false;
                     }
@@ -203,6 +203,7 @@ namespace BrideRen.ViewModels
             catch (Exception ex)
             {
                 HandleError(ex);
+                Button1Text = LoginResources.Button1;
                 IsBusy = false;
             }
         }

@@ -212,6 +212,7 @@ namespace BrideRen.ViewModels
                     }
                     else
                     {
+                        MessagesTotal = 0;
                         item.IsBadgeVisible = false;
                     }
                 }
@@ -220,6 +221,9 @@ namespace BrideRen.ViewModels
             }
             catch (Exception ex)
             {
+                // A failed fetch still publishes the menu, and the next rebuild fetches again.
+                IsMessagesLoaded = false;
+                MainMenuItems = new ObservableCollection<MenuItem>(menuItems);
                 HandleError(ex, false);
             }
         }

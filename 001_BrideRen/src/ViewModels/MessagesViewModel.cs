@@ -188,9 +188,8 @@ namespace BrideRen.ViewModels
             }
             catch (Exception ex)
             {
-                // Failures are only logged and the page shows its empty state. HandleError is not
-                // called, so the user sees no error dialog.
-                Console.WriteLine(ex);
+                // Failures are reported through HandleError and the page shows its empty state.
+                HandleError(ex);
                 IsEmpty = true;
             }
             finally

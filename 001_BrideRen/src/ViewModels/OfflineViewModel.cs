@@ -267,7 +267,7 @@ namespace BrideRen.ViewModels
                             IsVisible = false;
                             IsSpinnerVisible = true;
                             // Throws if TheClient was not passed for this mode. Then the catch
-                            // only logs, and the spinner stays visible with the wait text.
+                            // puts the button back, so the user can retry.
                             Member m = await baseService.GetMemberAsync(TheClient.DeviceTypeIds);
                             OfflineOk = buttonOk;
                             IsVisible = true;
@@ -286,17 +286,15 @@ namespace BrideRen.ViewModels
                 else
                 {
                     // No Internet, coded delay to show some progress to user
-                    await System.Threading.Tasks.Task.Run(() =>
+                    await Device.InvokeOnMainThreadAsync(async () =>
                     {
-                        // Runs on a worker thread, so these property changes are raised off the UI
-                        // thread.
+                        // Runs on the UI thread, so these property changes update the views there.
                         string buttonOk = OfflineOk;
                         OfflineOk = Resources.CommonResources.BtnWaitText;
                         IsVisible = false;
                         IsSpinnerVisible = true;
-                        // The short blocking delay keeps the wait state on screen long enough to
-                        // be seen.
-                        System.Threading.Tasks.Task.Delay(300).Wait();
+                        // The short delay keeps the wait state on screen long enough to be seen.
+                        await System.Threading.Tasks.Task.Delay(300);
                         OfflineOk = buttonOk;
                         IsVisible = true;
                         IsSpinnerVisible = false;
@@ -306,6 +304,9 @@ namespace BrideRen.ViewModels
             catch (Exception ex)
             {
                 Log.HandleError(ex);
+                OfflineOk = AppDomain.Resources.OfflineResources.ButtonRefresh;
+                IsVisible = true;
+                IsSpinnerVisible = false;
             }
         }
     }
