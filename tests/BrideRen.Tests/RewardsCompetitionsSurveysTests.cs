@@ -128,6 +128,11 @@ namespace BrideRen.Tests
 
             Assert.Empty(Held.CompetitionEntries);
             Assert.Equal(1250, Held.Points);
+
+            Phone.Server.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            Phone.Back();
+            Phone.Tap("Bonus points draw");
+            Assert.False(Assert.IsType<CompetitionViewModel>(Phone.Page.BindingContext).IsBusy);
         }
 
         [Fact]

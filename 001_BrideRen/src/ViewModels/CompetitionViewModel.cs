@@ -197,7 +197,10 @@ namespace BrideRen.ViewModels
             {
                 HandleError(exception);
             }
-            IsBusy = false;
+            finally
+            {
+                IsBusy = false;
+            }
         }
 
         #endregion Prism Navigation Methods
@@ -290,7 +293,7 @@ namespace BrideRen.ViewModels
 
                         PartnerResponse response = await ((IApiService)BaseService).EnterCompetitionAsync(SelectedCompetition.CompetitionID, competitionEntry);
 
-                        if (response.Success)
+                        if (response?.Success == true)
                         {
                             // For skills competitions the server's message reports the outcome of
                             // the answer; the success sound plays only when it contains the
@@ -317,7 +320,7 @@ namespace BrideRen.ViewModels
                         {
                             // Only WS32 and WS68 have their own messages; any other code falls
                             // back to the general error.
-                            if (response.ErrorCode != null)
+                            if (response?.ErrorCode != null)
                             {
                                 switch (response.ErrorCode)
                                 {
@@ -339,7 +342,7 @@ namespace BrideRen.ViewModels
                             {
                                 await PageDialogService.DisplayAlertAsync(
                                     CommonResources.GeneralErrorTitle,
-                                    string.IsNullOrEmpty(response.Message) ? CommonResources.GeneralErrorMessage : response.Message,
+                                    string.IsNullOrEmpty(response?.Message) ? CommonResources.GeneralErrorMessage : response.Message,
                                     CommonResources.ConfirmOk);
                             }
                         }

@@ -238,13 +238,15 @@ namespace BrideRen.ViewModels
                             }
                         }
                     }
-                    // Not reached when an exception is thrown, so IsBusy then stays true.
-                    IsBusy = false;
                 }
             }
             catch (Exception e)
             {
                 HandleError(e);
+            }
+            finally
+            {
+                IsBusy = false;
             }
         }
 

@@ -147,7 +147,8 @@ namespace BrideRen.ViewModels
         {
             try
             {
-                if (!AppDomain.Helpers.Util.HasInternetConnection(true))
+                // A submission still in progress is not sent a second time.
+                if (IsBusy || !AppDomain.Helpers.Util.HasInternetConnection(true))
                     return;
 
                 bool isConfirmed = await PageDialogService.DisplayAlertAsync(Resources.SurveysResources.SurveyConfirmTitle, Resources.SurveysResources.SurveyConfirmMessage, Resources.CommonResources.ConfirmOk, Resources.CommonResources.ConfirmCancel);
@@ -183,6 +184,7 @@ namespace BrideRen.ViewModels
                 // afterwards, whatever the response.
                 string submitText = SubmitSurveyText;
                 SubmitSurveyText = Resources.CommonResources.BtnWaitText;
+                IsBusy = true;
 
                 PartnerResponse pResponse = await ((IApiService)BaseService).EnterSurveyAsync(surveyId, surveyAnswers);
 
@@ -205,13 +207,16 @@ namespace BrideRen.ViewModels
                 }
 
                 SubmitSurveyText = submitText;
+                IsBusy = false;
 
                 SetTitle(null);
 
             }
             catch (Exception ex)
             {
-                // An exception skips the label restore, so the button can keep the wait text.
+                // The label is put back to the caption BindPageItems gave it.
+                SubmitSurveyText = Resources.SurveysResources.SubmitSurvey;
+                IsBusy = false;
                 HandleError(ex, true);
             }
         }

@@ -38,7 +38,7 @@ namespace BrideRen.ViewModels
                 // tapping the same survey again fires once more.
                 SurveySeletedCommand.Execute(_selectedSurvey);
                 _selectedSurvey = null;
-                RaisePropertyChanged("SelectedMessage");
+                RaisePropertyChanged(nameof(SelectedSurvey));
             }
         }
 
