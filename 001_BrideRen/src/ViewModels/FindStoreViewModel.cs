@@ -171,9 +171,9 @@ namespace BrideRen.ViewModels
                 if (store != null && store.Latitude != 0 && store.Longitude != 0)
                 {
                     if (appName.Equals("Waze"))
-                        await Util.OpenBrowser(FormattableString.Invariant($"https://waze.com/ul?q={store.AddressLine1},{store.AddressLine2}&ll={store.Latitude}, {store.Longitude}&navigate=yes"));
+                        await Util.OpenBrowser(FormattableString.Invariant($"https://waze.com/ul?q={Uri.EscapeDataString(store.AddressLine1)},{Uri.EscapeDataString(store.AddressLine2)}&ll={store.Latitude}, {store.Longitude}&navigate=yes"));
                     else
-                        await Util.OpenBrowser(FormattableString.Invariant($"https://www.google.com/maps/dir//{store.AddressLine1},{store.AddressLine2}/@{store.Latitude},{store.Longitude},15z"));
+                        await Util.OpenBrowser(FormattableString.Invariant($"https://www.google.com/maps/dir//{Uri.EscapeDataString(store.AddressLine1)},{Uri.EscapeDataString(store.AddressLine2)}/@{store.Latitude},{store.Longitude},15z"));
 
                 }
             }
@@ -341,7 +341,7 @@ namespace BrideRen.ViewModels
         {
             try
             {
-                StoresFiltered.Clear();
+                StoresFiltered?.Clear();
 
                 if (AllPartnerStores == null || AllPartnerStores.Count == 0)
                     _ = LoadPartnerStores();
