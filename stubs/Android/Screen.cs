@@ -284,6 +284,10 @@ namespace Xamarin.Forms.Platform.Android
         static void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs args)
         {
             var element = (VisualElement)sender;
+            // An element of a page the app no longer holds (the last app's, or a popped one) lost its renderer with it.
+            Element root = element;
+            while (root.Parent != null) root = root.Parent;
+            if (root != Application) return;
             if (args.Focus && _focused != null && _focused != element) SetFocused(_focused, false);
             if (args.Focus) _focused = element;
             else if (_focused == element) _focused = null;

@@ -194,6 +194,7 @@ namespace Prism.Navigation
         {
             if (page is MasterDetailPage md) { Destroy(md.Master); if (md.Detail != null) Destroy(md.Detail); }
             if (page is NavigationPage np) foreach (var child in np.Navigation.NavigationStack.ToList()) Destroy(child);
+            if (page is IDestructible view) view.Destroy();
             if (page.BindingContext is IDestructible destructible) destructible.Destroy();
         }
 

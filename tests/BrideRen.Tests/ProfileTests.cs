@@ -56,6 +56,10 @@ namespace BrideRen.Tests
             Phone.Tap("Next");
             Phone.Tap("Next");
             lock (Phone.Server.State) other.MobileNum = "0870000002";
+            // The offline screen shown over the form and closed again leaves the form listening.
+            Phone.Network(false);
+            Phone.Network(true);
+            Phone.Tap("Retry");
             Phone.Tap("Save");
 
             Shows("Step 1 of 3");

@@ -41,6 +41,12 @@ namespace BrideRen.Tests
             Phone.Answer("Yes");
 
             FillYourDetails(NewEmail, "Secret123A", "Secret123A");
+            // The offline screen shown over the form and closed again leaves its pickers working.
+            Phone.Network(false);
+            Phone.Network(true);
+            Phone.Tap("Retry");
+            Phone.Tap("Ireland");
+            Phone.Answer("Cancel");
             Phone.Tap("Next");
             Phone.Tap("Terms and Conditions");
             Phone.Tap("Icon_Unchecked");

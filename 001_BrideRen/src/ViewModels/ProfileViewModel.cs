@@ -1135,6 +1135,7 @@ namespace BrideRen.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 HandleError(ex, true);
             }
 

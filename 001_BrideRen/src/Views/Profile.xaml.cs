@@ -5,12 +5,13 @@ using System.Collections.Generic;
 using System.Linq;
 using BrideRen.Resources;
 using BrideRen.ViewModels;
+using Prism.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 namespace BrideRen.Views
 {
-    public partial class Profile : ContentPage
+    public partial class Profile : ContentPage, IDestructible
     {
         public int step;
         public List<string> Pages;
@@ -161,9 +162,10 @@ namespace BrideRen.Views
                 string message = values[1];
                 // Jumps straight to the page that holds the mobile field, so the error shows where
                 // the user can correct it.
-                step = int.Parse(values[0]);
+                int mobileStep = int.Parse(values[0]);
 
-                Resources["WizardTemplate"] = Resources[Pages[step]];
+                Resources["WizardTemplate"] = Resources[Pages[mobileStep]];
+                step = mobileStep;
                 SetNavigation();
 
                 ProfileViewModel map = (ProfileViewModel)BindingContext;
@@ -422,10 +424,11 @@ namespace BrideRen.Views
         }
 
         /// <summary>
-        /// Removes every subscription made in the constructor. Otherwise later messages would reach
-        /// this page after it has gone, and the handlers would touch its pickers.
+        /// Removes every subscription made in the constructor when the page is destroyed, not when
+        /// a page shown over it hides it. Otherwise later messages would reach this page after it
+        /// has gone, and the handlers would touch its pickers.
         /// </summary>
-        protected override void OnDisappearing()
+        public void Destroy()
         {
             try
             {
@@ -439,8 +442,6 @@ namespace BrideRen.Views
                 // string[]>, or it will not remove it.
                 MessagingCenter.Unsubscribe<ProfileViewModel, string[]>(this, "ShowMobileError");
                 MessagingCenter.Unsubscribe<ProfileViewModel>(this, "GoBackPicker");
-
-                base.OnDisappearing();
             }
             catch(Exception ex)
             {

@@ -5,13 +5,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BrideRen.ViewModels;
+using Prism.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace BrideRen.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class SignUp : ContentPage
+    public partial class SignUp : ContentPage, IDestructible
     {
         /// <summary>
         /// Zero-based index of the current wizard page, kept between 0 and lastPage by the Next,
@@ -429,8 +430,8 @@ namespace BrideRen.Views
             }
         }
 
-        //When user leaves page, if they didn't view any T&Cs, then unsubscribe from Broadcast messages.                
-        protected override void OnDisappearing()
+        //When the page is destroyed (not when a page shown over it hides it), if they didn't view any T&Cs, then unsubscribe from Broadcast messages.
+        public void Destroy()
         {
             try
             {
@@ -448,8 +449,6 @@ namespace BrideRen.Views
                         MessagingCenter.Unsubscribe<SignUpViewModel>(this, "GoBackPicker");
                     }
                 }
-                // The base call runs whether or not the handlers were removed.
-                base.OnDisappearing();
             }
             catch (Exception ex)
             {
