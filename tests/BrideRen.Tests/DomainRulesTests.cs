@@ -1,3 +1,4 @@
+using System.IO;
 using System.Threading.Tasks;
 using AppDomain.Helpers;
 using AppDomain.Models;
@@ -48,6 +49,27 @@ namespace BrideRen.Tests
             Assert.Null(await Util.CheckAppLockAttemptsAsync("", 5));
             Assert.Equal("LoginLocked", await Util.CheckAppLockAttemptsAsync("Login", 5));
             Assert.Null(await Util.CheckAppLockAttemptsAsync("ForgotPassword", 5));
+        }
+    }
+
+    public class ErrorLogTests : OnNewDevice
+    {
+        [Fact]
+        public async Task AMemberIdThatCantBeReadIsLoggedAsNoMemberId()
+        {
+            // The device's secure storage can't be read.
+            File.CreateSymbolicLink(Path.Combine(DataFolder, "securestorage.txt"), Path.Combine(DataFolder, "gone", "securestorage.txt"));
+
+            Assert.Equal("NoMemberId", await Log.GetMemberUID());
+        }
+    }
+
+    public class ServerDateTests
+    {
+        [Fact]
+        public void AServerTimeMarkedUtcIsShownInTheAppsZoneLikeAnUnmarkedOne()
+        {
+            Assert.Equal(Util.SetTimeZoneDateTime("2024-07-01T10:00:00"), Util.SetTimeZoneDateTime("2024-07-01T10:00:00Z"));
         }
     }
 }

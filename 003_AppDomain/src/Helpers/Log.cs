@@ -164,8 +164,9 @@ namespace AppDomain.Helpers
 
                 var trace = ex.StackTrace.Split(':');
                 // Takes the text after the last colon as the line number, so a frame ending ":line
-                // 42)" gives "42"; if it is empty or "0", the caller's line is used.
-                var lineNo = trace.Any() ? trace.Last().Trim().Replace(")", "").Replace("}", "") : "";
+                // 42)" gives "42"; if there is no colon, or the text is empty or "0", the caller's
+                // line is used.
+                var lineNo = trace.Length > 1 ? trace.Last().Replace("line", "").Trim().Replace(")", "").Replace("}", "") : "";
                 if (string.IsNullOrEmpty(lineNo) || lineNo.Equals("0"))
                     lineNo = catchLineNumber.ToString();
                 return lineNo;
@@ -201,7 +202,7 @@ namespace AppDomain.Helpers
             }
             catch (Exception ex)
             {
-                Log.HandleError(ex);
+                Log.HandleError(ex, "NoMemberId");
                 return "NoMemberId";
             }
             finally

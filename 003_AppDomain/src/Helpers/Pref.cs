@@ -130,7 +130,7 @@ namespace AppDomain.Helpers
             }
             catch (Exception ex)
             {
-                Log.HandleError(ex);
+                Log.HandleError(ex, key.Equals(Keys.MemberUId) ? "NoMemberId" : "");
                 return null;
             }
         }

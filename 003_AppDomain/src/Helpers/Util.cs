@@ -702,7 +702,7 @@ namespace AppDomain.Helpers
         public static DateTime SetTimeZoneDateTime(string dateTimeUTC)
         {
             // Parsing sits outside the try, so unparseable input throws to the caller.
-            var date = DateTime.Parse(dateTimeUTC);
+            var date = DateTime.Parse(dateTimeUTC, null, System.Globalization.DateTimeStyles.AdjustToUniversal);
 
             // A failure in the time-zone lookup or the conversion falls back to device local time.
             try

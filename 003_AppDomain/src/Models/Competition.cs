@@ -103,8 +103,8 @@ namespace AppDomain.Models
                         }
 
                         // The API model starts with an empty question, so this is normally true; a
-                        // null question list inside would throw into the catch and end the loop.
-                        if (competitionApi.CompetitionQuestion != null)
+                        // null answer list inside leaves the competition without a question.
+                        if (competitionApi.CompetitionQuestion?.QuestionAnswers != null)
                         {
                            var questions= new CompetitionQuestions()
                             {

@@ -58,10 +58,10 @@ namespace AppDomain.Models
                     {
                         messageDate = Util.SetTimeZoneDateTime(message.DateCreated);
                     }
-                    messageList.Add(new Message(message.Subject, message.Message, messageDate)
+                    messageList.Add(new Message(message.Subject, message.Message ?? "", messageDate)
                     {
                         MessageId = message.CommunicationId,
-                        URLLinks = ExtractLinks(message.Message)
+                        URLLinks = ExtractLinks(message.Message ?? "")
                     });
                 }
                 return messageList;

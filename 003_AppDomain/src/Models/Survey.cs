@@ -27,8 +27,8 @@ namespace AppDomain.Models
         #endregion
 
         /// <summary>
-        /// Surveys missing either date are dropped, but unlike rewards they are not filtered by the
-        /// current time.
+        /// Keeps only surveys whose window contains the local time now, ends included, as rewards
+        /// do; surveys missing either date are dropped.
         /// </summary>
         internal List<Survey> GetSurveyList(List<SurveyApi> surveyApiList)
         {
@@ -39,8 +39,7 @@ namespace AppDomain.Models
                 {
                     if (!string.IsNullOrEmpty(linkedSurvey.StartDate) && !string.IsNullOrEmpty(linkedSurvey.EndDate))
                     {
-                        // Parsed only for their side effect; an unparseable date throws and ends
-                        // the loop.
+                        // An unparseable date throws and ends the loop.
                         DateTime linkStartTime = Util.SetTimeZoneDateTime(linkedSurvey.StartDate);
                         DateTime linkEndTime = Util.SetTimeZoneDateTime(linkedSurvey.EndDate);
                         Survey surveyItem = new Survey()
@@ -56,7 +55,8 @@ namespace AppDomain.Models
                         {
                             surveyItem.SurveyQuestions = new SurveyQuestions() { Questions = linkedSurvey.Questions };
                         }
-                        output.Add(surveyItem);
+                        if (DateTime.Now >= linkStartTime && DateTime.Now <= linkEndTime)
+                            output.Add(surveyItem);
                     }
                 }
             }

@@ -28,8 +28,10 @@ namespace AppDomain.Models
                 int index = 0;
                 foreach (var order in orders)
                 {
-                    // A null or bad date throws and stops the loop, which drops the remaining
-                    // orders.
+                    // An order without a date is skipped; a bad date throws and stops the loop,
+                    // which drops the remaining orders.
+                    if (string.IsNullOrEmpty(order.TransDate))
+                        continue;
                     DateTime transDate = Util.SetTimeZoneDateTime(order.TransDate);
                     output.Add(new Transaction()
                     {

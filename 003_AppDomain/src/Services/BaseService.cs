@@ -150,9 +150,7 @@ namespace AppDomain.Services
             }
             catch (Exception ex)
             {
-                // Unlike the other methods, this writes only to the console and does not go
-                // through Log.HandleError, so failures here are not in the error log.
-                Console.WriteLine(ex.Message);
+                Log.HandleError(ex);
                 return null;
             }
         }

@@ -364,8 +364,7 @@ namespace AppDomain.ViewModels
 						Pref.SetPreference("IsOutOfDate", false);
 
 						// This branch also runs when the major versions are equal or the device is
-						// ahead. A device on 3.0 against a store on 2.5 still compares 0 with 5,
-						// so the device counts as older.
+						// ahead; the minor parts are compared only when the majors are equal.
 						var latestMinorVersion = Convert.ToInt16(latestVersion.Split('.')[1]);
 						var deviceMinorVersion = Convert.ToInt16(deviceVersion.Split('.')[1]);
 
@@ -375,7 +374,7 @@ namespace AppDomain.ViewModels
 						// again. Declining or skipping adds one, accepting resets it to 0.
 						bool everyFifthLogin = ((count % 5) == 0);
 
-						if (latestMinorVersion > deviceMinorVersion && everyFifthLogin)
+						if (latestMajorVersion == deviceMajorVersion && latestMinorVersion > deviceMinorVersion && everyFifthLogin)
 						{
 							if (await PageDialogService.DisplayAlertAsync(newVersionAlert.Title,
 																		  newVersionAlert.Message,
