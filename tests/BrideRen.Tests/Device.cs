@@ -6,7 +6,7 @@ using Xunit;
 
 namespace BrideRen.Tests
 {
-    /// <summary>A fresh app data folder (the device's Personal folder) for each test class.</summary>
+    /// <summary>A fresh app data folder (the device's Personal folder) and the network on, for each test class.</summary>
     public abstract class OnNewDevice : IDisposable
     {
         protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "brideren-tests", Guid.NewGuid().ToString("N"));
@@ -15,6 +15,7 @@ namespace BrideRen.Tests
         {
             Directory.CreateDirectory(DataFolder);
             Environment.SetEnvironmentVariable("XDG_DOCUMENTS_DIR", DataFolder);
+            Xamarin.Essentials.Connectivity.SetNetworkAccess(Xamarin.Essentials.NetworkAccess.Internet);
         }
 
         public virtual void Dispose()
