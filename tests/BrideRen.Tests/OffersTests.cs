@@ -1,5 +1,7 @@
 using System.Linq;
+using Android.App;
 using BrideRen.ViewModels;
+using Xamarin.Forms;
 using Xunit;
 
 namespace BrideRen.Tests
@@ -63,7 +65,7 @@ namespace BrideRen.Tests
         }
 
         [Fact]
-        public void AReservationThePointsNoLongerCoverIsRefusedWithTheNotEnoughPointsMessage()
+        public void AReservationThePointsNoLongerCoverIsRefusedAndOneTheServerCantConfirmIsNotOffered()
         {
             OpenFromMenu("Vouchers");
             Popup("Free coffee voucher", "+", 1);
@@ -73,14 +75,28 @@ namespace BrideRen.Tests
 
             Assert.Equal("Not enough points", Phone.Dialog.Title);
             Assert.Equal((150, 1), (Held.Points, Held.Offers[304].UnitsEarned));
+
+            Phone.Answer("OK");
+            Phone.Back();
+            Phone.Server.State.Offers.RemoveAll(o => o.OfferId == 304);
+            Phone.Tap("Free coffee voucher");
+            Assert.False(((Button)Phone.Items.Single(i => i.Text == "Reserve for 100 points").Element).IsEnabled);
+            Phone.Back();
+            Phone.Server.DisposeAsync().AsTask().GetAwaiter().GetResult();
+            Phone.Tap("Car wash voucher");
+            Assert.DoesNotContain(Shown, t => t.StartsWith("Reserve for"));
         }
 
         [Fact]
-        public void TheStoreFilterReloadsEachStoreChosenAndKeepsTheStatusChosen()
+        public void ARefreshAndTheStoreFilterReloadTheListAndKeepTheStatusChosen()
         {
             OpenFromMenu("Vouchers");
             Phone.Tap("STATUS");
             Phone.Answer("Activated");
+            // The user pulls the list down.
+            UiThread.Invoke(() => ((OffersReserveViewModel)Phone.Page.BindingContext).RefreshOffersCommand.Execute());
+            Phone.WaitIdle();
+            Assert.DoesNotContain("Car wash voucher", Shown);
             Phone.Tap("STORE");
             Phone.Answer("Harbour Road");
             Assert.DoesNotContain("Bag of ice", Shown);

@@ -151,9 +151,11 @@ namespace BrideRen.ViewModels
                             else
                             {
                                 // Server details must load before BindPageItems, which reads
-                                // MaxUnits, UnitsEarned and FreeItems from SelectedOffer.
+                                // MaxUnits, UnitsEarned and FreeItems from SelectedOffer. A failed
+                                // load leaves the page empty.
                                 await GetMemberPointsBalanceAndOfferDetailsAsync(SelectedOffer.OfferId);
-                                BindPageItems();
+                                if (!IsEmpty)
+                                    BindPageItems();
                             }
 
                         }
@@ -263,9 +265,9 @@ namespace BrideRen.ViewModels
             {
                 Label1Text = (string.IsNullOrEmpty(SelectedOffer.TandC)) ? "" : Resources.CommonResources.TAndC;
                 Button1Text = DynamicTagHelper.PopulateDynamicTag(Resources.OffersReserveResources.Button1, Resources.CommonResources.PointsTag, string.Format("{0:n0}", SelectedOffer.PointsCost));
-                // This is the points check first. The unit limit below can only turn it off, never
-                // turn it on.
-                CanRedeem = TheMember.PointsBalance >= SelectedOffer.PointsCost;
+                // The points check, like the unit limit below, can only turn off what the server
+                // details allowed, never turn it on.
+                CanRedeem = CanRedeem && TheMember.PointsBalance >= SelectedOffer.PointsCost;
                 UnitsActivated = SelectedOffer.UnitsEarned;
                 UnitsAvailable = SelectedOffer.FreeItems;
 
@@ -334,6 +336,14 @@ namespace BrideRen.ViewModels
             }
         }
 
+
+        /// <summary>
+        /// The page is gone, so its offer is no longer refreshed after a reservation.
+        /// </summary>
+        public override void Destroy()
+        {
+            MessagingCenter.Unsubscribe<App, string>(App.Current, "OfferReserved");
+        }
 
         private async void DisplayErrorMessage()
         {

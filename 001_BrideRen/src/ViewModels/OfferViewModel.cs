@@ -146,8 +146,8 @@ namespace BrideRen.ViewModels
         }
 
         /// <summary>
-        /// Does nothing without an internet connection. IsBusy is reset only when that path
-        /// finishes without an exception.
+        /// Does nothing without an internet connection. IsBusy is reset when that path finishes,
+        /// also after an exception.
         /// </summary>
         private async void OnRedeemCommandExecuted()
         {
@@ -216,6 +216,7 @@ namespace BrideRen.ViewModels
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 HandleError(ex);
             }
         }

@@ -186,7 +186,7 @@ namespace BrideRen.ViewModels
         }
         /// <summary>
         /// These are static, so the home station, chosen station and chosen status carry over to
-        /// later instances of this view model.
+        /// later instances of this view model; a new navigation's status filter resets the status.
         /// </summary>
         private static int HomeStoreId { get; set; }
         private static int SelectedStoreId { get; set; }
@@ -285,7 +285,8 @@ namespace BrideRen.ViewModels
             }
         }
         /// <summary>
-        /// Synchronous despite its name. It resets the status picker to "all".
+        /// Synchronous despite its name. It resets the status picker, and the status a reload
+        /// reapplies, to "all".
         /// </summary>
         void LoadStatusFilterAsync()
         {
@@ -302,6 +303,7 @@ namespace BrideRen.ViewModels
                     OffersReserveResources.StatusFilterActivated
                 };
                 StatusFilterText = OffersReserveResources.StatusFilterAll;
+                SelectedStatus = StatusFilterText;
             }
             catch (Exception ex)
             {
@@ -315,6 +317,8 @@ namespace BrideRen.ViewModels
                 using (UserDialogs.Instance.Loading(CommonResources.LoadingText))
                 {
                     await LoadOffersByStoreAsync(storeId);
+                    // Keeps the status shown applied to the refreshed list.
+                    OnFilterByStatusCommandExecuted(StatusFilterText);
                 }
             }
             catch (Exception ex)
