@@ -156,8 +156,7 @@ namespace BrideRen.ViewModels
                         foreach (var message in messages)
                         {
                             // This only applies on iOS, and only when the text is not empty. A
-                            // null MessageText throws here and lands in the catch, which marks the
-                            // page empty.
+                            // message with no body has an empty MessageText, never a null one.
                             if (message.MessageText.Length != 0 && (Device.RuntimePlatform == Device.iOS))
                             {
                                 // This injects a viewport meta tag so iOS renders the HTML at
