@@ -1,4 +1,4 @@
-// Stand-in for the loyalty REST server's /v1 calls, written from 003's ApiServiceV9999/V9998: each reply
+// Stand-in for the loyalty REST server's /v1 calls, written from AppDomain's ApiServiceV9999/V9998: each reply
 // is computed from the state and the request; refusals carry the WS codes the app reads.
 using System;
 using System.Collections.Generic;

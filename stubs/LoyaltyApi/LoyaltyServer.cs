@@ -1,4 +1,4 @@
-// Stand-in for the loyalty REST server that 003's ApiServiceV9999/V9998 call: its token endpoint
+// Stand-in for the loyalty REST server that AppDomain's ApiServiceV9999/V9998 call: its token endpoint
 // (Constants.RestApiTokenUrl = BaseUrl/JalbetorIdentity) and its API (Constants.RestApiUrl = BaseUrl/v1),
 // on ASP.NET Core's own web server, bound to 127.0.0.1. Run alone or start it inside another process.
 using System;
