@@ -24,11 +24,10 @@ namespace BrideRen.Droid
             SetContentView(Resource.Layout.activity_splashscreen);
             // Startup runs on a pool thread so OnResume returns at once and the splash layout gets
             // drawn before the main activity starts.
-            Task startupWork = new Task(async () =>
+            new Task(async () =>
             {
                 await SimulateStartupAsync();
-            });
-            startupWork.Start();
+            }).Start();
         }
 
         async Task SimulateStartupAsync()

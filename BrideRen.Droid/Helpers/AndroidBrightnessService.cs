@@ -18,8 +18,7 @@ namespace BrideRen.Droid.Helpers
         {
             try
             {
-                var activity = (Activity)Forms.Context;
-                var window = activity.Window;
+                var window = ((Activity)Forms.Context).Window;
                 WindowManagerLayoutParams layoutParams = new WindowManagerLayoutParams();
                 // Copying the current attributes first keeps the other window settings when the
                 // layout parameters are replaced.

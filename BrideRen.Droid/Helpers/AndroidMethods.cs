@@ -14,10 +14,9 @@ namespace BrideRen.Droid.Helpers
         public void CloseApp()
         {
             // Needs Forms.Context to be an Activity; if it is not, the cast throws.
-            Activity currentActivity = (Activity)Xamarin.Forms.Forms.Context;
             // Finishes this activity and every activity below it in the task. The process itself
             // may go on running.
-            currentActivity.FinishAffinity();
+            ((Activity)Xamarin.Forms.Forms.Context).FinishAffinity();
         }
 
         public void KillApp()

@@ -13,8 +13,7 @@ namespace BrideRen.Droid.Helpers
         {
             // Personal maps to the app's private files directory, so nothing written there needs a
             // storage permission.
-            var path = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            return Path.Combine(path, filename);
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), filename);
         }
     }
 }

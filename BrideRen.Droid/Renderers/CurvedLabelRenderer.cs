@@ -43,8 +43,7 @@ namespace BrideRen.Droid.Renderers
         /// </summary>
         public static float DpToPixels(Context context, float valueInDp)
         {
-            DisplayMetrics metrics = context.Resources.DisplayMetrics;
-            return TypedValue.ApplyDimension(ComplexUnitType.Dip, valueInDp, metrics);
+            return TypedValue.ApplyDimension(ComplexUnitType.Dip, valueInDp, context.Resources.DisplayMetrics);
         }
     }
 }
