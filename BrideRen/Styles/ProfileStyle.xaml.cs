@@ -211,9 +211,9 @@ namespace BrideRen.Styles
             Add("PickerRequiredLabel", new VisibleIfNotEmptyStringConverter());
         }
 
-        private object LoadPage1Template() => new hf { parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadPage1Template() => new Page1Template { parentValues = new object[] { this } }.LoadDataTemplate();
 
-        private object LoadPage2Template() => new hg { parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadPage2Template() => new Page2Template { parentValues = new object[] { this } }.LoadDataTemplate();
 
         private object LoadPage3Template() => CreateProfilePage3Template();
 
@@ -454,7 +454,7 @@ namespace BrideRen.Styles
         }
 
 #pragma warning disable
-		private sealed partial class hf
+		private sealed partial class Page1Template
 		{
 			internal object[] parentValues;
 
@@ -843,7 +843,7 @@ namespace BrideRen.Styles
 			}
 		}
 
-		private sealed partial class hg
+		private sealed partial class Page2Template
 		{
 			internal object[] parentValues;
 

@@ -37,7 +37,7 @@ namespace BrideRen.Styles
             Add("SignUpPageStyle", new Style(typeof(ContentPage)));
 
             Add("Page1Template", new ControlTemplate(new Page1Template().LoadDataTemplate));
-            Add("Page2Template", new ControlTemplate(new hn { resources = this }.LoadDataTemplate));
+            Add("Page2Template", new ControlTemplate(new Page2Template { resources = this }.LoadDataTemplate));
             Add("Page3Template", new ControlTemplate(new Page3Template(this).LoadDataTemplate));
 
             // The county label of page 2 looks like the other field labels.
@@ -47,7 +47,7 @@ namespace BrideRen.Styles
         }
 
         /// <summary>
-        /// Builds the first sign-up step in code, like hn (step 2) and Page3Template (step 3): names,
+        /// Builds the first sign-up step in code, like Page2Template (step 2) and Page3Template (step 3): names,
         /// e-mail, password and card number, each bound through "Parent.BindingContext...", with
         /// the server's e-mail and card messages under their entries.
         /// </summary>
@@ -73,7 +73,7 @@ namespace BrideRen.Styles
 
                 var scrollView = new ScrollView();
                 Grid.SetRow(scrollView, 0);
-                hn.SetStyle(scrollView, "ScrollViewStyle");
+                Page2Template.SetStyle(scrollView, "ScrollViewStyle");
 
                 var form = new Grid { Padding = new Thickness(10d) };
                 form.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(0.30, GridUnitType.Star) });
@@ -85,44 +85,44 @@ namespace BrideRen.Styles
 
                 var header = new Label();
                 Grid.SetColumnSpan(header, 2);
-                hn.SetStyle(header, "HeaderLabelStyle");
+                Page2Template.SetStyle(header, "HeaderLabelStyle");
                 header.Text = SignUpResources.Page1Title;
                 form.Children.Add(header);
 
-                form.Children.Add(hn.CreateLabel(1, 0, "DataLabelLeftStyle", SignUpResources.FirstName));
-                form.Children.Add(hn.CreateEntryFrame(1, firstNameEntry, "Parent.BindingContext.FirstName", surnameEntry));
+                form.Children.Add(Page2Template.CreateLabel(1, 0, "DataLabelLeftStyle", SignUpResources.FirstName));
+                form.Children.Add(Page2Template.CreateEntryFrame(1, firstNameEntry, "Parent.BindingContext.FirstName", surnameEntry));
 
-                form.Children.Add(hn.CreateLabel(2, 0, "DataLabelLeftStyle", SignUpResources.Surname));
-                form.Children.Add(hn.CreateEntryFrame(2, surnameEntry, "Parent.BindingContext.Surname", emailEntry));
+                form.Children.Add(Page2Template.CreateLabel(2, 0, "DataLabelLeftStyle", SignUpResources.Surname));
+                form.Children.Add(Page2Template.CreateEntryFrame(2, surnameEntry, "Parent.BindingContext.Surname", emailEntry));
 
-                form.Children.Add(hn.CreateLabel(3, 0, "DataLabelLeftStyle", SignUpResources.Email));
-                form.Children.Add(hn.CreateEntryFrame(3, emailEntry, "Parent.BindingContext.Email", passwordEntry));
+                form.Children.Add(Page2Template.CreateLabel(3, 0, "DataLabelLeftStyle", SignUpResources.Email));
+                form.Children.Add(Page2Template.CreateEntryFrame(3, emailEntry, "Parent.BindingContext.Email", passwordEntry));
                 emailEntry.Keyboard = Keyboard.Email;
                 // Publishes the e-mail's form to Constants.RegisterEmailValid, which the page
                 // checks before asking the server about it.
                 emailEntry.Behaviors.Add(new EmailValidationBehavior { EntryType = "email_reg" });
 
                 // Set by ValidateIdentity when the server refuses the e-mail (e.g. already taken).
-                var invalidEmailLabel = hn.CreateLabel(4, 1, "BaseValidateStyle", null);
+                var invalidEmailLabel = Page2Template.CreateLabel(4, 1, "BaseValidateStyle", null);
                 invalidEmailLabel.SetBinding(VisualElement.IsVisibleProperty, new TemplateBinding("Parent.BindingContext.InvalidEmail"));
                 invalidEmailLabel.SetBinding(Label.TextProperty, new TemplateBinding("Parent.BindingContext.InvalidEmailText"));
                 form.Children.Add(invalidEmailLabel);
 
-                form.Children.Add(hn.CreateLabel(5, 0, "DataLabelLeftStyle", SignUpResources.Password));
-                form.Children.Add(hn.CreateEntryFrame(5, passwordEntry, "Parent.BindingContext.Password", confirmPasswordEntry));
+                form.Children.Add(Page2Template.CreateLabel(5, 0, "DataLabelLeftStyle", SignUpResources.Password));
+                form.Children.Add(Page2Template.CreateEntryFrame(5, passwordEntry, "Parent.BindingContext.Password", confirmPasswordEntry));
                 passwordEntry.IsPassword = true;
                 // Publishes the register password rule to Constants.RegisterPasswordValid, which
                 // the page checks before leaving this step.
                 passwordEntry.Behaviors.Add(new RegisterPasswordBehavior { EntryType = "password_reg" });
 
-                form.Children.Add(hn.CreateLabel(6, 0, "DataLabelLeftStyle", SignUpResources.ConfirmPassword));
-                form.Children.Add(hn.CreateEntryFrame(6, confirmPasswordEntry, "Parent.BindingContext.ConfirmPassword", cardNumberEntry));
+                form.Children.Add(Page2Template.CreateLabel(6, 0, "DataLabelLeftStyle", SignUpResources.ConfirmPassword));
+                form.Children.Add(Page2Template.CreateEntryFrame(6, confirmPasswordEntry, "Parent.BindingContext.ConfirmPassword", cardNumberEntry));
                 confirmPasswordEntry.IsPassword = true;
 
                 // Publishes whether the confirmation matches the password to
                 // Constants.RegisterConfirmPasswordValid, which the page checks before leaving this
                 // step, and shows the mismatch under the confirmation.
-                var comparePasswordLabel = hn.CreateLabel(7, 1, "BaseValidateStyle", SignUpResources.ValidateComparePassword);
+                var comparePasswordLabel = Page2Template.CreateLabel(7, 1, "BaseValidateStyle", SignUpResources.ValidateComparePassword);
                 EventHandler<TextChangedEventArgs> comparePasswords = (sender, e) =>
                 {
                     AppDomain.Models.Constants.RegisterConfirmPasswordValid = string.IsNullOrEmpty(confirmPasswordEntry.Text) || confirmPasswordEntry.Text == passwordEntry.Text;
@@ -133,13 +133,13 @@ namespace BrideRen.Styles
                 comparePasswords(null, null);
                 form.Children.Add(comparePasswordLabel);
 
-                form.Children.Add(hn.CreateLabel(8, 0, "DataLabelLeftStyle", SignUpResources.CardNumber));
-                form.Children.Add(hn.CreateEntryFrame(8, cardNumberEntry, "Parent.BindingContext.CardNumber", null));
+                form.Children.Add(Page2Template.CreateLabel(8, 0, "DataLabelLeftStyle", SignUpResources.CardNumber));
+                form.Children.Add(Page2Template.CreateEntryFrame(8, cardNumberEntry, "Parent.BindingContext.CardNumber", null));
                 cardNumberEntry.Keyboard = Keyboard.Numeric;
                 cardNumberEntry.SetValue(BaseEntry.ReturnTypeProperty, EntryReturnType.Done);
 
                 // Set by ValidateIdentity when the server refuses the card number.
-                var invalidCardNoLabel = hn.CreateLabel(9, 1, "BaseValidateStyle", null);
+                var invalidCardNoLabel = Page2Template.CreateLabel(9, 1, "BaseValidateStyle", null);
                 invalidCardNoLabel.SetBinding(VisualElement.IsVisibleProperty, new TemplateBinding("Parent.BindingContext.InvalidCardNo"));
                 invalidCardNoLabel.SetBinding(Label.TextProperty, new TemplateBinding("Parent.BindingContext.InvalidCardNoText"));
                 form.Children.Add(invalidCardNoLabel);
@@ -155,7 +155,7 @@ namespace BrideRen.Styles
             }
         }
 
-        private sealed partial class hn
+        private sealed partial class Page2Template
         {
             internal ResourceDictionary resources;
 
