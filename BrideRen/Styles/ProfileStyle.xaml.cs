@@ -463,9 +463,9 @@ namespace BrideRen.Styles
 				// The surname entry is created before the first-name entry so that the first-name
 				// NextEntry binding below already has its source object.
 				var surnameEntry = new BaseEntry();
-				var requiredSurname = new RegisterRequiredBehavior { RegistrationItemId = 3 };
+				var requiredSurname = new RegisterRequiredBehavior { RegistrationItemId = (int)AppDomain.Models.RegistrationEnum.Surname };
 				var firstNameEntry = new BaseEntry();
-				var requiredFirstName = new RegisterRequiredBehavior { RegistrationItemId = 2 };
+				var requiredFirstName = new RegisterRequiredBehavior { RegistrationItemId = (int)AppDomain.Models.RegistrationEnum.FirstName };
 				// The EntryType string "mobileno_pro" is passed to the validator as is. The
 				// validator's IsValid feeds the mobile label's style in row 10.
 				var mobileNoValidator = new NumberValidatorBehavior { EntryType = "mobileno_pro" };
