@@ -321,9 +321,7 @@ namespace BrideRen.Services
             {
                 // Rows come back in SeqNo order, not in the order they were inserted, so the intro
                 // screens follow the sequence the server sent.
-                var result = _dbConn.Query<Intro>("SELECT * FROM Intro Order By SeqNo");
-
-                return result;
+                return _dbConn.Query<Intro>("SELECT * FROM Intro Order By SeqNo");
             }
             catch (Exception ex)
             {
@@ -405,15 +403,13 @@ namespace BrideRen.Services
                     ItemText = item.ItemText
                 }).ToList();
 
-                var result = new AppPage
+                return new AppPage
                 {
                     PageID = page.PageId,
                     PageName = page.PageName,
                     PageTitle = page.PageTitle,
                     PageItems = pageItems
                 };
-
-                return result;
             }
             catch (Exception ex)
             {
@@ -484,9 +480,7 @@ namespace BrideRen.Services
         {
             try
             {
-                var result = _dbConn.Query<MenuItem>("SELECT * FROM MenuItem Order By SeqNo ");
-
-                return result;
+                return _dbConn.Query<MenuItem>("SELECT * FROM MenuItem Order By SeqNo ");
             }
             catch (Exception ex)
             {
@@ -501,9 +495,7 @@ namespace BrideRen.Services
                 // This only checks whether a row exists. The match on 'Profile' is case-sensitive
                 // under SQLite's default collation.
                 var profileItem = _dbConn.Query<MenuItem>("SELECT * FROM MenuItem Where TargetPage = 'Profile' ").FirstOrDefault();                
-                var result = profileItem != null; 
-
-                return result;
+                return profileItem != null;
             }
             catch (Exception ex)
             {
@@ -557,9 +549,7 @@ namespace BrideRen.Services
         {
             try
             {
-                var result = _dbConn.Query<HomeMenuItem>("SELECT * FROM HomeMenuItem ORDER BY SeqNo ");
-
-                return result;
+                return _dbConn.Query<HomeMenuItem>("SELECT * FROM HomeMenuItem ORDER BY SeqNo ");
             }
             catch (Exception ex)
             {
@@ -606,9 +596,7 @@ namespace BrideRen.Services
         {
             try
             {
-                var result = _dbConn.Query<PointsFilterItem>("SELECT * FROM PointsFilterItem Order By SeqNo");
-
-                return result;
+                return _dbConn.Query<PointsFilterItem>("SELECT * FROM PointsFilterItem Order By SeqNo");
             }
             catch (Exception ex)
             {
@@ -655,11 +643,7 @@ namespace BrideRen.Services
         {
             try
             {
-                var query = "SELECT * FROM Country ORDER BY CountryText";
-
-                var result = _dbConn.Query<Country>(query);
-
-                return result;
+                return _dbConn.Query<Country>("SELECT * FROM Country ORDER BY CountryText");
             }
             catch (Exception ex)
             {
@@ -673,9 +657,7 @@ namespace BrideRen.Services
             {
                 // Only countries that have a dialling code are returned, for use in mobile-number
                 // pickers.
-                var countries = _dbConn.Query<Country>("SELECT * FROM Country WHERE CountryCode IS NOT NULL ORDER BY CountryText");
-
-                return countries;
+                return _dbConn.Query<Country>("SELECT * FROM Country WHERE CountryCode IS NOT NULL ORDER BY CountryText");
             }
             catch (Exception ex)
             {
@@ -722,9 +704,7 @@ namespace BrideRen.Services
         {
             try
             {
-                var result = _dbConn.Query<County>("SELECT * FROM County ORDER BY CountyText");
-
-                return result;
+                return _dbConn.Query<County>("SELECT * FROM County ORDER BY CountyText");
             }
             catch (Exception ex)
             {
@@ -766,9 +746,7 @@ namespace BrideRen.Services
         {
             try
             {
-                var result = _dbConn.Query<Title>("SELECT * FROM Title");
-
-                return result;
+                return _dbConn.Query<Title>("SELECT * FROM Title");
             }
             catch (Exception ex)
             {
@@ -816,9 +794,7 @@ namespace BrideRen.Services
         {
             try
             {
-                var result = _dbConn.Query<RegistrationItem>("SELECT * FROM RegistrationItem ");
-
-                return result;
+                return _dbConn.Query<RegistrationItem>("SELECT * FROM RegistrationItem ");
             }
             catch (Exception ex)
             {
@@ -832,9 +808,7 @@ namespace BrideRen.Services
             {
                 // PageNo 0 is left out, so only fields placed on a registration page are
                 // validated.
-                var result = _dbConn.Query<RegistrationItem>("SELECT * FROM RegistrationItem WHERE Validate = 1 AND PageNo != 0 ");
-
-                return result;
+                return _dbConn.Query<RegistrationItem>("SELECT * FROM RegistrationItem WHERE Validate = 1 AND PageNo != 0 ");
             }
             catch (Exception ex)
             {
@@ -847,11 +821,7 @@ namespace BrideRen.Services
             try
             {
                 // As with validation, only fields on a non-zero page count as required.
-                var query = "SELECT * FROM RegistrationItem WHERE IsRequired = 1 AND PageNo != 0 ";
-
-                var result = _dbConn.Query<RegistrationItem>(query);
-
-                return result;
+                return _dbConn.Query<RegistrationItem>("SELECT * FROM RegistrationItem WHERE IsRequired = 1 AND PageNo != 0 ");
             }
             catch (Exception ex)
             {
@@ -899,9 +869,7 @@ namespace BrideRen.Services
         {
             try
             {
-                var result = _dbConn.Query<ProfileItem>("SELECT * FROM ProfileItem ");
-
-                return result;
+                return _dbConn.Query<ProfileItem>("SELECT * FROM ProfileItem ");
             }
             catch (Exception ex)
             {
@@ -913,9 +881,7 @@ namespace BrideRen.Services
         {
             try
             {
-                var result = _dbConn.Query<ProfileItem>("SELECT * FROM ProfileItem WHERE Validate = 1 AND PageNo != 0 ");
-
-                return result;
+                return _dbConn.Query<ProfileItem>("SELECT * FROM ProfileItem WHERE Validate = 1 AND PageNo != 0 ");
             }
             catch (Exception ex)
             {
@@ -927,11 +893,7 @@ namespace BrideRen.Services
         {
             try
             {
-                var query = "SELECT * FROM ProfileItem WHERE IsRequired = 1 AND PageNo != 0 ";
-
-                var result = _dbConn.Query<ProfileItem>(query);
-
-                return result;
+                return _dbConn.Query<ProfileItem>("SELECT * FROM ProfileItem WHERE IsRequired = 1 AND PageNo != 0 ");
             }
             catch (Exception ex)
             {
@@ -990,9 +952,7 @@ namespace BrideRen.Services
         {
             try
             {
-                var stores = _dbConn.Query<Store>("SELECT * FROM Store");
-
-                return stores;
+                return _dbConn.Query<Store>("SELECT * FROM Store");
             }
             catch (Exception ex)
             {

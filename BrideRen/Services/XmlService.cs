@@ -37,9 +37,7 @@ namespace BrideRen.Services
                 // The type T must match the XML root element. A mismatch throws here, not at the
                 // call site.
                 var ser = new XmlSerializer(typeof(T));
-                var result = (T)ser.Deserialize(reader);
-
-                return result;
+                return (T)ser.Deserialize(reader);
             }
         }
 
