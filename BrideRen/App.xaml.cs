@@ -109,7 +109,7 @@ namespace BrideRen
             containerRegistry.RegisterForNavigation<WebViewPage>("WebViewPage");
             containerRegistry.RegisterForNavigation<Offline>("Offline");
             containerRegistry.RegisterForNavigation<Profile>("Profile");
-            containerRegistry.RegisterPopupNavigation();
+            containerRegistry.RegisterPopupNavigationService();
         }
 
         #endregion

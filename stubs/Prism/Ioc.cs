@@ -117,7 +117,7 @@ namespace Prism.Ioc
     public static class PopupContainerRegistryExtensions
     {
         /// <summary>The popup plug-in's registration: navigating to a PopupPage then pushes it through PopupNavigation.Instance.</summary>
-        public static IContainerRegistry RegisterPopupNavigation(this IContainerRegistry registry)
+        public static IContainerRegistry RegisterPopupNavigationService(this IContainerRegistry registry)
             => registry.RegisterInstance(typeof(Rg.Plugins.Popup.Contracts.IPopupNavigation), Rg.Plugins.Popup.Services.PopupNavigation.Instance);
     }
 }
