@@ -19,7 +19,7 @@ namespace BrideRen.Styles
     public partial class ProfileStyle : ResourceDictionary
     {
         /// <summary>
-        /// Instantiated directly (e.g. merged in App.xaml), so XAML must load here.
+        /// Instantiated directly (e.g. merged in Profile.xaml), so XAML must load here.
         /// </summary>
         public ProfileStyle()
         {
