@@ -19,7 +19,7 @@ namespace BrideRen.Styles
     public partial class ProfileStyle : ResourceDictionary
     {
         /// <summary>
-        /// Instantiated directly (e.g. merged in App.xaml), so XAML must load here.
+        /// Instantiated directly (e.g. merged in Profile.xaml), so XAML must load here.
         /// </summary>
         public ProfileStyle()
         {
@@ -211,9 +211,9 @@ namespace BrideRen.Styles
             Add("PickerRequiredLabel", new VisibleIfNotEmptyStringConverter());
         }
 
-        private object LoadPage1Template() => new hf { parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadPage1Template() => new Page1Template { parentValues = new object[] { this } }.LoadDataTemplate();
 
-        private object LoadPage2Template() => new hg { parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadPage2Template() => new Page2Template { parentValues = new object[] { this } }.LoadDataTemplate();
 
         private object LoadPage3Template() => CreateProfilePage3Template();
 
@@ -454,7 +454,7 @@ namespace BrideRen.Styles
         }
 
 #pragma warning disable
-		private sealed partial class hf
+		private sealed partial class Page1Template
 		{
 			internal object[] parentValues;
 
@@ -463,9 +463,9 @@ namespace BrideRen.Styles
 				// The surname entry is created before the first-name entry so that the first-name
 				// NextEntry binding below already has its source object.
 				var surnameEntry = new BaseEntry();
-				var requiredSurname = new RegisterRequiredBehavior { RegistrationItemId = 3 };
+				var requiredSurname = new RegisterRequiredBehavior { RegistrationItemId = (int)AppDomain.Models.RegistrationEnum.Surname };
 				var firstNameEntry = new BaseEntry();
-				var requiredFirstName = new RegisterRequiredBehavior { RegistrationItemId = 2 };
+				var requiredFirstName = new RegisterRequiredBehavior { RegistrationItemId = (int)AppDomain.Models.RegistrationEnum.FirstName };
 				// The EntryType string "mobileno_pro" is passed to the validator as is. The
 				// validator's IsValid feeds the mobile label's style in row 10.
 				var mobileNoValidator = new NumberValidatorBehavior { EntryType = "mobileno_pro" };
@@ -843,7 +843,7 @@ namespace BrideRen.Styles
 			}
 		}
 
-		private sealed partial class hg
+		private sealed partial class Page2Template
 		{
 			internal object[] parentValues;
 
