@@ -11,6 +11,7 @@ using Prism;
 using Prism.DryIoc;
 using Prism.Ioc;
 using Prism.Navigation;
+using Prism.Plugin.Popups;
 using BrideRen.Resources;
 using BrideRen.Services;
 using Plugin.Connectivity;

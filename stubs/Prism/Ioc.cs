@@ -1,6 +1,6 @@
 // Stand-in for Prism's container abstraction (Prism.Ioc), the DryIoc-backed PrismApplication and
 // IPlatformInitializer (Prism.Forms 7.2 shape): only the members this app calls. The container builds
-// types by constructor injection.
+// types by constructor injection. The popup plug-in's registration lies in Prism.Plugin.Popups, as in that package.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -112,8 +112,10 @@ namespace Prism.DryIoc
     }
 }
 
-namespace Prism.Ioc
+namespace Prism.Plugin.Popups
 {
+    using Prism.Ioc;
+
     public static class PopupContainerRegistryExtensions
     {
         /// <summary>The popup plug-in's registration: navigating to a PopupPage then pushes it through PopupNavigation.Instance.</summary>
