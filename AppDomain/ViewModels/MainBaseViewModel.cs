@@ -119,7 +119,7 @@ namespace AppDomain.ViewModels
 					return;
 				}
 
-				TheMember = await ((IApiService)BaseService).GetMemberAsync(TheClient.DeviceTypeIds, TheClient.VirtualOn);
+				TheMember = await BaseService.GetMemberAsync(TheClient.DeviceTypeIds, TheClient.VirtualOn);
 
 				// Deal with silent failure e.g. server down or unreachable
 				if (string.IsNullOrEmpty(TheMember?.Forename))
