@@ -107,7 +107,7 @@ namespace AppDomain.ViewModels
 			}
 		}
 
-		public async Task CheckInternetAndGetMemberAsync(bool saveNameAndCardNumber = false, [CallerMemberName] string callback = "")
+		public async Task CheckInternetAndGetMemberAsync(bool saveNameAndCardNumber = false, [CallerMemberName] string callerName = "")
 		{
 			try
 			{

@@ -246,7 +246,7 @@ namespace BrideRen.ViewModels
 
                 if (timeDifference)
                 {
-                    await CheckInternetAndGetMemberAsync(callback: nameof(CheckStoresFromApiOrDbAsync));
+                    await CheckInternetAndGetMemberAsync(callerName: nameof(CheckStoresFromApiOrDbAsync));
 
                     BindPageItems();
 
