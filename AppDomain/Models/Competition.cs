@@ -68,7 +68,7 @@ namespace AppDomain.Models
                         var startDate = Util.SetTimeZoneDateTime(competitionApi.StartDate);
                         var endDate = Util.SetTimeZoneDateTime(competitionApi.EndDate);
 
-                        var obj = new Competition()
+                        var competition = new Competition()
                         {
                             CompetitionID = competitionApi.CompetitionId,
                             CompetitionName = competitionApi.CompetitionName,
@@ -87,19 +87,19 @@ namespace AppDomain.Models
                         // current nor locked.
                         if (DateTime.Now > startDate && DateTime.Now < endDate)
                         {
-                            obj.Status = CompetitionStatusEnum.Active;
-                            obj.IsCurrent = true;
+                            competition.Status = CompetitionStatusEnum.Active;
+                            competition.IsCurrent = true;
                         }
                         else if (DateTime.Now > endDate)
                         {
-                            obj.Status = CompetitionStatusEnum.Closed;
-                            obj.IsLocked = true;
+                            competition.Status = CompetitionStatusEnum.Closed;
+                            competition.IsLocked = true;
 
                         }
                         else if (DateTime.Now < startDate)
                         {
-                            obj.Status = CompetitionStatusEnum.Future;
-                            obj.IsLocked = true;
+                            competition.Status = CompetitionStatusEnum.Future;
+                            competition.IsLocked = true;
                         }
 
                         // The API model starts with an empty question, so this is normally true; a
@@ -116,9 +116,9 @@ namespace AppDomain.Models
                                         AnswerDescription = a.AnswerDescription
                                     })
                             };
-                           obj.CompetitionQuestions = questions;
+                           competition.CompetitionQuestions = questions;
                         }
-                        competitions.Add(obj);
+                        competitions.Add(competition);
                     }
                 }
                 
