@@ -106,7 +106,7 @@ namespace AppDomain.Models
                         // null answer list inside leaves the competition without a question.
                         if (competitionApi.CompetitionQuestion?.QuestionAnswers != null)
                         {
-                           var questions= new CompetitionQuestions()
+                           competition.CompetitionQuestions = new CompetitionQuestions()
                             {
                                 QuestionDescription = competitionApi.CompetitionQuestion.QuestionDescription,
                                 QuestionAnswers = competitionApi.CompetitionQuestion.QuestionAnswers.ConvertAll(a =>
@@ -116,7 +116,6 @@ namespace AppDomain.Models
                                         AnswerDescription = a.AnswerDescription
                                     })
                             };
-                           competition.CompetitionQuestions = questions;
                         }
                         competitions.Add(competition);
                     }
