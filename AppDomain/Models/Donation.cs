@@ -72,7 +72,7 @@ namespace AppDomain.Models
                         if (DateTime.Now >= startDate && DateTime.Now <= endDate)
                         {
 
-                            var obj = new Donation()
+                            DonationList.Add(new Donation()
                             {
                                 DonationId=donation.DonationId,
                                 Points = donation.PointsCost,
@@ -89,9 +89,7 @@ namespace AppDomain.Models
                                     donation.AppImageLocation : "BlankImage2.png",
                                 ThumbnailImage = !string.IsNullOrEmpty(donation.ThumbnailImageLocation) ?
                                                  donation.ThumbnailImageLocation : "BlankImage.png"
-                            };
-
-                            DonationList.Add(obj);
+                            });
                         }
                     }
                 }
