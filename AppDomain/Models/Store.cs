@@ -40,9 +40,9 @@ namespace AppDomain.Models
             {
                 // Address Stuff
                 string storeCounty = string.IsNullOrEmpty(store.CountyName) ? "" : store.CountyName.Trim() + " - ";
-                // The value comes from AddressLine2, not the country; with the county and
-                // CountryName it forms display line 2, e.g. "Main St - Kent - UK".
-                string countryName = string.IsNullOrEmpty(store.AddressLine2) ? "" : store.AddressLine2.Trim() + " - ";
+                // With the county and CountryName, AddressLine2 forms display line 2, e.g.
+                // "Main St - Kent - UK".
+                string addressLine2 = string.IsNullOrEmpty(store.AddressLine2) ? "" : store.AddressLine2.Trim() + " - ";
                 string postCode = string.IsNullOrEmpty(store.PostCode) ? "" : store.PostCode.Trim() + ", ";
 
                 return new Store()
@@ -51,7 +51,7 @@ namespace AppDomain.Models
                     StoreName = store.StoreName,
                     StoreDisplayName = string.IsNullOrEmpty(store.StoreDisplayName) ? store.StoreName : store.StoreDisplayName,
                     AddressLine1 = string.IsNullOrEmpty(store.AddressLine1) ? "" : store.AddressLine1.Trim(),
-                    AddressLine2 = countryName + storeCounty + store.CountryName,
+                    AddressLine2 = addressLine2 + storeCounty + store.CountryName,
                     AddressLine3 = postCode + store.ContactNumber,
                     PostCode = store.PostCode,
                     CountyId = store.CountyId,
