@@ -130,7 +130,7 @@ namespace AppDomain.Models
         /// </summary>
         public static DateTime SavedStoresListDuration = DateTime.Now.AddHours(-1);
 
-        //84 Competitions App Specific Image Changes
+        // Competitions App Specific Image Changes
         public const string GenericBlankImage= "BlankImage.png";
         /// <summary>
         /// Same file name that Competition and Donation use when no app image is sent.
