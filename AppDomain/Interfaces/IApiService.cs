@@ -23,7 +23,7 @@ namespace AppDomain.Interfaces
         Task<List<Reward>> GetRewardsAsync(string sortOrder, int maxNo);
         Task<RedeemOutput> RedeemRewardAsync(int rewardId);
         Task<List<Donation>> GetDonationsAsync(string sortOrder, int maxNo);
-        Task<RedeemOutput> RedeemDonationAsync(int rewardId);
+        Task<RedeemOutput> RedeemDonationAsync(int donationId);
         /// <summary>
         /// Detailed offers, with the rule values filled in.
         /// </summary>
