@@ -68,7 +68,7 @@ namespace AppDomain.Models
                         var startDate = Util.SetTimeZoneDateTime(competitionApi.StartDate);
                         var endDate = Util.SetTimeZoneDateTime(competitionApi.EndDate);
 
-                        var obj = new Competition()
+                        var competition = new Competition()
                         {
                             CompetitionID = competitionApi.CompetitionId,
                             CompetitionName = competitionApi.CompetitionName,
@@ -87,26 +87,26 @@ namespace AppDomain.Models
                         // current nor locked.
                         if (DateTime.Now > startDate && DateTime.Now < endDate)
                         {
-                            obj.Status = CompetitionStatusEnum.Active;
-                            obj.IsCurrent = true;
+                            competition.Status = CompetitionStatusEnum.Active;
+                            competition.IsCurrent = true;
                         }
                         else if (DateTime.Now > endDate)
                         {
-                            obj.Status = CompetitionStatusEnum.Closed;
-                            obj.IsLocked = true;
+                            competition.Status = CompetitionStatusEnum.Closed;
+                            competition.IsLocked = true;
 
                         }
                         else if (DateTime.Now < startDate)
                         {
-                            obj.Status = CompetitionStatusEnum.Future;
-                            obj.IsLocked = true;
+                            competition.Status = CompetitionStatusEnum.Future;
+                            competition.IsLocked = true;
                         }
 
                         // The API model starts with an empty question, so this is normally true; a
                         // null answer list inside leaves the competition without a question.
                         if (competitionApi.CompetitionQuestion?.QuestionAnswers != null)
                         {
-                           var questions= new CompetitionQuestions()
+                           competition.CompetitionQuestions = new CompetitionQuestions()
                             {
                                 QuestionDescription = competitionApi.CompetitionQuestion.QuestionDescription,
                                 QuestionAnswers = competitionApi.CompetitionQuestion.QuestionAnswers.ConvertAll(a =>
@@ -116,9 +116,8 @@ namespace AppDomain.Models
                                         AnswerDescription = a.AnswerDescription
                                     })
                             };
-                           obj.CompetitionQuestions = questions;
                         }
-                        competitions.Add(obj);
+                        competitions.Add(competition);
                     }
                 }
                 
