@@ -15,17 +15,13 @@ namespace AppDomain.Behaviours
 
         public string EntryType { get; set; }
 
-        /// <summary>
-        /// Registered under the name "Show", matching the property, although the field is named
-        /// IsValidProperty.
-        /// </summary>
-        public static readonly BindableProperty IsValidProperty =
+        public static readonly BindableProperty ShowProperty =
             BindableProperty.Create("Show", typeof(bool), typeof(RegisterSendCardBehavior), defaultValue: false, defaultBindingMode: BindingMode.TwoWay);
 
         public bool Show
         {
-            set { SetValue(IsValidProperty, value); }
-            get { return (bool)GetValue(IsValidProperty); }
+            set { SetValue(ShowProperty, value); }
+            get { return (bool)GetValue(ShowProperty); }
         }
 
         public static readonly BindableProperty CompareToEntryProperty = BindableProperty.Create(
