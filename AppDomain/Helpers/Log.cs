@@ -44,11 +44,11 @@ namespace AppDomain.Helpers
                 var actualUsername = !string.IsNullOrEmpty(userName) ? userName : await GetMemberUID();
                 LogErrorsAndEvents(ex, GetProperties(ex, filename, method, actualUsername, lineNumber));
             }
-            catch (Exception updateEx)
+            catch (Exception handleErrorEx)
             {
                 // Failures while building the report are still sent, with only the new exception's
                 // own details.
-                LogErrorsAndEvents(updateEx, GetProperties(updateEx));
+                LogErrorsAndEvents(handleErrorEx, GetProperties(handleErrorEx));
             }
         }
 
@@ -171,9 +171,9 @@ namespace AppDomain.Helpers
                     lineNo = catchLineNumber.ToString();
                 return lineNo;
             }
-            catch (Exception xEx)
+            catch (Exception getLineNumberEx)
             {
-                Console.WriteLine(xEx.Message);
+                Console.WriteLine(getLineNumberEx.Message);
                 return catchLineNumber.ToString();
             }
         }
