@@ -204,9 +204,9 @@ namespace AppDomain.Services
                 HttpResponseMessage httpResponseMessage = await httpAuthClient.PostAsync($"{Constants.RestApiUrl}/Members/{memberUID}/DeleteAccount", stringContent);
                 if (httpResponseMessage.StatusCode == HttpStatusCode.OK)
                 {
-                    APIOKResponse aPIOKResponse = JsonConvert.DeserializeObject<APIOKResponse>(await httpResponseMessage.Content.ReadAsStringAsync());
+                    APIOKResponse apiOkResponse = JsonConvert.DeserializeObject<APIOKResponse>(await httpResponseMessage.Content.ReadAsStringAsync());
 
-                    return new PartnerResponse(aPIOKResponse);
+                    return new PartnerResponse(apiOkResponse);
                 }
 
                 APIResponse apiResponse = JsonConvert.DeserializeObject<APIResponse>(await httpResponseMessage.Content.ReadAsStringAsync());

@@ -174,16 +174,16 @@ namespace AppDomain.Services
                     }
                 }
 
-                var sApi_ErrorCode = await _apiService.ForgotPasswordAsync(userName, lockAttempts);
+                var apiErrorCode = await _apiService.ForgotPasswordAsync(userName, lockAttempts);
                 // Only results containing "WS" are logged as API errors; null or any other string
                 // is passed back unlogged.
-                if (sApi_ErrorCode != null && sApi_ErrorCode.Contains("WS"))
+                if (apiErrorCode != null && apiErrorCode.Contains("WS"))
                 {
                     // Log the API Error
-                    Log.HandleEventApiError(sApi_ErrorCode, "", userName);
+                    Log.HandleEventApiError(apiErrorCode, "", userName);
                 }
 
-                return sApi_ErrorCode;
+                return apiErrorCode;
             }
             catch (Exception ex)
             {
