@@ -468,12 +468,12 @@ namespace AppDomain.Helpers
                 toast.SetDuration(duration);
 
                 if (isError)
-                    toast.SetBackgroundColor((System.Drawing.Color)(Color) Application.Current.Resources["ErrorColor"]);
+                    toast.SetBackgroundColor((Color) Application.Current.Resources["ErrorColor"]);
 
                 if(isSucess)
-                    toast.SetBackgroundColor((System.Drawing.Color)(Color)Application.Current.Resources["MainColor"]);
+                    toast.SetBackgroundColor((Color)Application.Current.Resources["MainColor"]);
 
-                toast.SetMessageTextColor((System.Drawing.Color)Xamarin.Forms.Color.White);
+                toast.SetMessageTextColor(Xamarin.Forms.Color.White);
 
                 UserDialogs.Instance.Toast(toast);
             }
