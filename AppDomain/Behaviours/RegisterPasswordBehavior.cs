@@ -31,7 +31,7 @@ namespace AppDomain.Behaviours
         protected override void OnAttachedTo(Entry bindable)
         {
             base.OnAttachedTo(bindable);
-            (AssociatedObject as Entry).TextChanged += OnTextChanged;
+            AssociatedObject.TextChanged += OnTextChanged;
 
             // Starts valid so an untouched, empty field is not shown as an error.
             IsValid = true;
