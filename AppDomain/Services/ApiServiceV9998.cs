@@ -59,13 +59,11 @@ namespace AppDomain.Services
                 // exception is caught and null is returned.
                 APIResponse apiResponse = JsonConvert.DeserializeObject<APIResponse>(await httpResponseMessage.Content.ReadAsStringAsync());
 
-                MemberInfo memberInfoError = new MemberInfo
+                return new MemberInfo
                 {
                     Success = false,
                     ErrorMessage = apiResponse.Message
                 };
-
-                return memberInfoError;
             }
             catch (TaskCanceledException timeOutException)
             {
@@ -160,8 +158,7 @@ namespace AppDomain.Services
                 // The body is read as an APIResponse whatever the status code, so success and
                 // failure are both taken from the server's reply.
                 APIResponse apiResponse = JsonConvert.DeserializeObject<APIResponse>(await httpResponseMessage.Content.ReadAsStringAsync());
-                PartnerResponse partnerResponse = new PartnerResponse(apiResponse);
-                return partnerResponse;
+                return new PartnerResponse(apiResponse);
             }
             catch (TaskCanceledException timeOutException)
             {

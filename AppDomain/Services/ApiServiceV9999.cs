@@ -292,8 +292,7 @@ namespace AppDomain.Services
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
 					var memberResults = JsonConvert.DeserializeObject<MemberSummary>(await response.Content.ReadAsStringAsync());
-					var member = new Member(memberResults);
-					return member;
+					return new Member(memberResults);
 				}
 				var result = JsonConvert.DeserializeObject<APIResponse>(await response.Content.ReadAsStringAsync());
 				Constants.ErrorMessage = result.Message;
@@ -333,8 +332,7 @@ namespace AppDomain.Services
 				var response = await httpClient.GetAsync(Constants.RestApiUrl + "/members/" + uMemberUID);
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
-					var memberInfo = new MemberInfo(JsonConvert.DeserializeObject<MemberInfoApi>(await response.Content.ReadAsStringAsync()));
-					return memberInfo;
+					return new MemberInfo(JsonConvert.DeserializeObject<MemberInfoApi>(await response.Content.ReadAsStringAsync()));
 				}
 				var result = JsonConvert.DeserializeObject<APIResponse>(await response.Content.ReadAsStringAsync());
 				return new MemberInfo() { Success = false, ErrorMessage = result.Message };
@@ -366,8 +364,7 @@ namespace AppDomain.Services
 
 				if (accessToken == false)
 				{
-					var memberInvalid = new Member();
-					return memberInvalid;
+					return new Member();
 				}
 
 				var uMemberUID = await Pref.GetSecureStorage(Pref.Keys.MemberUId, "ValidateMemberAsync");
@@ -433,8 +430,7 @@ namespace AppDomain.Services
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
 					var messages = JsonConvert.DeserializeObject<List<MessageApi>>(await response.Content.ReadAsStringAsync());
-					var messageList = new Message().GetMessageList(messages);
-					return messageList;
+					return new Message().GetMessageList(messages);
 				}
 				var apiResult = JsonConvert.DeserializeObject<APIResponse>(await response.Content.ReadAsStringAsync());
 				Constants.ErrorMessage = apiResult.Message;
@@ -519,9 +515,7 @@ namespace AppDomain.Services
 				if (response.StatusCode == HttpStatusCode.Created)
 				{
 					var memberResult = JsonConvert.DeserializeObject<MemberRegisterResponse>(await response.Content.ReadAsStringAsync());
-					var partnerResponse = new PartnerMemberResponse(memberResult);
-
-					return partnerResponse;
+					return new PartnerMemberResponse(memberResult);
 				}
 				var apiResult = JsonConvert.DeserializeObject<APIResponse>(await response.Content.ReadAsStringAsync());
 				return new PartnerMemberResponse(apiResult);
@@ -608,8 +602,7 @@ namespace AppDomain.Services
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
 					var rewards = JsonConvert.DeserializeObject<List<RewardApi>>(await response.Content.ReadAsStringAsync());
-					var rewardList = new Reward().GetRewardList(rewards);
-					return rewardList;
+					return new Reward().GetRewardList(rewards);
 				}
 				var result = JsonConvert.DeserializeObject<APIResponse>(await response.Content.ReadAsStringAsync());
 				return null;
@@ -694,8 +687,7 @@ namespace AppDomain.Services
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
 					var donations = JsonConvert.DeserializeObject<List<DonationApi>>(await response.Content.ReadAsStringAsync());
-					var donationList = new Donation().GetDonationList(donations);
-					return donationList;
+					return new Donation().GetDonationList(donations);
 				}
 				var result = JsonConvert.DeserializeObject<APIResponse>(await response.Content.ReadAsStringAsync());
 				return null;
@@ -773,8 +765,7 @@ namespace AppDomain.Services
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
 					var surveys = JsonConvert.DeserializeObject<List<SurveyApi>>(await response.Content.ReadAsStringAsync());
-					var surveyList = new Survey().GetSurveyList(surveys);
-					return surveyList;
+					return new Survey().GetSurveyList(surveys);
 				}
 				var apiResult = JsonConvert.DeserializeObject<APIResponse>(await response.Content.ReadAsStringAsync());
 				Constants.ErrorMessage = apiResult.Message;
@@ -862,8 +853,7 @@ namespace AppDomain.Services
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
 					var competitions = JsonConvert.DeserializeObject<List<CompetitionApi>>(await response.Content.ReadAsStringAsync());
-					var competitionList = new Competition().GetCompetitionList(competitions);
-					return competitionList;
+					return new Competition().GetCompetitionList(competitions);
 				}
 				var apiResult = JsonConvert.DeserializeObject<APIResponse>(await response.Content.ReadAsStringAsync());
 				Constants.ErrorMessage = apiResult.Message;
@@ -952,8 +942,7 @@ namespace AppDomain.Services
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
 					var offersResults = JsonConvert.DeserializeObject<List<OfferDetailApi>>(await response.Content.ReadAsStringAsync());
-					var offerList = new Offer().GetOfferList(offersResults);
-					return offerList;
+					return new Offer().GetOfferList(offersResults);
 				}
 				return null;
 			}
@@ -980,8 +969,7 @@ namespace AppDomain.Services
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
 					var offersResults = JsonConvert.DeserializeObject<List<OfferApi>>(await response.Content.ReadAsStringAsync());
-					var offerList = new Offer().GetOfferList(offersResults);
-					return offerList;
+					return new Offer().GetOfferList(offersResults);
 				}
 				return null;
 			}
@@ -1013,8 +1001,7 @@ namespace AppDomain.Services
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
 					var offerResult = JsonConvert.DeserializeObject<OfferDetailsApi>(await response.Content.ReadAsStringAsync());
-					var offerDetail = new Offer().SetOfferDetail(offerResult);
-					return offerDetail;
+					return new Offer().SetOfferDetail(offerResult);
 				}
 				return null;
 			}
@@ -1096,8 +1083,7 @@ namespace AppDomain.Services
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
 					var transactions = JsonConvert.DeserializeObject<List<OrderSummaryApi>>(await response.Content.ReadAsStringAsync());
-					var transactionList = new Transaction().GetTransactions(transactions);
-					return transactionList;
+					return new Transaction().GetTransactions(transactions);
 				}
 				return null;
 			}
@@ -1130,8 +1116,7 @@ namespace AppDomain.Services
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
 					var storesResult = JsonConvert.DeserializeObject<List<StoreApi>>(await response.Content.ReadAsStringAsync());
-					var storeList = new Store().GetStores(storesResult);
-					return storeList;
+					return new Store().GetStores(storesResult);
 				}
 				return null;
 			}
@@ -1174,12 +1159,10 @@ namespace AppDomain.Services
 
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
-					var partnerResponse = new PartnerResponse(JsonConvert.DeserializeObject<APIOKResponse>(await response.Content.ReadAsStringAsync()));
-					return partnerResponse;
+					return new PartnerResponse(JsonConvert.DeserializeObject<APIOKResponse>(await response.Content.ReadAsStringAsync()));
 				}
 				var apiResult = JsonConvert.DeserializeObject<APIResponse>(await response.Content.ReadAsStringAsync());
-				var PartnerResponse = new PartnerResponse(apiResult);
-				return PartnerResponse;
+				return new PartnerResponse(apiResult);
 			}
 			catch (TaskCanceledException ex)
 			{
@@ -1212,12 +1195,10 @@ namespace AppDomain.Services
 
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
-					var partnerResponse = new PartnerResponse(JsonConvert.DeserializeObject<APIOKResponse>(await response.Content.ReadAsStringAsync()));
-					return partnerResponse;
+					return new PartnerResponse(JsonConvert.DeserializeObject<APIOKResponse>(await response.Content.ReadAsStringAsync()));
 				}
 				var apiResult = JsonConvert.DeserializeObject<APIResponse>(await response.Content.ReadAsStringAsync());
-				var PartnerResponse = new PartnerResponse(apiResult);
-				return PartnerResponse;
+				return new PartnerResponse(apiResult);
 			}
 			catch (TaskCanceledException ex)
 			{
@@ -1319,12 +1300,10 @@ namespace AppDomain.Services
 
 				if (response.StatusCode == HttpStatusCode.OK)
 				{
-					var partnerResponse = new PartnerResponse(JsonConvert.DeserializeObject<APIOKResponse>(await response.Content.ReadAsStringAsync()));
-					return partnerResponse;
+					return new PartnerResponse(JsonConvert.DeserializeObject<APIOKResponse>(await response.Content.ReadAsStringAsync()));
 				}
 				var apiResult = JsonConvert.DeserializeObject<APIResponse>(await response.Content.ReadAsStringAsync());
-				var PartnerResponse = new PartnerResponse(apiResult);
-				return PartnerResponse;
+				return new PartnerResponse(apiResult);
 			}
 			catch (TaskCanceledException ex)
 			{
