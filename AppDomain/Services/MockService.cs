@@ -84,10 +84,7 @@ namespace AppDomain.Services
                     PointsAwarded = 0
                 };
 
-                List<Survey> surveys = new List<Survey>
-                    {survey};
-
-                return surveys;
+                return new List<Survey> {survey};
             }
             catch (Exception ex)
             {
@@ -122,10 +119,7 @@ namespace AppDomain.Services
                 // as a real competition list.
                 SetCompetitionButton(competition, 1000);
 
-                List<Competition> competitions = new List<Competition>
-                    {competition};
-
-                return competitions;
+                return new List<Competition> {competition};
             }
             catch (Exception ex)
             {
@@ -175,12 +169,10 @@ namespace AppDomain.Services
         {
             try
             {
-                List<Message> messages = new List<Message>
+                return new List<Message>
                 {
                      new Message{ MessageId = 1, MessageText = "MessageText", HeaderText = "MessageText", DetailText = "MessageText", TimeStampText = "TimeStampText" },
                 };
-
-                return messages;
             }
             catch (Exception ex)
             {
@@ -212,10 +204,7 @@ namespace AppDomain.Services
                     new StoreApi{ StoreName = "Sample Store", StoreDisplayName = "Sample Store", AddressLine1 = "Example House", AddressLine2 = "Sampletown", CountyName = "Samplecounty", CountryName = "Ireland", PostCode = "A00B000", OpeningHours = "Mon - Fri, 9am to 5pm", StoreComments = "StoreComments Example House Example House Example House", ContactNumber = "+353000000000", Latitude = 52.6734163, Longitude = -8.5561193  },
                 };
 
-                Store store = new Store();
-                List<Store> stores = store.GetStores(storeApis);
-
-                return stores;
+                return new Store().GetStores(storeApis);
             }
             catch (Exception ex)
             {
@@ -278,13 +267,11 @@ namespace AppDomain.Services
             {
                 // The two offers differ in id, text, end date and points cost so lists and sorting
                 // have distinct values.
-                List<Offer> offers = new List<Offer>
+                return new List<Offer>
                 {
                      new Offer{ OfferItemId = 1, OfferTypeId = 79, OfferText = "Offer Test 1", StartDate = new DateTime(2023, 2, 23), EndDate = new DateTime(2023, 5, 23), PointsCost = 100, OfferId = 1, OfferImage = "https://static.sample.example/storage/mobile/Banner.jpg", FindOutMore = "FindOutMore FindOutMore FindOutMore FindOutMore" },
                      new Offer{ OfferItemId = 2, OfferTypeId = 79, OfferText = "Offer Test 2", StartDate = new DateTime(2023, 2, 23), EndDate = new DateTime(2023, 6, 24), PointsCost = 150, OfferId = 2, OfferImage = "https://static.sample.example/storage/mobile/Banner.jpg", FindOutMore = "FindOutMore FindOutMore FindOutMore FindOutMore" }
                 };
-
-                return offers;
             }
             catch (Exception ex)
             {
