@@ -59,13 +59,11 @@ namespace AppDomain.Services
                 // exception is caught and null is returned.
                 APIResponse apiResponse = JsonConvert.DeserializeObject<APIResponse>(await httpResponseMessage.Content.ReadAsStringAsync());
 
-                MemberInfo memberInfoError = new MemberInfo
+                return new MemberInfo
                 {
                     Success = false,
                     ErrorMessage = apiResponse.Message
                 };
-
-                return memberInfoError;
             }
             catch (TaskCanceledException timeOutException)
             {
@@ -160,8 +158,7 @@ namespace AppDomain.Services
                 // The body is read as an APIResponse whatever the status code, so success and
                 // failure are both taken from the server's reply.
                 APIResponse apiResponse = JsonConvert.DeserializeObject<APIResponse>(await httpResponseMessage.Content.ReadAsStringAsync());
-                PartnerResponse partnerResponse = new PartnerResponse(apiResponse);
-                return partnerResponse;
+                return new PartnerResponse(apiResponse);
             }
             catch (TaskCanceledException timeOutException)
             {
@@ -204,9 +201,9 @@ namespace AppDomain.Services
                 HttpResponseMessage httpResponseMessage = await httpAuthClient.PostAsync($"{Constants.RestApiUrl}/Members/{memberUID}/DeleteAccount", stringContent);
                 if (httpResponseMessage.StatusCode == HttpStatusCode.OK)
                 {
-                    APIOKResponse aPIOKResponse = JsonConvert.DeserializeObject<APIOKResponse>(await httpResponseMessage.Content.ReadAsStringAsync());
+                    APIOKResponse apiOkResponse = JsonConvert.DeserializeObject<APIOKResponse>(await httpResponseMessage.Content.ReadAsStringAsync());
 
-                    return new PartnerResponse(aPIOKResponse);
+                    return new PartnerResponse(apiOkResponse);
                 }
 
                 APIResponse apiResponse = JsonConvert.DeserializeObject<APIResponse>(await httpResponseMessage.Content.ReadAsStringAsync());
