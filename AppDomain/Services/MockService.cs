@@ -218,7 +218,7 @@ namespace AppDomain.Services
             throw new NotImplementedException();
         }
 
-        public Task<RedeemOutput> RedeemDonationAsync(int rewardId)
+        public Task<RedeemOutput> RedeemDonationAsync(int donationId)
         {
             throw new NotImplementedException();
         }
