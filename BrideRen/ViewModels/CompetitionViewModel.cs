@@ -291,7 +291,7 @@ namespace BrideRen.ViewModels
 
                         CompetitionEntry competitionEntry = new CompetitionEntry {AnswerId = SelectedCompetition.AnswerId};
 
-                        PartnerResponse response = await ((IApiService)BaseService).EnterCompetitionAsync(SelectedCompetition.CompetitionID, competitionEntry);
+                        PartnerResponse response = await BaseService.EnterCompetitionAsync(SelectedCompetition.CompetitionID, competitionEntry);
 
                         if (response?.Success == true)
                         {

@@ -113,9 +113,7 @@ namespace BrideRen.ViewModels
                     if (NoServer)
                         return;
 
-                    // Assumes BaseService is an IApiService; a different implementation throws and
-                    // ends in the catch below.
-                    var competitions = await ((IApiService)BaseService).GetCompetitionsAsync(TheClient.CompetitionTypeId, TheClient.MaxCompetitions);
+                    var competitions = await BaseService.GetCompetitionsAsync(TheClient.CompetitionTypeId, TheClient.MaxCompetitions);
 
                     if (competitions != null && competitions.Count > 0)
                     {

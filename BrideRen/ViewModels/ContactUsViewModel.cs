@@ -162,7 +162,7 @@ namespace BrideRen.ViewModels
                         TransTypeId = 4, EmailAddressTo = TheClient.EmailAddress, BodyMessage = Message
                     };
 
-                    var response = await ((IApiService)BaseService).SendEmailAsync(email);
+                    var response = await BaseService.SendEmailAsync(email);
 
                     // A null response is taken as no server reply. The toast shows only when the
                     // device is online, since offline was already reported by the connection

@@ -506,7 +506,7 @@ namespace BrideRen.ViewModels
         {
             try
             {
-                var stores = await ((IApiService)BaseService).GetStoresAsync();
+                var stores = await BaseService.GetStoresAsync();
 
                 if (stores != null && stores.Count > 0)
                 {

@@ -149,7 +149,7 @@ namespace BrideRen.ViewModels
 
                     // This is not reached when NoServer is set, and EmptyText was already set by
                     // BindPageItems to explain why the list is missing.
-                    var messages = await ((IApiService)BaseService).GetMessagesAsync();
+                    var messages = await BaseService.GetMessagesAsync();
 
                     if (messages != null && messages.Count > 0)
                     {

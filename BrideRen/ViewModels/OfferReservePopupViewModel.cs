@@ -213,7 +213,7 @@ namespace BrideRen.ViewModels
                         // The redeem amount is TotalEntries units of this offer. The total shown
                         // in the confirmation was TotalEntries × PointsCost, for example 3 × 250 =
                         // "750".
-                        var redeemResult = await ((IApiService)BaseService).RedeemOfferAsync(SelectedOffer.OfferId, TotalEntries);
+                        var redeemResult = await BaseService.RedeemOfferAsync(SelectedOffer.OfferId, TotalEntries);
 
                         if (redeemResult.Success)
                         {

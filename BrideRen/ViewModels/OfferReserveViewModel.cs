@@ -204,7 +204,7 @@ namespace BrideRen.ViewModels
                     // Update the page's title with the incentive's title
                     SetTitle();
 
-                    var resOffer = await ((IApiService)BaseService).GetOfferDetailsAsync(offerId);
+                    var resOffer = await BaseService.GetOfferDetailsAsync(offerId);
                     if(resOffer != null)
                     {
                         // The server values are copied onto the shared offer object, which is

@@ -184,7 +184,7 @@ namespace BrideRen.ViewModels
                         {
                             // The balance is fetched fresh right before redeeming, because the one
                             // loaded on navigation may be out of date.
-                            var member = await ((IApiService)BaseService).GetMemberAsync(TheClient.DeviceTypeIds, true);
+                            var member = await BaseService.GetMemberAsync(TheClient.DeviceTypeIds, true);
                             if (member != null)
                             {
                                 CanRedeem = member.PointsBalance >= SelectedReward.Points;
@@ -195,7 +195,7 @@ namespace BrideRen.ViewModels
                                     // a second time while the request is in progress.
                                     CanRedeem = false;
 
-                                    var redeemOutput = await ((IApiService)BaseService).RedeemRewardAsync(SelectedReward.RewardId);
+                                    var redeemOutput = await BaseService.RedeemRewardAsync(SelectedReward.RewardId);
 
                                     // Reloads the member after redeeming so CanRedeem reflects the
                                     // new, lower balance.

@@ -232,7 +232,7 @@ namespace BrideRen.ViewModels
 
                     // An empty or null result leaves the previous RewardsItems in place and only
                     // sets IsEmpty.
-                    var categories = await ((IApiService)BaseService).GetRewardsAsync("2", 0);
+                    var categories = await BaseService.GetRewardsAsync("2", 0);
 
                     if (categories != null && categories.Count > 0)
                     {

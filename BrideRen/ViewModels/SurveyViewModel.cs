@@ -186,7 +186,7 @@ namespace BrideRen.ViewModels
                 SubmitSurveyText = Resources.CommonResources.BtnWaitText;
                 IsBusy = true;
 
-                PartnerResponse pResponse = await ((IApiService)BaseService).EnterSurveyAsync(surveyId, surveyAnswers);
+                PartnerResponse pResponse = await BaseService.EnterSurveyAsync(surveyId, surveyAnswers);
 
 
                 // An empty ErrorMessage means success; any text is shown to the member as the

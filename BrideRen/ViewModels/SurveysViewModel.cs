@@ -113,7 +113,7 @@ namespace BrideRen.ViewModels
                     if (NoServer)
                         return;
 
-                    List<Survey> surveys = await ((IApiService)BaseService).GetSurveysAsync();
+                    List<Survey> surveys = await BaseService.GetSurveysAsync();
 
                     if (surveys != null && surveys.Count > 0)
                     {

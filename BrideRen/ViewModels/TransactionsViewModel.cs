@@ -83,7 +83,7 @@ namespace BrideRen.ViewModels
                     if (NoServer)
                         return;
 
-                    List<Transaction> transactionsList = await ((IApiService)BaseService).GetTransactionsAsync();
+                    List<Transaction> transactionsList = await BaseService.GetTransactionsAsync();
 
                     // A null or empty result both count as empty; the previous Transactions
                     // collection is left as it was.
