@@ -135,7 +135,7 @@ namespace BrideRen.ViewModels
                         // first. A null EndDate compares as false, so offers with no end date are
                         // dropped.
                         List<Offer> offersFiltered = ListAll
-                            .Where(x => x.OfferTypeId == 50 && x.EndDate >= DateTime.Now)
+                            .Where(x => x.OfferTypeId == Constants.OfferType50 && x.EndDate >= DateTime.Now)
                             .OrderByDescending(x => x.EndDate)
                             .ToList();
                         offersFiltered = SetOffersStamps(offersFiltered);
@@ -169,12 +169,12 @@ namespace BrideRen.ViewModels
                 {
                     offer.IsOfferTextStamp = false;
                     offer.IsOfferIconStamp = false;
-                    if (offer.OfferTypeId == 50 || offer.OfferTypeId == 76)
+                    if (offer.OfferTypeId == Constants.OfferType50 || offer.OfferTypeId == Constants.OfferType76)
                     {
                         // A type 50 card with fewer than 13 slots draws one icon per slot, and the
                         // first UnitsEarned are checked. Example: Multiple 8 with UnitsEarned 3
                         // gives 3 checked and 5 unchecked.
-                        if (offer.OfferTypeId == 50 && offer.Multiple < 13)
+                        if (offer.OfferTypeId == Constants.OfferType50 && offer.Multiple < 13)
                         {
                             var OfferIconStampList1 = new List<string>();
                             offer.IsOfferIconStamp = true;
@@ -185,7 +185,7 @@ namespace BrideRen.ViewModels
                             }
                             offer.OfferIconStampList1 = OfferIconStampList1;
                         }
-                        else if (offer.OfferTypeId == 76 && offer.UnitsEarned < 21)
+                        else if (offer.OfferTypeId == Constants.OfferType76 && offer.UnitsEarned < 21)
                         {
                             var OfferIconStampList1 = new List<string>();
                             var OfferIconStampList2 = new List<string>();
@@ -206,9 +206,9 @@ namespace BrideRen.ViewModels
                             offer.IsOfferIconStamp = false;
                             offer.IsOfferTextStamp = true;
                             var offerText = "";
-                            if (offer.OfferTypeId == 50)
+                            if (offer.OfferTypeId == Constants.OfferType50)
                                 offerText = OffersResources.Offer50Title.Replace("{0}", offer.UnitsEarned.ToString()).Replace("{1}", offer.Multiple.ToString());
-                            else if (offer.OfferTypeId == 76)
+                            else if (offer.OfferTypeId == Constants.OfferType76)
                                 offerText = OffersResources.Offer76Title.Replace("{0}", offer.UnitsEarned.ToString());
                             offer.OfferTextStamp = offerText;
                         }

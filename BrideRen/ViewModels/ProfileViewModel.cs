@@ -761,37 +761,37 @@ namespace BrideRen.ViewModels
                     // Each fixed ItemID turns on one requirement flag: 13 county, 14 country, 1
                     // title, 18 gender, 16 date of birth, 25 mobile country. Ids not listed have
                     // no effect.
-                    if (p.ItemID == 13)
+                    if (p.ItemID == (int)RegistrationEnum.County)
                     {
                         IsCountyRequired = true;
                     }
 
-                    if (p.ItemID == 14)
+                    if (p.ItemID == (int)RegistrationEnum.Country)
                     {
                         IsCountryRequired = true;
                     }
 
-                    if (p.ItemID == 1)
+                    if (p.ItemID == (int)RegistrationEnum.Title)
                     {
                         //Title is required
                         IsTitleRequired = true;
 
                     }
 
-                    if (p.ItemID == 18)
+                    if (p.ItemID == (int)RegistrationEnum.Gender)
                     {
                         //Gender is required
                         IsGenderRequired = true;
 
                     }
 
-                    if (p.ItemID == 16)
+                    if (p.ItemID == (int)RegistrationEnum.DOB)
                     {
                         //DateOfBirth is required
                         IsDOBRequired = true;
 
                     }
-                    if (p.ItemID == 25)
+                    if (p.ItemID == (int)RegistrationEnum.MobileCountry)
                     {
                         //Mobile Country is required
                         IsMobileCountryRequired = true;
@@ -907,11 +907,11 @@ namespace BrideRen.ViewModels
                         }
                         switch (identityTypeId)
                         {
-                            case 1:
+                            case (int)ValidIdentityEnum.IsEmailValid:
                                 InvalidEmail = true;
                                 InvalidEmailText = msg;
                                 break;
-                            case 3:
+                            case (int)ValidIdentityEnum.IsMobileValid:
                                 InvalidMobile = true;
                                 InvalidMobileText = msg;
                                 break;

@@ -858,7 +858,7 @@ namespace BrideRen.ViewModels
                 IsBusy = true;
                 using (UserDialogs.Instance.Loading(CommonResources.LoadingText))
                 {
-                    PartnerResponse d = await BaseService.ValidateMemberIdentityAsync("signup.probe@example.com", 1);
+                    PartnerResponse d = await BaseService.ValidateMemberIdentityAsync("signup.probe@example.com", (int)ValidIdentityEnum.IsEmailValid);
                     if (d == null)
                     {
                         IsEmpty = true;
@@ -944,31 +944,31 @@ namespace BrideRen.ViewModels
                 Constants.RegistrationRequiredItems = App.DbService.GetRegistrationRequiredItems();
                 foreach (RegistrationItem item in Constants.RegistrationRequiredItems)
                 {
-                    if (item.ItemID == 13)
+                    if (item.ItemID == (int)RegistrationEnum.County)
                     {
                         this.IsCountyRequired = true;
                     }
-                    if (item.ItemID == 14)
+                    if (item.ItemID == (int)RegistrationEnum.Country)
                     {
                         this.IsCountryRequired = true;
                     }
-                    if (item.ItemID == 1)
+                    if (item.ItemID == (int)RegistrationEnum.Title)
                     {
                         this.IsTitleRequired = true;
                     }
-                    if (item.ItemID == 18)
+                    if (item.ItemID == (int)RegistrationEnum.Gender)
                     {
                         this.IsGenderRequired = true;
                     }
-                    if (item.ItemID == 19)
+                    if (item.ItemID == (int)RegistrationEnum.HomeStore)
                     {
                         this.IsHomeStoreRequired = true;
                     }
-                    if (item.ItemID == 16)
+                    if (item.ItemID == (int)RegistrationEnum.DOB)
                     {
                         this.IsDOBRequired = true;
                     }
-                    if (item.ItemID == 25)
+                    if (item.ItemID == (int)RegistrationEnum.MobileCountry)
                     {
                         this.IsMobileCountryRequired = true;
                     }
