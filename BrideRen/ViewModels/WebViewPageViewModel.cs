@@ -18,14 +18,14 @@ namespace BrideRen.ViewModels
             set => SetProperty(ref _urlSource, value);
         }
 
-        public bool IsUserLoggedIn { get; set; }
+        public bool IsUserLoggedOut { get; set; }
 
 
         public WebViewPageViewModel()
         {
             // The stored flag is the inverse of the login state: true when the user is not logged
             // in.
-            IsUserLoggedIn = App.Current.GetIsUserLoggedIn() ? !true : !false;
+            IsUserLoggedOut = App.Current.GetIsUserLoggedIn() ? !true : !false;
         }
 
         public void OnNavigatedTo(INavigationParameters parameters)
