@@ -25,7 +25,7 @@ namespace BrideRen.ViewModels
         {
             // The stored flag is the inverse of the login state: true when the user is not logged
             // in.
-            IsUserLoggedOut = App.Current.GetIsUserLoggedIn() ? !true : !false;
+            IsUserLoggedOut = !App.Current.GetIsUserLoggedIn();
         }
 
         public void OnNavigatedTo(INavigationParameters parameters)
