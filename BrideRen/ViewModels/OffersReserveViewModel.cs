@@ -62,7 +62,7 @@ namespace BrideRen.ViewModels
         /// Full sorted list from the last successful load; the status filter always rebuilds
         /// OffersFiltered from this list, never from OffersFiltered.
         /// </summary>
-        public List<Offer> OffersFiltered2 { get; set; }
+        public List<Offer> OffersItems { get; set; }
 
         /// <summary>
         /// Acts as a trigger: setting it navigates, then it is cleared and the change is raised so
@@ -249,7 +249,7 @@ namespace BrideRen.ViewModels
                         await LoadOffersByStoreAsync(HomeStoreId);
                         if (!IsEmpty)
                         {
-                            LoadStatusFilterAsync();
+                            LoadStatusFilter();
                             await LoadStoresFilterAsync(HomeStoreId);
                         }
                     }
@@ -285,10 +285,9 @@ namespace BrideRen.ViewModels
             }
         }
         /// <summary>
-        /// Synchronous despite its name. It resets the status picker, and the status a reload
-        /// reapplies, to "all".
+        /// Resets the status picker, and the status a reload reapplies, to "all".
         /// </summary>
-        void LoadStatusFilterAsync()
+        void LoadStatusFilter()
         {
             try
             {
@@ -410,8 +409,8 @@ namespace BrideRen.ViewModels
                     }
 
                     // Both collections are replaced only after a non-empty result, so a failed or
-                    // empty load leaves the previous OffersFiltered2 in place.
-                    OffersFiltered2 = offersFiltered;
+                    // empty load leaves the previous OffersItems in place.
+                    OffersItems = offersFiltered;
                     OffersFiltered = new ObservableCollection<Offer>(offersFiltered);
                     IsEmpty = !offersFiltered.Any();
                 }
@@ -478,10 +477,10 @@ namespace BrideRen.ViewModels
                 SelectedStatus = status;
                 StatusFilterText = status;
                 if (status.Equals(OffersReserveResources.StatusFilterAll))
-                    OffersFiltered = new ObservableCollection<Offer>(OffersFiltered2);
+                    OffersFiltered = new ObservableCollection<Offer>(OffersItems);
                 else
                 {
-                    var offersFiltered = OffersFiltered2.Where(x => x.VoucherStatus == OffersReserveResources.VoucherActivatedStatus);
+                    var offersFiltered = OffersItems.Where(x => x.VoucherStatus == OffersReserveResources.VoucherActivatedStatus);
                     OffersFiltered = new ObservableCollection<Offer>(offersFiltered);
                 }
             }
