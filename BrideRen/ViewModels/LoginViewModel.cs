@@ -163,14 +163,14 @@ namespace BrideRen.ViewModels
                     {
                         // if succeeds then go to home page (page depends on user device registration)
                         var memberLogin = new MemberLogin { Username = UserName.Trim(), Password = Password.Trim() };
-                        var serverMsg = await BaseService.ValidateMemberAsync(memberLogin);
+                        var member = await BaseService.ValidateMemberAsync(memberLogin);
                         // A null reply means the server could not be reached, which is shown
                         // differently from a rejected login.
-                        if (serverMsg == null)
+                        if (member == null)
                         {
                             Util.ShowToast(global::AppDomain.Resources.OfflineResources.NoServerMessage, true);
                         }
-                        else switch (serverMsg.IsMemberUIdCreated)
+                        else switch (member.IsMemberUIdCreated)
                         {
                             // Only a created member UId counts as a successful login; any other
                             // reply is a failure.
@@ -181,7 +181,7 @@ namespace BrideRen.ViewModels
                             {
                                 // The server can report the lock itself, so the lockout message
                                 // may come from here as well as from the local five-minute check.
-                                if (serverMsg.IsLoginLocked)
+                                if (member.IsLoginLocked)
                                 {
                                     await PageDialogService.DisplayAlertAsync(LoginResources.LoginTitle, LoginResources.LoginLockMessage, CommonResources.ConfirmOk);
                                 }

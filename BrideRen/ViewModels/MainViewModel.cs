@@ -136,8 +136,8 @@ namespace BrideRen.ViewModels
                     // Menu text with its spaces removed is used as the resource key; if no
                     // resource is found, the stored text is kept.
                     var itemName = item.MenuItemText1.Replace(" ", "");
-                    var itemKey = MenuResources.ResourceManager.GetString(itemName, new System.Globalization.CultureInfo(Constants.DefaultCultureInfo));
-                    item.MenuItemText1 = itemKey ?? item.MenuItemText1;
+                    var itemText = MenuResources.ResourceManager.GetString(itemName, new System.Globalization.CultureInfo(Constants.DefaultCultureInfo));
+                    item.MenuItemText1 = itemText ?? item.MenuItemText1;
                 }
 
                 CheckMenuNotifications(localMenu);

@@ -163,12 +163,12 @@ namespace BrideRen.ViewModels
                         CommonResources.ConfirmOk,
                         CommonResources.ConfirmCancel))
                     {
-                        var serverResult = await BaseService.GetMemberAsync(TheClient.DeviceTypeIds);
-                        if (serverResult != null)
+                        var member = await BaseService.GetMemberAsync(TheClient.DeviceTypeIds);
+                        if (member != null)
                         {
                             // Checks against a balance fetched just now rather than a stored one,
                             // so points spent elsewhere are taken into account.
-                            CanRedeem = serverResult.PointsBalance >= SelectedOffer.PointsCost;
+                            CanRedeem = member.PointsBalance >= SelectedOffer.PointsCost;
                             if (CanRedeem)
                             {
                                 // Cleared before the redeem call so the button cannot start a

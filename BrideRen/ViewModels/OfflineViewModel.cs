@@ -268,12 +268,12 @@ namespace BrideRen.ViewModels
                             IsSpinnerVisible = true;
                             // Throws if TheClient was not passed for this mode. Then the catch
                             // puts the button back, so the user can retry.
-                            Member m = await baseService.GetMemberAsync(TheClient.DeviceTypeIds);
+                            Member member = await baseService.GetMemberAsync(TheClient.DeviceTypeIds);
                             OfflineOk = buttonOk;
                             IsVisible = true;
                             IsSpinnerVisible = false;
                             // A null member leaves the user here so they can retry again.
-                            if (m != null)
+                            if (member != null)
                                 await NavigationService.GoBackAsync();
                         }
                     }

@@ -594,7 +594,7 @@ namespace BrideRen.ViewModels
         {
             try
             {
-                var dmap = new ResourcesDeleteMyAccount()
+                var deleteMyAccountResources = new ResourcesDeleteMyAccount()
                 {
                     ConfirmOk = Resources.CommonResources.ConfirmOk,
                     ConfirmCancel = Resources.CommonResources.ConfirmCancel,
@@ -610,7 +610,7 @@ namespace BrideRen.ViewModels
                 };
                 // The logout runs only after a confirmed deletion. A cancel or a failure leaves
                 // the member signed in on this page.
-                var success = await DeleteMyAccount(dmap);
+                var success = await DeleteMyAccount(deleteMyAccountResources);
                 if (success)
                 {
                     App.Current.Logout(false);
@@ -661,10 +661,10 @@ namespace BrideRen.ViewModels
 
                 if (Memberinfo.MobileCountryId.HasValue)
                 {
-                    var mc = MobileCountries.FirstOrDefault(m => m.CountryId == Memberinfo.MobileCountryId.Value);
-                    if (mc != null)
+                    var mobileCountry = MobileCountries.FirstOrDefault(m => m.CountryId == Memberinfo.MobileCountryId.Value);
+                    if (mobileCountry != null)
                     {
-                        SelectedMobileCountry = mc;
+                        SelectedMobileCountry = mobileCountry;
                     }
                 }
                 if (!string.IsNullOrEmpty(Memberinfo.MobileNo))
@@ -974,10 +974,10 @@ namespace BrideRen.ViewModels
                     Countries = new ObservableCollection<Country>(items);
                     if (Countries.Count > 0)
                     {
-                        var di = Countries.FirstOrDefault(c => c.CountryId == defaultCountryId);
-                        if (di != null)
+                        var defaultCountry = Countries.FirstOrDefault(c => c.CountryId == defaultCountryId);
+                        if (defaultCountry != null)
                         {
-                            SelectedCountry = di;
+                            SelectedCountry = defaultCountry;
                         }
                     }
                 }

@@ -232,12 +232,12 @@ namespace BrideRen.ViewModels
 
                     // An empty or null result leaves the previous RewardsItems in place and only
                     // sets IsEmpty.
-                    var categories = await BaseService.GetRewardsAsync("2", 0);
+                    var rewards = await BaseService.GetRewardsAsync("2", 0);
 
-                    if (categories != null && categories.Count > 0)
+                    if (rewards != null && rewards.Count > 0)
                     {
-                        RewardsItems = new ObservableCollection<Reward>(categories);
-                        RewardsFiltered = new ObservableCollection<Reward>(categories);
+                        RewardsItems = new ObservableCollection<Reward>(rewards);
+                        RewardsFiltered = new ObservableCollection<Reward>(rewards);
 
                         if (!_showFilterAllText)
                         {
@@ -362,11 +362,11 @@ namespace BrideRen.ViewModels
                 // nothing matches, the category filter runs with no points limit.
                 var selectedPointPicker = PointsFilterItems.ToList().FirstOrDefault(o => o.FilterText == PointsFilterText);
 
-                var categoryText_ = categoryText;
+                var categoryFilterText = categoryText;
                 if (!_showFilterAllText)
                 {
                     CategoryFilterText = categoryText == CommonResources.PickerAllText ? string.Empty : categoryText;
-                    categoryText_ = CategoryFilterText == string.Empty ? CommonResources.PickerAllText : CategoryFilterText;
+                    categoryFilterText = CategoryFilterText == string.Empty ? CommonResources.PickerAllText : CategoryFilterText;
                 }
                 else
                 {
@@ -379,11 +379,11 @@ namespace BrideRen.ViewModels
 
                     // Passes false so that picking a category does not rebuild the category list
                     // being picked from.
-                    LoadRewardsFiltered(categoryText_, selectedPointPicker?.FilterPoints ?? 0, pointsAbove, false);
+                    LoadRewardsFiltered(categoryFilterText, selectedPointPicker?.FilterPoints ?? 0, pointsAbove, false);
                 }
                 else
                 {
-                    LoadRewardsFiltered(categoryText_, 0, false, false);
+                    LoadRewardsFiltered(categoryFilterText, 0, false, false);
                 }
             }
             catch (Exception e)

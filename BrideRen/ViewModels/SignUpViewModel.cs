@@ -830,8 +830,8 @@ namespace BrideRen.ViewModels
             IsBusy = true;
             try
             {
-                var navParamType = parameters.GetNavigationMode();
-                if (navParamType == NavigationMode.Back)
+                var navigationMode = parameters.GetNavigationMode();
+                if (navigationMode == NavigationMode.Back)
                 {
                     IsBusy = false;
                     return;
@@ -858,8 +858,8 @@ namespace BrideRen.ViewModels
                 IsBusy = true;
                 using (UserDialogs.Instance.Loading(CommonResources.LoadingText))
                 {
-                    PartnerResponse d = await BaseService.ValidateMemberIdentityAsync("signup.probe@example.com", (int)ValidIdentityEnum.IsEmailValid);
-                    if (d == null)
+                    PartnerResponse probeResponse = await BaseService.ValidateMemberIdentityAsync("signup.probe@example.com", (int)ValidIdentityEnum.IsEmailValid);
+                    if (probeResponse == null)
                     {
                         IsEmpty = true;
                         NoServer = true;
