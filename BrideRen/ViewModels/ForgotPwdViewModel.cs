@@ -136,8 +136,7 @@ namespace BrideRen.ViewModels
 
                 // With no connection nothing is sent and IsBusy is never set, so the page stays
                 // usable.
-                bool internetFlag = Util.HasInternetConnection(true, nameof(OnResetPwdCommandExecuted));
-                if (internetFlag == true)
+                if (Util.HasInternetConnection(true, nameof(OnResetPwdCommandExecuted)))
                 {
                     IsBusy = true;
 

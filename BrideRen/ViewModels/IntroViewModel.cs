@@ -80,8 +80,7 @@ namespace BrideRen.ViewModels
         {
             try
             {
-                bool internetFlag = Util.HasInternetConnection(true, nameof(NavigationCommandExecuted));
-                if (!internetFlag)
+                if (!Util.HasInternetConnection(true, nameof(NavigationCommandExecuted)))
                 {
                     return;
                 }

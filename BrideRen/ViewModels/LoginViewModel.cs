@@ -301,8 +301,7 @@ namespace BrideRen.ViewModels
                 // password recovery.
                 if (parameters.ContainsKey("username"))
                 {
-                    var temp = parameters.GetValue<string>("username");
-                    UserName = temp;
+                    UserName = parameters.GetValue<string>("username");
                 }
             }
             catch (Exception ex)

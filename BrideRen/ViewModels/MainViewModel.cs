@@ -287,9 +287,8 @@ namespace BrideRen.ViewModels
         {
             try
             {
-                var logoutConfirm = await PageDialogService.DisplayAlertAsync(MenuResources.LogoutConfirmTitle,
-                    MenuResources.LogoutConfirmMessage, CommonResources.ConfirmYes, CommonResources.ConfirmNo);
-                if (logoutConfirm)
+                if (await PageDialogService.DisplayAlertAsync(MenuResources.LogoutConfirmTitle,
+                    MenuResources.LogoutConfirmMessage, CommonResources.ConfirmYes, CommonResources.ConfirmNo))
                 {
                     // The sign-out runs only after the user confirms, but the logout action is
                     // logged either way.

@@ -100,14 +100,12 @@ namespace BrideRen.ViewModels
                         // becomes Multiple.
                         if (SelectedOffer.OfferTypeId == Constants.OfferType50)
                         {
-                            string titulo50 = OffersResources.Offer50Title.Replace("{0}", SelectedOffer.UnitsEarned.ToString()).Replace("{1}", SelectedOffer.Multiple.ToString());
-                            SetTitle(titulo50);
+                            SetTitle(OffersResources.Offer50Title.Replace("{0}", SelectedOffer.UnitsEarned.ToString()).Replace("{1}", SelectedOffer.Multiple.ToString()));
                         }
                         else
                             if (SelectedOffer.OfferTypeId == Constants.OfferType76)
                         {
-                            string titulo76 = OffersResources.Offer76Title.Replace("{0}", SelectedOffer.UnitsEarned.ToString());
-                            SetTitle(titulo76);
+                            SetTitle(OffersResources.Offer76Title.Replace("{0}", SelectedOffer.UnitsEarned.ToString()));
                         }
 
                         IsEmpty = false;

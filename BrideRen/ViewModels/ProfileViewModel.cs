@@ -114,9 +114,7 @@ namespace BrideRen.ViewModels
             {
                 _selectedDate = value;
 
-                var birthdate = _selectedDate;
-
-                OnDateOfBirthChosen(birthdate);
+                OnDateOfBirthChosen(_selectedDate);
                 if (IsDOBRequired)
                 {
                     if (string.IsNullOrEmpty(DateOfBirth))
@@ -508,9 +506,7 @@ namespace BrideRen.ViewModels
             try
             {
 
-                var navigationMode = parameters.GetNavigationMode();
-
-                if (navigationMode == NavigationMode.Back)
+                if (parameters.GetNavigationMode() == NavigationMode.Back)
                 {
                     IsBusy = false;
                     return;

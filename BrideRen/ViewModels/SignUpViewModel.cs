@@ -830,8 +830,7 @@ namespace BrideRen.ViewModels
             IsBusy = true;
             try
             {
-                var navigationMode = parameters.GetNavigationMode();
-                if (navigationMode == NavigationMode.Back)
+                if (parameters.GetNavigationMode() == NavigationMode.Back)
                 {
                     IsBusy = false;
                     return;

@@ -101,9 +101,7 @@ namespace BrideRen.ViewModels
                         // bind items
                         SurveyName = SelectedSurvey.SurveyName;
 
-                        List<SurveyQuestion> questionsList = SelectedSurvey.SurveyQuestions.Questions;
-
-                        SurveyQuestions = new ObservableCollection<SurveyQuestion>(questionsList);
+                        SurveyQuestions = new ObservableCollection<SurveyQuestion>(SelectedSurvey.SurveyQuestions.Questions);
                     }
                     else
                         DisplayErrorMessage();
@@ -151,9 +149,7 @@ namespace BrideRen.ViewModels
                 if (IsBusy || !AppDomain.Helpers.Util.HasInternetConnection(true))
                     return;
 
-                bool isConfirmed = await PageDialogService.DisplayAlertAsync(Resources.SurveysResources.SurveyConfirmTitle, Resources.SurveysResources.SurveyConfirmMessage, Resources.CommonResources.ConfirmOk, Resources.CommonResources.ConfirmCancel);
-
-                if (!isConfirmed)
+                if (!await PageDialogService.DisplayAlertAsync(Resources.SurveysResources.SurveyConfirmTitle, Resources.SurveysResources.SurveyConfirmMessage, Resources.CommonResources.ConfirmOk, Resources.CommonResources.ConfirmCancel))
                     return;
 
                 // The stored token is read but the result is not used here.
@@ -161,9 +157,7 @@ namespace BrideRen.ViewModels
 
                 var surveyId = SelectedSurvey.SurveyID;
 
-                List<SurveyQuestion> questionsList = SelectedSurvey.SurveyQuestions.Questions;
-
-                SurveyQuestions = new ObservableCollection<SurveyQuestion>(questionsList);
+                SurveyQuestions = new ObservableCollection<SurveyQuestion>(SelectedSurvey.SurveyQuestions.Questions);
 
 
                 // Blank or null answers are dropped, so only questions the member answered are

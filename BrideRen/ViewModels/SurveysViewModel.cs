@@ -121,7 +121,7 @@ namespace BrideRen.ViewModels
                         {
                             // Touching SurveyName throws on a null name, which drops into the
                             // catch and marks the page empty.
-                            var x = item.SurveyName.Length;
+                            _ = item.SurveyName.Length;
                         }
 
                         SurveyItems = new ObservableCollection<Survey>(surveys);
