@@ -194,7 +194,7 @@ namespace BrideRen.ViewModels
             finally
             {
                 /* **************************
-                 * (4) Set the IsBusy property to false
+                 * Set the IsBusy property to false
                  * ************************** */
                 IsBusy = false;
             }

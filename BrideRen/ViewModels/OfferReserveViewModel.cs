@@ -45,7 +45,7 @@ namespace BrideRen.ViewModels
         }
 
         //******************************************
-        // Attributes affected by Get & Set (done) *
+        // Attributes affected by Get & Set        *
         //******************************************
 
         private Offer _selectedOffer;
@@ -113,13 +113,13 @@ namespace BrideRen.ViewModels
       
 
         //*************************************
-        // Commands with Get & Set (done)
+        // Commands with Get & Set
         //*************************************
 
         public DelegateCommand RedeemCommand { get; }
 
         //*************************************
-        // Methods (done)
+        // Methods
         //*************************************
 
         private bool RedeemCommandCanExecute()
