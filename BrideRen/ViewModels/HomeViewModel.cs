@@ -155,16 +155,16 @@ namespace BrideRen.ViewModels
                     // as "MyPoints". The text is always looked up in the default culture, not the
                     // device culture.
                     string itemName = item.MenuItemText1.Replace(" ", "");
-                    string dynamicResources = MenuResources.ResourceManager.GetString(itemName, new System.Globalization.CultureInfo(Constants.DefaultCultureInfo));
+                    string itemText = MenuResources.ResourceManager.GetString(itemName, new System.Globalization.CultureInfo(Constants.DefaultCultureInfo));
                     // An item with no matching resource shows blank text rather than its raw
                     // database name.
-                    if(string.IsNullOrEmpty(dynamicResources))
+                    if(string.IsNullOrEmpty(itemText))
                     {
                         item.MenuItemText1 = "";
                     }
                     else
                     {
-                        item.MenuItemText1 = dynamicResources ?? item.MenuItemText1;
+                        item.MenuItemText1 = itemText ?? item.MenuItemText1;
                     }
                 }
                 
