@@ -45,7 +45,7 @@ namespace BrideRen.ViewModels
         }
 
         //******************************************
-        // Attributes affected by Get & Set (done) *
+        // Attributes affected by Get & Set        *
         //******************************************
 
         private Offer _selectedOffer;
@@ -113,13 +113,13 @@ namespace BrideRen.ViewModels
       
 
         //*************************************
-        // Commands with Get & Set (done)
+        // Commands with Get & Set
         //*************************************
 
         public DelegateCommand RedeemCommand { get; }
 
         //*************************************
-        // Methods (done)
+        // Methods
         //*************************************
 
         private bool RedeemCommandCanExecute()
@@ -204,7 +204,7 @@ namespace BrideRen.ViewModels
                     // Update the page's title with the incentive's title
                     SetTitle();
 
-                    var resOffer = await ((IApiService)BaseService).GetOfferDetailsAsync(offerId);
+                    var resOffer = await BaseService.GetOfferDetailsAsync(offerId);
                     if(resOffer != null)
                     {
                         // The server values are copied onto the shared offer object, which is

@@ -100,14 +100,12 @@ namespace BrideRen.ViewModels
                         // becomes Multiple.
                         if (SelectedOffer.OfferTypeId == Constants.OfferType50)
                         {
-                            string titulo50 = OffersResources.Offer50Title.Replace("{0}", SelectedOffer.UnitsEarned.ToString()).Replace("{1}", SelectedOffer.Multiple.ToString());
-                            SetTitle(titulo50);
+                            SetTitle(OffersResources.Offer50Title.Replace("{0}", SelectedOffer.UnitsEarned.ToString()).Replace("{1}", SelectedOffer.Multiple.ToString()));
                         }
                         else
                             if (SelectedOffer.OfferTypeId == Constants.OfferType76)
                         {
-                            string titulo76 = OffersResources.Offer76Title.Replace("{0}", SelectedOffer.UnitsEarned.ToString());
-                            SetTitle(titulo76);
+                            SetTitle(OffersResources.Offer76Title.Replace("{0}", SelectedOffer.UnitsEarned.ToString()));
                         }
 
                         IsEmpty = false;
@@ -163,12 +161,12 @@ namespace BrideRen.ViewModels
                         CommonResources.ConfirmOk,
                         CommonResources.ConfirmCancel))
                     {
-                        var serverResult = await BaseService.GetMemberAsync(TheClient.DeviceTypeIds);
-                        if (serverResult != null)
+                        var member = await BaseService.GetMemberAsync(TheClient.DeviceTypeIds);
+                        if (member != null)
                         {
                             // Checks against a balance fetched just now rather than a stored one,
                             // so points spent elsewhere are taken into account.
-                            CanRedeem = serverResult.PointsBalance >= SelectedOffer.PointsCost;
+                            CanRedeem = member.PointsBalance >= SelectedOffer.PointsCost;
                             if (CanRedeem)
                             {
                                 // Cleared before the redeem call so the button cannot start a

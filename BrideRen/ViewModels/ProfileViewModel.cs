@@ -114,9 +114,7 @@ namespace BrideRen.ViewModels
             {
                 _selectedDate = value;
 
-                var birthdate = _selectedDate;
-
-                OnDateOfBirthChosen(birthdate);
+                OnDateOfBirthChosen(_selectedDate);
                 if (IsDOBRequired)
                 {
                     if (string.IsNullOrEmpty(DateOfBirth))
@@ -508,9 +506,7 @@ namespace BrideRen.ViewModels
             try
             {
 
-                var navigationMode = parameters.GetNavigationMode();
-
-                if (navigationMode == NavigationMode.Back)
+                if (parameters.GetNavigationMode() == NavigationMode.Back)
                 {
                     IsBusy = false;
                     return;
@@ -594,7 +590,7 @@ namespace BrideRen.ViewModels
         {
             try
             {
-                var dmap = new ResourcesDeleteMyAccount()
+                var deleteMyAccountResources = new ResourcesDeleteMyAccount()
                 {
                     ConfirmOk = Resources.CommonResources.ConfirmOk,
                     ConfirmCancel = Resources.CommonResources.ConfirmCancel,
@@ -610,7 +606,7 @@ namespace BrideRen.ViewModels
                 };
                 // The logout runs only after a confirmed deletion. A cancel or a failure leaves
                 // the member signed in on this page.
-                var success = await DeleteMyAccount(dmap);
+                var success = await DeleteMyAccount(deleteMyAccountResources);
                 if (success)
                 {
                     App.Current.Logout(false);
@@ -661,10 +657,10 @@ namespace BrideRen.ViewModels
 
                 if (Memberinfo.MobileCountryId.HasValue)
                 {
-                    var mc = MobileCountries.FirstOrDefault(m => m.CountryId == Memberinfo.MobileCountryId.Value);
-                    if (mc != null)
+                    var mobileCountry = MobileCountries.FirstOrDefault(m => m.CountryId == Memberinfo.MobileCountryId.Value);
+                    if (mobileCountry != null)
                     {
-                        SelectedMobileCountry = mc;
+                        SelectedMobileCountry = mobileCountry;
                     }
                 }
                 if (!string.IsNullOrEmpty(Memberinfo.MobileNo))
@@ -761,37 +757,37 @@ namespace BrideRen.ViewModels
                     // Each fixed ItemID turns on one requirement flag: 13 county, 14 country, 1
                     // title, 18 gender, 16 date of birth, 25 mobile country. Ids not listed have
                     // no effect.
-                    if (p.ItemID == 13)
+                    if (p.ItemID == (int)RegistrationEnum.County)
                     {
                         IsCountyRequired = true;
                     }
 
-                    if (p.ItemID == 14)
+                    if (p.ItemID == (int)RegistrationEnum.Country)
                     {
                         IsCountryRequired = true;
                     }
 
-                    if (p.ItemID == 1)
+                    if (p.ItemID == (int)RegistrationEnum.Title)
                     {
                         //Title is required
                         IsTitleRequired = true;
 
                     }
 
-                    if (p.ItemID == 18)
+                    if (p.ItemID == (int)RegistrationEnum.Gender)
                     {
                         //Gender is required
                         IsGenderRequired = true;
 
                     }
 
-                    if (p.ItemID == 16)
+                    if (p.ItemID == (int)RegistrationEnum.DOB)
                     {
                         //DateOfBirth is required
                         IsDOBRequired = true;
 
                     }
-                    if (p.ItemID == 25)
+                    if (p.ItemID == (int)RegistrationEnum.MobileCountry)
                     {
                         //Mobile Country is required
                         IsMobileCountryRequired = true;
@@ -907,11 +903,11 @@ namespace BrideRen.ViewModels
                         }
                         switch (identityTypeId)
                         {
-                            case 1:
+                            case (int)ValidIdentityEnum.IsEmailValid:
                                 InvalidEmail = true;
                                 InvalidEmailText = msg;
                                 break;
-                            case 3:
+                            case (int)ValidIdentityEnum.IsMobileValid:
                                 InvalidMobile = true;
                                 InvalidMobileText = msg;
                                 break;
@@ -974,10 +970,10 @@ namespace BrideRen.ViewModels
                     Countries = new ObservableCollection<Country>(items);
                     if (Countries.Count > 0)
                     {
-                        var di = Countries.FirstOrDefault(c => c.CountryId == defaultCountryId);
-                        if (di != null)
+                        var defaultCountry = Countries.FirstOrDefault(c => c.CountryId == defaultCountryId);
+                        if (defaultCountry != null)
                         {
-                            SelectedCountry = di;
+                            SelectedCountry = defaultCountry;
                         }
                     }
                 }
