@@ -550,10 +550,10 @@ private void ContactNumber_ButtonTapped(object sender, EventArgs e)
 
 		// Not wired: the store list uses the ItemTemplate in FindStore.xaml, which binds the same
 		// names. A caller would set parentValues to new object[] { page }.
-		private sealed partial class aj {
+		private sealed partial class StoreItemTemplate {
 			internal object[] parentValues;
 			/// <summary>
-			/// Builds one station row as a ViewCell with five auto-height rows. The name goes in
+			/// Builds one store row as a ViewCell with five auto-height rows. The name goes in
 			/// row 0, the address lines in rows 1 to 3, and the footer in row 4.
 			/// </summary>
 			internal object LoadDataTemplate() {
