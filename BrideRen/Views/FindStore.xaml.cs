@@ -284,21 +284,21 @@ namespace BrideRen.Views
                 }
                 foreach (var store in bc.AllPartnerStores)
                 {
-                    var Position = new Pin
+                    var pin = new Pin
                     {
                         Type = PinType.Generic,
-                        Position = new Xamarin.Forms.Maps.Position(store.Latitude, store.Longitude),
+                        Position = new Position(store.Latitude, store.Longitude),
                         Label = store.StoreDisplayName,
                         Address = FindStoreResources.MapPinText,
                     };
                     // The lambda captures the loop variable. In C# 5 and later each foreach
                     // iteration has its own variable, so every pin opens its own store.
-                    Position.Clicked += (s, e) =>
+                    pin.Clicked += (s, e) =>
                     {
                         ShowStoreDetails(store);
                         SelectedStore = store;
                     };
-                    StoreMap.Pins.Add(Position);
+                    StoreMap.Pins.Add(pin);
                 }
 
                 // The map only zooms to 1500 m around the user when a non-zero location is known.
