@@ -253,7 +253,7 @@ namespace BrideRen.Views
                     if (store.Latitude != 0 && store.Longitude != 0)
                     {
                         StoreMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(store.Latitude, store.Longitude),
-                            Distance.FromMeters((250))));
+                            Distance.FromMeters(250)));
                     }
                 }
             }
