@@ -565,19 +565,19 @@ private void ContactNumber_ButtonTapped(object sender, EventArgs e)
 				// The rows are Auto-sized, so an address label hidden by its converter takes no
 				// height. A blank line therefore leaves no gap.
 				grid.RowDefinitions.Add(new RowDefinition {
-					Height = new GridLength(1, GridUnitType.Auto)
+					Height = GridLength.Auto
 				});
 				grid.RowDefinitions.Add(new RowDefinition {
-					Height = new GridLength(1, GridUnitType.Auto)
+					Height = GridLength.Auto
 				});
 				grid.RowDefinitions.Add(new RowDefinition {
-					Height = new GridLength(1, GridUnitType.Auto)
+					Height = GridLength.Auto
 				});
 				grid.RowDefinitions.Add(new RowDefinition {
-					Height = new GridLength(1, GridUnitType.Auto)
+					Height = GridLength.Auto
 				});
 				grid.RowDefinitions.Add(new RowDefinition {
-					Height = new GridLength(1, GridUnitType.Auto)
+					Height = GridLength.Auto
 				});
 
 				var nameLabel = new Label();
