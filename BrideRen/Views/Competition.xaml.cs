@@ -38,7 +38,7 @@ namespace BrideRen.Views
                 if (ScrollViewHeightOld == 0)
                     ScrollViewHeightOld = scrollView.ContentSize.Height;
                 else if (scrollView.ContentSize.Height > ScrollViewHeightOld)
-                    HideScrollDownIndicator();
+                    ShowScrollDownIndicator();
             }
             catch (Exception ex)
             {
@@ -47,9 +47,9 @@ namespace BrideRen.Views
         }
 
         /// <summary>
-        /// Despite its name, this shows the arrow first and hides it afterwards.
+        /// Shows the arrow first and hides it afterwards.
         /// </summary>
-        void HideScrollDownIndicator()
+        void ShowScrollDownIndicator()
         {
             try
             {

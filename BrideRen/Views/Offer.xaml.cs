@@ -38,14 +38,14 @@ namespace BrideRen.Views
                     ScrollViewHeightOld = scrollViewObj.ContentSize.Height;
                 else if (scrollViewObj.ContentSize.Height > ScrollViewHeightOld)
                 {
-                    HideScrollDownIndicator();
+                    ShowScrollDownIndicator();
                 }
             }
             catch (System.Exception ex) { Log.HandleError(ex); }
 
         }
 
-        private void HideScrollDownIndicator()
+        private void ShowScrollDownIndicator()
         {
             try
             {

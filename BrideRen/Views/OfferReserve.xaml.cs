@@ -61,7 +61,7 @@ namespace BrideRen.Views
                     }
                     //The scrollview size has been changed
 
-                    HideScrollDownIndicator();
+                    ShowScrollDownIndicator();
                 }
             }
             catch (Exception exception)
@@ -71,13 +71,12 @@ namespace BrideRen.Views
         }
 
 
-        void HideScrollDownIndicator()
+        void ShowScrollDownIndicator()
         {
             try
             {
 
-                // Despite its name, this method first shows the indicator; only the timer hides
-                // it.
+                // This method first shows the indicator; only the timer hides it.
                 ScrollDownIndicator.IsVisible = true;
 
                 // The timer callback returns false so it runs only once, hiding the indicator

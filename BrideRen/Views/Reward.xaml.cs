@@ -50,7 +50,7 @@ using ScrollView = Xamarin.Forms.ScrollView;
                 }
                 else if (scrollView.ContentSize.Height > this.ScrollViewHeightOld)
                 {
-                    this.HideScrollDownIndicator();
+                    this.ShowScrollDownIndicator();
                 }
             }
             catch (Exception exception)
@@ -59,12 +59,12 @@ using ScrollView = Xamarin.Forms.ScrollView;
             }
         }
 
-        private void HideScrollDownIndicator()
+        private void ShowScrollDownIndicator()
         {
             try
             {
                 // Shows the hint first, then a one-shot timer hides it; returning false stops the
-                // timer repeating. Despite the method name, it shows the hint.
+                // timer repeating.
                 this.ScrollDownIndicator.IsVisible = true;
                 Device.StartTimer(Constants.ScrollDownIndicatorTimer, () =>
                 {
