@@ -81,12 +81,12 @@ namespace BrideRen.Views
 
                 // BindingContext may still be null here if the view model is attached later. In
                 // that case the clear below is skipped.
-                ProfileViewModel map = (ProfileViewModel)BindingContext;
-                if (map != null)
+                ProfileViewModel vm = (ProfileViewModel)BindingContext;
+                if (vm != null)
                 {
                     //Ensure blank date not passed...
-                    map.DateOfBirth = "";
-                    map.DOB = "";
+                    vm.DateOfBirth = "";
+                    vm.DOB = "";
                 }
             }
             catch (Exception ex)
@@ -168,9 +168,9 @@ namespace BrideRen.Views
                 step = mobileStep;
                 SetNavigation();
 
-                ProfileViewModel map = (ProfileViewModel)BindingContext;
-                map.InvalidMobileText = message;
-                map.InvalidMobile = true;
+                ProfileViewModel vm = (ProfileViewModel)BindingContext;
+                vm.InvalidMobileText = message;
+                vm.InvalidMobile = true;
 
             }
             catch(Exception ex)
@@ -291,8 +291,8 @@ namespace BrideRen.Views
                     return;
                 }
 
-                ProfileViewModel map = (ProfileViewModel)BindingContext;
-                map.UpdateCommandExecuted();
+                ProfileViewModel vm = (ProfileViewModel)BindingContext;
+                vm.UpdateCommandExecuted();
             }
             catch(Exception ex)
             {
@@ -406,7 +406,7 @@ namespace BrideRen.Views
                 NavPrev.IsVisible = !(step == 0);
 
                 //Nav Title
-                string tmp = navTitleText;
+                string oldTitle = navTitleText;
 
                 if (!string.IsNullOrEmpty(navTitleText))
                 {
@@ -415,7 +415,7 @@ namespace BrideRen.Views
                 }
 
                 //Restore Default (To allow replace again later)
-                navTitleText = tmp;
+                navTitleText = oldTitle;
             }
             catch(Exception ex)
             {
@@ -457,70 +457,70 @@ namespace BrideRen.Views
             bool ok = true;
             try
             {
-                ProfileViewModel map = (ProfileViewModel)BindingContext;
+                ProfileViewModel vm = (ProfileViewModel)BindingContext;
 
                 switch (itemId)
                 {
                     case 1: //Title
-                        if (string.IsNullOrEmpty(map.Titletext))
+                        if (string.IsNullOrEmpty(vm.Titletext))
                         {
-                            map.TitleRequired = true;
+                            vm.TitleRequired = true;
                             ok = false;
                         }
                         return ok;
                     
                     case 13: //County
-                        if (string.IsNullOrEmpty(map.County))
+                        if (string.IsNullOrEmpty(vm.County))
                         {
-                            map.CountyRequired = true;
+                            vm.CountyRequired = true;
                             ok = false;
                         }
                         return ok;
                     
                     case 25: //Mobile Number Country
-                        if (string.IsNullOrEmpty(map.Countrycode))
+                        if (string.IsNullOrEmpty(vm.Countrycode))
                         {
-                            map.MobileCountryRequired = true;
+                            vm.MobileCountryRequired = true;
                             ok = false;
                         }
                         return ok;
 
                     case 18: //Gender
-                        if (string.IsNullOrEmpty(map.Gendertext))
+                        if (string.IsNullOrEmpty(vm.Gendertext))
                         {
-                            map.GenderRequired = true;
+                            vm.GenderRequired = true;
                             ok = false;
                         }
                         return ok;
                     
                     case 16: //Date of Birth
-                        if (string.IsNullOrEmpty(map.DateOfBirth))
+                        if (string.IsNullOrEmpty(vm.DateOfBirth))
                         {
-                            map.DOBRequired = true;
+                            vm.DOBRequired = true;
                             ok = false;
                         }
                         return ok;
 
                     case 2: //First Name
-                        return CheckNullOrWhiteSpace(map.FirstName);
+                        return CheckNullOrWhiteSpace(vm.FirstName);
 
                     case 3: //Surname
-                        return CheckNullOrWhiteSpace(map.Surname);
+                        return CheckNullOrWhiteSpace(vm.Surname);
 
                     case 9: //Address 1
-                        return CheckNullOrWhiteSpace(map.Addr1);
+                        return CheckNullOrWhiteSpace(vm.Addr1);
                     
                     case 10: // Address 2
-                        return CheckNullOrWhiteSpace(map.Addr2);
+                        return CheckNullOrWhiteSpace(vm.Addr2);
                     
                     case 11: // Address 3
-                        return CheckNullOrWhiteSpace(map.Addr3);
+                        return CheckNullOrWhiteSpace(vm.Addr3);
                     
                     case 12: // Address 4
-                        return CheckNullOrWhiteSpace(map.Addr4);
+                        return CheckNullOrWhiteSpace(vm.Addr4);
                     
                     case 15: // Mobile Number
-                        return CheckNullOrWhiteSpace(map.MobileNumber);
+                        return CheckNullOrWhiteSpace(vm.MobileNumber);
 
                     default:
                         return true;
