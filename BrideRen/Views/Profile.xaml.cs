@@ -344,7 +344,7 @@ namespace BrideRen.Views
                 {
                     switch (item.ItemID)
                     {
-                        case 15: // mobile...
+                        case (int)RegistrationEnum.MobileNo: // mobile...
 
                             mobileok = Constants.ProfileMobileValid;
   
@@ -357,12 +357,12 @@ namespace BrideRen.Views
                             {
                                 // ValidateIdentity may set InvalidMobile, so the result is read
                                 // after the await rather than taken from ProfileMobileValid.
-                                await vm.ValidateIdentity(vm.MobileNumber, 3);
+                                await vm.ValidateIdentity(vm.MobileNumber, (int)ValidIdentityEnum.IsMobileValid);
                                 mobileok = !vm.InvalidMobile;
                             }
                             break;
 
-                        case 25: //Mobile Number Country
+                        case (int)RegistrationEnum.MobileCountry: //Mobile Number Country
                             // A mobile country is flagged if it is set with no number, or if a
                             // number is given with no country (MobileCountryId 0). Both fields
                             // empty, or both filled, pass.
@@ -461,7 +461,7 @@ namespace BrideRen.Views
 
                 switch (itemId)
                 {
-                    case 1: //Title
+                    case (int)RegistrationEnum.Title: //Title
                         if (string.IsNullOrEmpty(vm.Titletext))
                         {
                             vm.TitleRequired = true;
@@ -469,7 +469,7 @@ namespace BrideRen.Views
                         }
                         return ok;
                     
-                    case 13: //County
+                    case (int)RegistrationEnum.County: //County
                         if (string.IsNullOrEmpty(vm.County))
                         {
                             vm.CountyRequired = true;
@@ -477,7 +477,7 @@ namespace BrideRen.Views
                         }
                         return ok;
                     
-                    case 25: //Mobile Number Country
+                    case (int)RegistrationEnum.MobileCountry: //Mobile Number Country
                         if (string.IsNullOrEmpty(vm.Countrycode))
                         {
                             vm.MobileCountryRequired = true;
@@ -485,7 +485,7 @@ namespace BrideRen.Views
                         }
                         return ok;
 
-                    case 18: //Gender
+                    case (int)RegistrationEnum.Gender: //Gender
                         if (string.IsNullOrEmpty(vm.Gendertext))
                         {
                             vm.GenderRequired = true;
@@ -493,7 +493,7 @@ namespace BrideRen.Views
                         }
                         return ok;
                     
-                    case 16: //Date of Birth
+                    case (int)RegistrationEnum.DOB: //Date of Birth
                         if (string.IsNullOrEmpty(vm.DateOfBirth))
                         {
                             vm.DOBRequired = true;
@@ -501,25 +501,25 @@ namespace BrideRen.Views
                         }
                         return ok;
 
-                    case 2: //First Name
+                    case (int)RegistrationEnum.FirstName: //First Name
                         return CheckNullOrWhiteSpace(vm.FirstName);
 
-                    case 3: //Surname
+                    case (int)RegistrationEnum.Surname: //Surname
                         return CheckNullOrWhiteSpace(vm.Surname);
 
-                    case 9: //Address 1
+                    case (int)RegistrationEnum.Addr1: //Address 1
                         return CheckNullOrWhiteSpace(vm.Addr1);
                     
-                    case 10: // Address 2
+                    case (int)RegistrationEnum.Addr2: // Address 2
                         return CheckNullOrWhiteSpace(vm.Addr2);
                     
-                    case 11: // Address 3
+                    case (int)RegistrationEnum.Town: // Address 3
                         return CheckNullOrWhiteSpace(vm.Addr3);
                     
-                    case 12: // Address 4
+                    case (int)RegistrationEnum.PostCode: // Address 4
                         return CheckNullOrWhiteSpace(vm.Addr4);
                     
-                    case 15: // Mobile Number
+                    case (int)RegistrationEnum.MobileNo: // Mobile Number
                         return CheckNullOrWhiteSpace(vm.MobileNumber);
 
                     default:
