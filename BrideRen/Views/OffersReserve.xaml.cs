@@ -77,8 +77,7 @@ namespace BrideRen.Views
         {
             OffersReserveList = this;
 
-            var styles = new ResourceDictionary { MergedWith = typeof(OffersReserveStyle) };
-            Resources.Add(styles);
+            Resources.Add(new ResourceDictionary { MergedWith = typeof(OffersReserveStyle) });
             Resources.Add("VisibleIfNotEmptyStringConverter", new VisibleIfNotEmptyStringConverter());
 
             this.SetBinding(TitleProperty, "Title");
@@ -229,13 +228,11 @@ namespace BrideRen.Views
             rootGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
             rootGrid.Children.Add(mainStack);
 
-            var templatedContent = new ContentView
+            Content = new ContentView
             {
                 ControlTemplate = (ControlTemplate)GetStaticResource("OffersReserveTemplate"),
                 Content = rootGrid
             };
-
-            Content = templatedContent;
         }
 
         /// <summary>
