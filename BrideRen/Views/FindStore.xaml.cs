@@ -253,7 +253,7 @@ namespace BrideRen.Views
                     if (store.Latitude != 0 && store.Longitude != 0)
                     {
                         StoreMap.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(store.Latitude, store.Longitude),
-                            Distance.FromMeters((250))));
+                            Distance.FromMeters(250)));
                     }
                 }
             }
@@ -284,21 +284,21 @@ namespace BrideRen.Views
                 }
                 foreach (var store in bc.AllPartnerStores)
                 {
-                    var Position = new Pin
+                    var pin = new Pin
                     {
                         Type = PinType.Generic,
-                        Position = new Xamarin.Forms.Maps.Position(store.Latitude, store.Longitude),
+                        Position = new Position(store.Latitude, store.Longitude),
                         Label = store.StoreDisplayName,
                         Address = FindStoreResources.MapPinText,
                     };
                     // The lambda captures the loop variable. In C# 5 and later each foreach
                     // iteration has its own variable, so every pin opens its own store.
-                    Position.Clicked += (s, e) =>
+                    pin.Clicked += (s, e) =>
                     {
                         ShowStoreDetails(store);
                         SelectedStore = store;
                     };
-                    StoreMap.Pins.Add(Position);
+                    StoreMap.Pins.Add(pin);
                 }
 
                 // The map only zooms to 1500 m around the user when a non-zero location is known.
@@ -550,10 +550,10 @@ private void ContactNumber_ButtonTapped(object sender, EventArgs e)
 
 		// Not wired: the store list uses the ItemTemplate in FindStore.xaml, which binds the same
 		// names. A caller would set parentValues to new object[] { page }.
-		private sealed partial class aj {
+		private sealed partial class StoreItemTemplate {
 			internal object[] parentValues;
 			/// <summary>
-			/// Builds one station row as a ViewCell with five auto-height rows. The name goes in
+			/// Builds one store row as a ViewCell with five auto-height rows. The name goes in
 			/// row 0, the address lines in rows 1 to 3, and the footer in row 4.
 			/// </summary>
 			internal object LoadDataTemplate() {
@@ -565,19 +565,19 @@ private void ContactNumber_ButtonTapped(object sender, EventArgs e)
 				// The rows are Auto-sized, so an address label hidden by its converter takes no
 				// height. A blank line therefore leaves no gap.
 				grid.RowDefinitions.Add(new RowDefinition {
-					Height = new GridLength(1, GridUnitType.Auto)
+					Height = GridLength.Auto
 				});
 				grid.RowDefinitions.Add(new RowDefinition {
-					Height = new GridLength(1, GridUnitType.Auto)
+					Height = GridLength.Auto
 				});
 				grid.RowDefinitions.Add(new RowDefinition {
-					Height = new GridLength(1, GridUnitType.Auto)
+					Height = GridLength.Auto
 				});
 				grid.RowDefinitions.Add(new RowDefinition {
-					Height = new GridLength(1, GridUnitType.Auto)
+					Height = GridLength.Auto
 				});
 				grid.RowDefinitions.Add(new RowDefinition {
-					Height = new GridLength(1, GridUnitType.Auto)
+					Height = GridLength.Auto
 				});
 
 				var nameLabel = new Label();

@@ -81,12 +81,12 @@ namespace BrideRen.Views
 
                 // BindingContext may still be null here if the view model is attached later. In
                 // that case the clear below is skipped.
-                ProfileViewModel map = (ProfileViewModel)BindingContext;
-                if (map != null)
+                ProfileViewModel vm = (ProfileViewModel)BindingContext;
+                if (vm != null)
                 {
                     //Ensure blank date not passed...
-                    map.DateOfBirth = "";
-                    map.DOB = "";
+                    vm.DateOfBirth = "";
+                    vm.DOB = "";
                 }
             }
             catch (Exception ex)
@@ -168,9 +168,9 @@ namespace BrideRen.Views
                 step = mobileStep;
                 SetNavigation();
 
-                ProfileViewModel map = (ProfileViewModel)BindingContext;
-                map.InvalidMobileText = message;
-                map.InvalidMobile = true;
+                ProfileViewModel vm = (ProfileViewModel)BindingContext;
+                vm.InvalidMobileText = message;
+                vm.InvalidMobile = true;
 
             }
             catch(Exception ex)
@@ -291,8 +291,8 @@ namespace BrideRen.Views
                     return;
                 }
 
-                ProfileViewModel map = (ProfileViewModel)BindingContext;
-                map.UpdateCommandExecuted();
+                ProfileViewModel vm = (ProfileViewModel)BindingContext;
+                vm.UpdateCommandExecuted();
             }
             catch(Exception ex)
             {
@@ -344,7 +344,7 @@ namespace BrideRen.Views
                 {
                     switch (item.ItemID)
                     {
-                        case 15: // mobile...
+                        case (int)RegistrationEnum.MobileNo: // mobile...
 
                             mobileok = Constants.ProfileMobileValid;
   
@@ -357,12 +357,12 @@ namespace BrideRen.Views
                             {
                                 // ValidateIdentity may set InvalidMobile, so the result is read
                                 // after the await rather than taken from ProfileMobileValid.
-                                await vm.ValidateIdentity(vm.MobileNumber, 3);
+                                await vm.ValidateIdentity(vm.MobileNumber, (int)ValidIdentityEnum.IsMobileValid);
                                 mobileok = !vm.InvalidMobile;
                             }
                             break;
 
-                        case 25: //Mobile Number Country
+                        case (int)RegistrationEnum.MobileCountry: //Mobile Number Country
                             // A mobile country is flagged if it is set with no number, or if a
                             // number is given with no country (MobileCountryId 0). Both fields
                             // empty, or both filled, pass.
@@ -406,7 +406,7 @@ namespace BrideRen.Views
                 NavPrev.IsVisible = !(step == 0);
 
                 //Nav Title
-                string tmp = navTitleText;
+                string oldTitle = navTitleText;
 
                 if (!string.IsNullOrEmpty(navTitleText))
                 {
@@ -415,7 +415,7 @@ namespace BrideRen.Views
                 }
 
                 //Restore Default (To allow replace again later)
-                navTitleText = tmp;
+                navTitleText = oldTitle;
             }
             catch(Exception ex)
             {
@@ -457,70 +457,70 @@ namespace BrideRen.Views
             bool ok = true;
             try
             {
-                ProfileViewModel map = (ProfileViewModel)BindingContext;
+                ProfileViewModel vm = (ProfileViewModel)BindingContext;
 
                 switch (itemId)
                 {
-                    case 1: //Title
-                        if (string.IsNullOrEmpty(map.Titletext))
+                    case (int)RegistrationEnum.Title: //Title
+                        if (string.IsNullOrEmpty(vm.Titletext))
                         {
-                            map.TitleRequired = true;
+                            vm.TitleRequired = true;
                             ok = false;
                         }
                         return ok;
                     
-                    case 13: //County
-                        if (string.IsNullOrEmpty(map.County))
+                    case (int)RegistrationEnum.County: //County
+                        if (string.IsNullOrEmpty(vm.County))
                         {
-                            map.CountyRequired = true;
+                            vm.CountyRequired = true;
                             ok = false;
                         }
                         return ok;
                     
-                    case 25: //Mobile Number Country
-                        if (string.IsNullOrEmpty(map.Countrycode))
+                    case (int)RegistrationEnum.MobileCountry: //Mobile Number Country
+                        if (string.IsNullOrEmpty(vm.Countrycode))
                         {
-                            map.MobileCountryRequired = true;
-                            ok = false;
-                        }
-                        return ok;
-
-                    case 18: //Gender
-                        if (string.IsNullOrEmpty(map.Gendertext))
-                        {
-                            map.GenderRequired = true;
-                            ok = false;
-                        }
-                        return ok;
-                    
-                    case 16: //Date of Birth
-                        if (string.IsNullOrEmpty(map.DateOfBirth))
-                        {
-                            map.DOBRequired = true;
+                            vm.MobileCountryRequired = true;
                             ok = false;
                         }
                         return ok;
 
-                    case 2: //First Name
-                        return CheckNullOrWhiteSpace(map.FirstName);
+                    case (int)RegistrationEnum.Gender: //Gender
+                        if (string.IsNullOrEmpty(vm.Gendertext))
+                        {
+                            vm.GenderRequired = true;
+                            ok = false;
+                        }
+                        return ok;
+                    
+                    case (int)RegistrationEnum.DOB: //Date of Birth
+                        if (string.IsNullOrEmpty(vm.DateOfBirth))
+                        {
+                            vm.DOBRequired = true;
+                            ok = false;
+                        }
+                        return ok;
 
-                    case 3: //Surname
-                        return CheckNullOrWhiteSpace(map.Surname);
+                    case (int)RegistrationEnum.FirstName: //First Name
+                        return CheckNullOrWhiteSpace(vm.FirstName);
 
-                    case 9: //Address 1
-                        return CheckNullOrWhiteSpace(map.Addr1);
+                    case (int)RegistrationEnum.Surname: //Surname
+                        return CheckNullOrWhiteSpace(vm.Surname);
+
+                    case (int)RegistrationEnum.Addr1: //Address 1
+                        return CheckNullOrWhiteSpace(vm.Addr1);
                     
-                    case 10: // Address 2
-                        return CheckNullOrWhiteSpace(map.Addr2);
+                    case (int)RegistrationEnum.Addr2: // Address 2
+                        return CheckNullOrWhiteSpace(vm.Addr2);
                     
-                    case 11: // Address 3
-                        return CheckNullOrWhiteSpace(map.Addr3);
+                    case (int)RegistrationEnum.Town: // Address 3
+                        return CheckNullOrWhiteSpace(vm.Addr3);
                     
-                    case 12: // Address 4
-                        return CheckNullOrWhiteSpace(map.Addr4);
+                    case (int)RegistrationEnum.PostCode: // Address 4
+                        return CheckNullOrWhiteSpace(vm.Addr4);
                     
-                    case 15: // Mobile Number
-                        return CheckNullOrWhiteSpace(map.MobileNumber);
+                    case (int)RegistrationEnum.MobileNo: // Mobile Number
+                        return CheckNullOrWhiteSpace(vm.MobileNumber);
 
                     default:
                         return true;
